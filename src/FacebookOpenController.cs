@@ -1,0 +1,61 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Events;
+
+public class FacebookOpenController : MonoBehaviour
+{
+    bool simpleLogin;
+
+    public UnityEvent loginAction;
+    public UnityEvent onLoginAction;
+
+    public void Click()
+    {
+        this.StopCoroutine(WaitInit());
+        this.StartCoroutine(WaitInit());
+    }
+
+    public void SimpleLoginClick()
+    {
+        simpleLogin = true;
+        Click();
+    }
+
+    IEnumerator WaitInit()
+    {
+        // When the player is already logged in, onLoginAction fires at once.
+        if(SocialManager.inst.isLoggin == false)
+        {
+            SocialManager.inst.Init();
+            // Polls once per frame until initialization finishes.
+            while (SocialManager.inst.isInit == false)
+            {
+                yield return 0;
+            }
+            Debug.Log("WaitInit - End init SocialManager");
+            // simpleLogin is never reset, so later Click calls also take this path.
+            if (simpleLogin == true)
+            {
+                yield return new WaitForSeconds(1f);
+                SocialManager.inst.Login();
+            }
+            else
+            {
+                loginAction.Invoke();
+            }
+            while(SocialManager.inst.isLoggin == false)
+            {
+                yield return 0;
+            }
+            yield return new WaitForSeconds(0.1f);
+            // Remote data finishes loading before onLoginAction fires.
+            yield return StartCoroutine(ParseMenager.inst.PreloaderInit());
+            onLoginAction.Invoke();
+        }
+        else
+        {
+            onLoginAction.Invoke();
+        }
+    }
+}

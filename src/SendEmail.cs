@@ -1,0 +1,52 @@
+using UnityEngine;
+using System.Collections;
+using UnityEngine.UI;
+using System.Text;
+using System;
+
+
+public class SendEmail : MonoBehaviour 
+{
+
+	public InputField tex;
+
+	// Use this for initialization
+	void Start () {
+        tex.text = PlayerPrefs.GetString("email", "example@mail.com");
+	}
+
+
+	public void Mail()
+	{
+        UIMsgPanel.ShowMsg("Loading...");
+        // The editor level is saved before upload so the data sent is current.
+        EditorField.inst.Save();
+        StartCoroutine(StartMail());
+	}
+	
+	IEnumerator StartMail()
+	{   
+        PlayerPrefs.SetString("email", tex.text);
+        
+        string tt = LevelManager.inst.GetLevelsStr();
+        // Double quotes become single quotes before Base64 encoding.
+        tt = tt.Replace('"','\'');
+
+        byte[] plainTextBytes = Encoding.UTF8.GetBytes(tt);
+        string my_data = System.Convert.ToBase64String(plainTextBytes);
+
+        WWWForm form = new WWWForm();
+        form.AddField("ver", LevelManager.inst.version);
+        form.AddField("mail", tex.text);
+
+        form.AddField("data", my_data);
+
+        WWW www = new WWW("https://game-server.example/app/mail.php", form);
+        yield return www;
+        // The success message shows even if the request failed, because the error is not checked.
+        Debug.Log("Send");
+        UIMsgPanel.ShowMsg(string.Format("levels v{0} successfully uploaded to the server",LevelManager.inst.version));
+        
+	}
+
+}

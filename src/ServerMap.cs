@@ -1,0 +1,45 @@
+using UnityEngine;
+using System.Collections;
+
+public class ServerMap : MonoBehaviour
+{
+	public delegate void OnLoadEvent(string jsonText);
+
+	//SERVER
+	public static IEnumerator Send(string json, string script = "map", string id = "" )
+	{
+		byte[] plainTextBytes = System.Text.Encoding.UTF8.GetBytes(json);
+        string my_data = System.Convert.ToBase64String(plainTextBytes);
+
+		WWWForm form = new WWWForm();
+        form.AddField("data", my_data);
+		form.AddField("id", id);
+
+		WWW www = new WWW(string.Format("https://game-server.example/app/{0}.php", script), form);
+		yield return www;
+		
+		Debug.Log("Send "+script);
+	}
+	
+	public static IEnumerator Load(OnLoadEvent callback, string path = "map" )
+	{
+		// A random query value keeps a cached copy from being returned.
+		string url = "https://game-server.example/app/"+path+".txt?p=12"+Random.value * 10000;
+		Debug.Log("Load from " + url);
+		WWW www = new WWW(url);
+		
+		yield return www;
+
+		// A missing file is detected by the page text, not by an error code, and the callback is
+		// then skipped.
+		if (www.text.IndexOf("404 Not Found")>=0)
+		{
+			Debug.LogWarning("Load Map fail this version not found");
+			yield break;
+		}
+
+		if (callback != null) callback(www.text);
+		
+		Debug.Log("Load Map");
+	}
+}

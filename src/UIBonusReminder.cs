@@ -1,0 +1,130 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine.UI;
+
+/// <summary>
+/// Once fewer than 6 moves remain and no booster is selected, a random booster pulse plays every
+/// waitTime seconds.
+/// </summary>
+public class UIBonusReminder : MonoBehaviour
+{
+    public bool resizeOn;
+    bool textChanged;
+    public int countResize;
+
+    public float waitTime;
+    float tempWaitTime;
+
+    Animator animator;
+
+    public List<UIBonus> bonuses;
+    public Text moveText;
+    void Start()
+    {
+        if (GameUI.current.MainPanel)
+            animator = GameUI.current.MainPanel.GetComponent<Animator>();
+        tempWaitTime = waitTime;
+    }
+
+
+    void Update()
+    {
+        Analyze();
+    }
+
+    void Analyze()
+    {
+        if (animator == null) return;
+        if (!resizeOn) return;
+        if (!CheckToggleBonuses()) return;
+        // Reminders stop once all level requirements are met.
+        if (Level.current.isCompleteAllReq) return;
+
+        if (Level.current.leftSteps < 6)
+        {
+            if (!textChanged)
+            {
+                // The move counter turns red only once per object.
+                moveText.color = Color.red;
+                textChanged = true;
+            }
+            if (waitTime > 0)
+            {
+                waitTime -= Time.deltaTime;
+                return;
+            }
+
+            CoroutineStarter();
+
+            waitTime = tempWaitTime;
+        }
+    }
+
+    void CoroutineStarter()
+    {
+        // The integer Random.Range excludes its upper bound, so the result is 0, 1 or 2.
+        int random = Mathf.RoundToInt(Random.Range(0, 3));
+
+        switch (random)
+        {
+            case 0:
+                string animationName = "ResizeBroomBonus";
+                // A clip is played only if the main panel's controller has it.
+                if (CheckAnimation(animationName))
+                    StartCoroutine(Resize(countResize, animationName));
+                break;
+            case 1:
+                string animationName1 = "ResizeCrossBonus";
+                if (CheckAnimation(animationName1))
+                    StartCoroutine(Resize(countResize, animationName1));
+                break;
+            case 2:
+                string animationName2 = "ResizeDelBonus";
+                if (CheckAnimation(animationName2))
+                    StartCoroutine(Resize(countResize, animationName2));
+                break;
+        }
+    }
+
+    IEnumerator Resize(int count, string anim)
+    {
+        animator.enabled = true;
+        animator.Play(anim);
+
+        // The wait uses the length of the state on layer 0 right after Play. That state may still
+        // be the previous one until the next frame.
+        yield return new WaitForSeconds(animator.GetCurrentAnimatorStateInfo(0).length);
+
+        int cnt = count - 1;
+        // The animator stays disabled between pulses. The coroutine repeats count times in total.
+        animator.enabled = false;
+        if (cnt > 0)
+        {
+            StartCoroutine(Resize(cnt, anim));
+        }
+    }
+
+    bool CheckToggleBonuses()
+    {
+        bool res = true;
+        foreach (var bonus in bonuses)
+        {
+            if (bonus.toggle.isOn)
+                res = false;
+        }
+        return res;
+    }
+
+    bool CheckAnimation(string name)
+    {
+        bool res = false;
+        foreach (var anim in animator.runtimeAnimatorController.animationClips)
+        {
+            if (anim.name == name)
+                res = true;
+        }
+
+        return res;
+    }
+}

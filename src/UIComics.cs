@@ -1,0 +1,70 @@
+using UnityEngine;
+using UnityEngine.UI;
+using DG.Tweening;
+
+public class UIComics : MonoBehaviour
+{
+    public float[] sliders;
+    private float nextTime;
+    private float prevTime;
+    public float speed = 5;
+
+    void Start ()
+    {
+        
+    }
+    public void Show()
+    {
+        gameObject.SetActive(true);
+    }
+	/// <summary>
+	/// Eases Time.timeScale from 1 up to speed and back along a half sine. With t2 at 0.5, the sine
+	/// is 1, so the scale reaches the full speed.
+	/// </summary>
+	void Update ()
+    {
+        if (nextTime > 0)
+        {
+            float prog = 0;
+            if (nextTime <= prog)
+            {
+                Time.timeScale = 1;
+                nextTime = 0;
+            }
+            else
+            {
+                float t1 = nextTime - prevTime;
+                float t2 = nextTime - prog;
+                t2 = 1 - t2 / t1;
+
+                t2 = Mathf.Sin(t2 * Mathf.PI);
+
+                Time.timeScale = Mathf.Lerp(1, speed, t2);
+            }
+        }
+    }
+
+    public void OnTap()
+    {
+        // Taps are ignored while the slow-motion is still running.
+        if (Time.timeScale != 1) return;
+
+        nextTime = 0;
+        prevTime = 0;
+        // Picks the first slider time that is greater than zero. If none is found, the comic ends
+        // and the Map scene loads.
+        foreach (var t in sliders)
+        {
+            if (t > prevTime)
+            {
+                nextTime = t;
+                break;
+            }
+        }
+        if (nextTime == 0)
+        {
+            Time.timeScale = 1;
+            LoadingMenager.inst.Load("Map");
+        }
+    }
+}

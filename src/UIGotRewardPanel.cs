@@ -1,0 +1,31 @@
+using UnityEngine;
+using System;
+using UnityEngine.UI;
+using DG.Tweening;
+
+public class UIGotRewardPanel: UIBasePanel {
+	public UIMap mainUI;
+	public Image CloseButton;
+	public Text countText;
+
+	protected override void OnShow() {
+		if (mainUI)
+			mainUI.rewardVideoPanel.Hide();
+
+		Debug.Log("--------------------------UIGotRewardPanel SHOW----------------------");
+		// Range excludes the upper bound: 10 to 40 coins, but with 70% chance rerolled to 10 or
+		// 20.
+		int shCount = UnityEngine.Random.Range(1, 5) * 10;
+		if (UnityEngine.Random.value > 0.3f)
+			shCount = UnityEngine.Random.Range(1, 3) * 10;
+		if (shCount > 0)
+			GameSave.inst.numMoney += shCount;
+
+		countText.text = shCount.ToString();
+
+		Sounds.inst.Play("coins_goin");
+
+		base.OnShow();
+	}
+
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Uses only the shared UIBasePanel behavior.
+/// </summary>
+public class UIPopupPanel : UIBasePanel 
+{
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing to UISettingsPanel and behaves the same.
+/// </summary>
+public class UISettingPanelVK : UISettingsPanel 
+{
+
+
+
+}

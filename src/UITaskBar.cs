@@ -1,0 +1,88 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+
+public class UITaskBar : MonoBehaviour
+{
+
+    [SerializeField]
+    private UITaskItem TaskPrefab;
+
+    [SerializeField]
+    private Transform container;
+
+
+    Assets assets;
+
+    bool isStart;
+
+    void Awake()
+    {
+        if (container == null)
+        {
+            container = transform;
+        }
+
+
+        assets = GameController.inst.GetComponent<Assets>();
+    }
+
+    void Start()
+    {
+        // The first child is the template; it is destroyed after building, so it must not be
+        // counted as a task.
+        TaskPrefab = container.GetChild(0).GetComponent<UITaskItem>();
+
+
+
+        isStart = true;
+        Init();
+    }
+
+    /// <summary>
+    /// Skips the first enable, which runs before Start; later enables rebuild from the same
+    /// template.
+    /// </summary>
+    void OnEnable()
+    {
+        if (isStart)
+        {
+            Init();
+        }
+    }
+
+    void Init()
+    {
+        LevelManager.LevelData ld = LevelManager.inst.selectLevelData;
+
+        foreach (var st in ld.requirements)
+        {
+            // Steps and time limits are left out of the task list.
+            if (st.stat == "t_steps" || st.stat == "t_time")
+                continue;
+            AddItem(st.stat, st.count, false);
+        }
+        Destroy(TaskPrefab.gameObject);
+    }
+
+    void AddItem(string statName, int need, bool isDone)
+    {
+        UITaskItem clone = Instantiate(TaskPrefab) as UITaskItem;
+        clone.transform.SetParent(container, false);
+
+        clone.icon.sprite = assets.GetSprite(statName);
+
+        clone.Init(statName, need, isDone);
+
+
+    }
+
+    void ClearContainer()
+    {
+        for (int i = 0; i < container.childCount; i++)
+        {
+            Destroy(container.GetChild(i).gameObject);
+        }
+    }
+
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// No behaviour beyond UIBasePanel.
+/// </summary>
+public class UITasksPanel : UIBasePanel
+{
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class iPhoneSpeaker : MonoBehaviour
+{
+	public static void ForceToSpeaker(){
+	}
+}
