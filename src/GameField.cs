@@ -267,7 +267,7 @@ public class GameField : MonoBehaviour {
 					AddJewel(field.ItrToIndex(itr), cell.type);
 					
 					// ДОБАВИТЬ БОНУСЫ В КЛЕТКИ
-					if(aBonuses.Length > itr && aBonuses[itr] != "0")
+					if(aBonuses.Length > itr && aBonuses[itr] != "0" && aBonuses[itr] != "")
 					{
 						m3Logic.AddBonus(itr, Jewel.StrToBonusType(aBonuses[itr]));
 					}

@@ -174,7 +174,7 @@ public class ItemManager : MonoBehaviour
 
     public void IncBonus(ItemType type)
     {
-        GameStatistic.inst.SendVar("item_" + type);
+        GameStatistic.inst.SendVar("item_" + type, 1);
         // Count drops by one with no lower bound; callers check CanUse first.
         Exp.PlayerData.Set(ItemTypeToStr(type), GetCount(type) - 1);
 

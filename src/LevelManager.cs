@@ -356,6 +356,10 @@ public class LevelManager : MonoBehaviour
         {
             SceneManager.LoadScene("Map");
         }
+        else if (loadError != null)
+        {
+            UIMsgPanel.ShowMsg("levels download failed: " + loadError);
+        }
         else
         {
             UIMsgPanel.ShowMsg("Loading...");
@@ -379,6 +383,8 @@ public class LevelManager : MonoBehaviour
 		data = serializer.Deserialize(r) as LevelManager.RootData;
 	}
 
+    string loadError;
+
     public void LoadFromServer()
     {
         StartCoroutine(StartLoad());
@@ -390,6 +396,7 @@ public class LevelManager : MonoBehaviour
         // A random query value keeps the download from being served from cache.
         var www = new WWW(string.Format("https://levels.example/game/{0}level.txt?u=" + UnityEngine.Random.Range(0, 10000000), version));
 		yield return www;
+		loadError = www.error;
 
         // A "Not Found" reply keeps the current levels and only logs.
         if (www.text.IndexOf("Not Found") >= 0)

@@ -30,7 +30,7 @@ public class MapGift : MonoBehaviour {
         GetComponent<Animator> ().Play ("hide");
         TurnTarget ();
 
-        GameEvents.OnOpenMapGift ();
+        GameEvents.OnOpenMapGift.Invoke ();
 
         // Disabled after the tap so a second tap during the hide animation cannot open the gift
         // again.

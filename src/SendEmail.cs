@@ -43,8 +43,12 @@ public class SendEmail : MonoBehaviour
 
         WWW www = new WWW("https://game-server.example/app/mail.php", form);
         yield return www;
-        // The success message shows even if the request failed, because the error is not checked.
         Debug.Log("Send");
+        if (www.error != null)
+        {
+            UIMsgPanel.ShowMsg("levels upload failed: " + www.error);
+            yield break;
+        }
         UIMsgPanel.ShowMsg(string.Format("levels v{0} successfully uploaded to the server",LevelManager.inst.version));
         
 	}

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 using Fx;
 
-using Fx.Transitions;
+using static Fx.Transitions;
 
 
 

@@ -90,8 +90,8 @@ namespace Match3
         }
 
         /// <summary>
-        /// Searches for a match only when nothing is cached. The cached move is checkItr first,
-        /// then the match cells.
+        /// Searches for a match only when nothing is cached. The cached move is pairItr first,
+        /// then the match cells (checkItr leads them).
         /// </summary>
         bool CheckHint()
         {
@@ -100,7 +100,7 @@ namespace Match3
                 var matchResult = logic.SearchMatch();
                 if (matchResult != null)
                 {
-                    _hintIters.Add(matchResult.checkItr);
+                    _hintIters.Add(matchResult.pairItr);
                     _hintIters.AddRange(matchResult.indexes);
                 }
             }

@@ -1,0 +1,170 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+/// <summary>
+/// The touch screen's stand-in: typed commands that do what a tap, a drag or typing would.
+///   tap Class.Method [args]    the handler a button is bound to, on the active instance
+///   swap col row col row       a drag on the board from one cell to the next
+///   touch ObjectName           a tap on a world object (OnMouseDown, OnMouseUpAsButton)
+///   type Class.field text      an InputField's text and its end-edit event
+///   wait seconds               time passes
+///   screen                     the whole screen
+///   quit
+/// After each command frames run until things settle a little, then what changed is printed.
+/// </summary>
+public static class Commands
+{
+	public const float Dt = 0.05f;
+
+	static List<string> shown = new List<string>();
+
+	/// <summary>
+	/// Runs one command line and prints its outcome; false on quit.
+	/// </summary>
+	public static bool Run(string line)
+	{
+		line = line.Trim();
+		if (line.Length == 0 || line.StartsWith("#"))
+			return true;
+		Console.WriteLine("> " + line);
+		var words = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+		try
+		{
+			switch (words[0])
+			{
+				case "tap": Tap(words[1], words.Skip(2).ToArray()); break;
+				case "swap": Swap(int.Parse(words[1]), int.Parse(words[2]), int.Parse(words[3]), int.Parse(words[4])); break;
+				case "touch": Touch(words[1]); break;
+				case "type": Type(words[1], line.Substring(line.IndexOf(words[1]) + words[1].Length).Trim()); break;
+				case "wait": StandIn.Run(Number(words[1]), Dt); PrintChanges(); return true;
+				case "screen": Print(ScreenText.Lines()); return true;
+				case "quit": return false;
+				default: Console.WriteLine("unknown command " + words[0]); return true;
+			}
+		}
+		catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException)
+		{
+			Console.WriteLine("bad command: " + e.Message);
+			return true;
+		}
+		catch (TargetInvocationException e)
+		{
+			Console.WriteLine("error: " + e.InnerException);
+		}
+		Settle();
+		PrintChanges();
+		return true;
+	}
+
+	/// <summary>
+	/// A second of frames, more while a scene load is under way, and a second in the new scene.
+	/// </summary>
+	public static void Settle()
+	{
+		var scene = SceneManager.GetActiveScene().name;
+		StandIn.Run(1f, Dt);
+		for (float t = 0; t < 10 && Scenes.Loading; t += 0.5f)
+			StandIn.Run(0.5f, Dt);
+		if (SceneManager.GetActiveScene().name != scene)
+			StandIn.Run(1f, Dt);
+	}
+
+	public static void PrintChanges()
+	{
+		var now = ScreenText.Lines();
+		Print(ScreenText.Changes(shown, now));
+		shown = now;
+	}
+
+	static void Print(List<string> lines)
+	{
+		foreach (var l in lines)
+			Console.WriteLine(l);
+	}
+
+	static void Tap(string handler, string[] args)
+	{
+		var target = Instance(handler);
+		var name = handler.Substring(handler.IndexOf('.') + 1);
+		var method = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+			.FirstOrDefault(m => m.Name == name && m.GetParameters().Length == args.Length);
+		if (method == null)
+			throw new ArgumentException("no method " + handler + " taking " + args.Length + " arguments");
+		var ps = method.GetParameters();
+		method.Invoke(target, args.Select((a, i) => Convert(a, ps[i].ParameterType)).ToArray());
+	}
+
+	static object Convert(string value, System.Type type)
+	{
+		if (type.IsEnum)
+			return Enum.Parse(type, value);
+		return System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
+	}
+
+	/// <summary>
+	/// The active instance of the class named before the dot (a class of the game).
+	/// </summary>
+	static Component Instance(string member)
+	{
+		var className = member.Substring(0, member.IndexOf('.'));
+		var type = typeof(GameField).Assembly.GetTypes().FirstOrDefault(t => t.Name == className);
+		if (type == null)
+			throw new ArgumentException("no class " + className);
+		var target = UnityEngine.Object.FindObjectOfType(type) as Component;
+		if (target == null)
+			throw new ArgumentException("no active " + className);
+		return target;
+	}
+
+	/// <summary>
+	/// Presses on the first cell, drags to the second and lets go, the mouse at the cells' world
+	/// points (Camera.main maps screen to world one to one).
+	/// </summary>
+	static void Swap(int col1, int row1, int col2, int row2)
+	{
+		var gf = UnityEngine.Object.FindObjectOfType<GameField>();
+		if (gf == null)
+			throw new ArgumentException("no board");
+		StandIn.MousePosition = gf.IndexToGlobalPoint(new Match3.Index(col1, row1));
+		StandIn.MouseButtons[0] = true;
+		gf.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
+		StandIn.Frame(Dt);
+		StandIn.MousePosition = gf.IndexToGlobalPoint(new Match3.Index(col2, row2));
+		gf.SendMessage("OnMouseDrag", SendMessageOptions.DontRequireReceiver);
+		StandIn.Frame(Dt);
+		StandIn.MouseButtons[0] = false;
+		gf.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
+	}
+
+	static void Touch(string name)
+	{
+		var go = GameObject.Find(name);
+		if (go == null)
+			throw new ArgumentException("no active object " + name);
+		go.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
+		go.SendMessage("OnMouseUpAsButton", SendMessageOptions.DontRequireReceiver);
+	}
+
+	static void Type(string member, string text)
+	{
+		var target = Instance(member);
+		var name = member.Substring(member.IndexOf('.') + 1);
+		var field = target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+		var input = field == null ? null : field.GetValue(target) as InputField;
+		if (input == null)
+			throw new ArgumentException("no InputField " + member);
+		input.text = text;
+		input.onEndEdit.Invoke(text);
+	}
+
+	static float Number(string s)
+	{
+		return float.Parse(s, CultureInfo.InvariantCulture);
+	}
+}

@@ -1,0 +1,456 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using Match3;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+/// <summary>
+/// The scenes the game loads by name, as the scene files held them: root objects with the
+/// project's components, the references between them, prefabs, Inspector values and the clips
+/// whose events the code waits for.
+/// </summary>
+public static partial class Scenes
+{
+	/// <summary>
+	/// Registers the builders. Call after StandIn.Reset, which forgets the sceneLoaded hook.
+	/// </summary>
+	public static void Register()
+	{
+		StandIn.RegisterScene("Preloader", Preloader);
+		StandIn.RegisterScene("Map", Map);
+		StandIn.RegisterScene("Game", Game);
+		StandIn.RegisterScene("EditorScene", EditorScene);
+		SceneManager.sceneLoaded += HideAwakened;
+	}
+
+	/// <summary>
+	/// Loads Preloader and runs frames until the map is up (at most a minute of game time).
+	/// </summary>
+	public static void Boot()
+	{
+		SceneManager.LoadScene("Preloader");
+		for (float t = 0; t < 60 && (SceneManager.GetActiveScene().name != "Map" || Loading); t += 0.5f)
+			StandIn.Run(0.5f);
+		StandIn.Run(1f);
+	}
+
+	/// <summary>
+	/// A scene load asked for with LoadingMenager.Load is under way.
+	/// </summary>
+	public static bool Loading
+	{
+		get { return LoadingMenager.inst && LoadingMenager.inst.IsInvoking(); }
+	}
+
+	// Panels that set a static reference in Awake: active when the scene loads, then hidden, as
+	// their Animator's "showing" = false hid them in the scene.
+	static readonly List<GameObject> awakened = new List<GameObject>();
+
+	static T Awakened<T>(T panel) where T : Component
+	{
+		awakened.Add(panel.gameObject);
+		return panel;
+	}
+
+	static void HideAwakened(Scene scene, LoadSceneMode mode)
+	{
+		foreach (var go in awakened)
+			if (go)
+				go.SetActive(false);
+		awakened.Clear();
+	}
+
+	static void Camera()
+	{
+		var cam = Add<Camera>("Main Camera", null);
+		cam.tag = "MainCamera";
+	}
+
+	// ---- Preloader ----
+
+	/// <summary>
+	/// The first scene: the objects kept over every scene load (children of GameData, which calls
+	/// DontDestroyOnLoad), in the order they must wake, then the preloader with its progress bar.
+	/// </summary>
+	static void Preloader()
+	{
+		var levels = Resources.Load<TextAsset>("levels");
+		var data = Obj("GameData");
+		var gameData = Add<GameData>(data);
+		gameData.levelsAsset = levels;
+		Add<GameDataConnecter>(data);
+		// GameStatistic and AchievementsManager before GameSave, which loads into them.
+		Add<GameStatistic>("GameStatistic", data);
+		Add<AchievementsManager>("AchievementsManager", data);
+		Add<ItemManager>("ItemManager", data);
+		Add<LevelManager>("LevelManager", data).textAsset = levels;
+		ShopItems(Add<ShopDataBase>("ShopDataBase", data));
+		Add<BeautyController>("BeautyController", data);
+		Add<DialogMan>("DialogMan", data);
+		Add<QuestManager>("QuestManager", data);
+		Add<SocialManager>("SocialManager", data);
+		Add<ParseMenager>("ParseMenager", data);
+		Add<LoadingMenager>("LoadingMenager", data);
+		Add<UnityAds>("UnityAds", data);
+		Add<TimeManager>("TimeManager", data);
+		Add<NornemexLevelManager>("NornemexLevelManager", data);
+		Sounds(Add<Sounds>("Sounds", data));
+		Add<GameSave>("GameSave", data).audioMixer = new UnityEngine.Audio.AudioMixer { name = "Mixer" };
+
+		Camera();
+		var canvas = Obj("Canvas");
+		var preloader = Add<global::Preloader>(canvas);
+		preloader.version = Label("Version", canvas);
+		preloader.progressBar = Add<Slider>("ProgressBar", Obj("Loading", canvas));
+		// The bundled data is the GameData above; the sheet-synced one (job 23) stays off.
+		preloader.loadGameData = false;
+		preloader.gameDataBundle = data;
+		preloader.gameData = Obj("GameDataSheets", null, false);
+		var menu = Add<UIMainMenu>("MainMenu", canvas);
+		menu.Comics = Add<UIComics>("Comics", menu.gameObject, false);
+		Awakened(Add<UICheckVersionPanel>("CheckVersionPanel", canvas));
+		FillUI(canvas);
+	}
+
+	/// <summary>
+	/// Shop items are keyed by their prefab's name: each gets a prefab of its own name.
+	/// </summary>
+	static void ShopItems(ShopDataBase shop)
+	{
+		if (shop._items == null)
+			return;
+		foreach (var item in shop._items)
+			if (item.Prefab == null)
+				item.Prefab = SpritePrefab(item.name);
+	}
+
+	static readonly string[] clips = { "click_1", "swap", "swap_wrong", "error", "buying_crystal",
+		"items_collected", "bush_closes", "bush_opens", "falling_1_ed", "falling_3_ed", "round_moving", "nut",
+		"butterfly", "match", "stripped_bomb", "match_5", "match_6", "match_7", "bomb_accumulation",
+		"multibonus_accumulation", "multibonus", "energy", "fly_element", "blocker_ice", "blocker_water_lilly",
+		"blocker_grass", "blocker_box", "combo", "bomb", "out_of_moves", "coins_goin", "window_open_ed",
+		"window_close_ed", "full_energy01" };
+
+	static void Sounds(Sounds sounds)
+	{
+		sounds.clips = Array.ConvertAll(clips, name => Resources.Load<AudioClip>(name));
+	}
+
+	// ---- Map ----
+
+	/// <summary>
+	/// The map, as far as the start of a level needs: UIMap with its panels, the main panel and
+	/// the player's money, gems and lives.
+	/// </summary>
+	static void Map()
+	{
+		Camera();
+		var canvas = Obj("Canvas");
+		var map = Add<UIMap>(canvas);
+		var player = Obj("PlayerPanel", canvas);
+		Add<UIPlayerDataText>(Label("Money", player).gameObject).dataName = "money";
+		Add<UIPlayerDataText>(Label("Gems", player).gameObject).dataName = "prem";
+		Add<UILifeTextBinding>(Label("Lives", player).gameObject).dataName = "life";
+		Add<UIGotLifeTime>(Label("LifeTime", player).gameObject);
+		map.mainPanel = Add<UIMainPanel>("MainPanel", canvas);
+		BackPanel(canvas);
+		Awakened(Add<UICrystalPanel>("CrystalPanel", canvas));
+		map.noMoreLivesPanel = Add<UINoMoreLivesPanel>("NoMoreLivesPanel", canvas, false);
+		map.noMoreLevels = Add<UIBasePanel>("NoMoreLevelsPanel", canvas, false);
+		map.dailyBonusPanel = Add<UIDailyBonusPanel>("DailyBonusPanel", canvas, false);
+		FillUI(canvas);
+	}
+
+	static UIBackPanel BackPanel(GameObject canvas)
+	{
+		var back = Awakened(Add<UIBackPanel>("BackPanel", canvas));
+		back.isModal = false;
+		return back;
+	}
+
+	// ---- Game ----
+
+	/// <summary>
+	/// A level: the game controller with the assets, the board (off until the level starts), the
+	/// level and its HUD, the start, result and shop panels.
+	/// </summary>
+	static void Game()
+	{
+		Camera();
+		GameController();
+		var board = Board(false);
+		var level = Add<global::Level>("Level", null);
+		level.gameField = board;
+
+		var canvas = Obj("Canvas");
+		var ui = Add<GameUI>(canvas);
+		ui.fxContainer = Add<RectTransform>("Fx", canvas);
+		var touch = Obj("TouchPanel", canvas);
+		Add<Image>(touch);
+		Add<TouchPanel>(touch);
+		ui.MainPanel = Hud(canvas, level, board);
+		ui.StartLevelPanel = StartLevelPanel(canvas);
+		var text = board.GetComponent<Match3Text>();
+		ui.SummaryPanel = Summary(canvas, text);
+		ui.OutStepsPanel = Add<UIOutStepsPanel>("OutStepsPanel", canvas, false);
+		ui.OutStepsPanel.match3text = text;
+		ui.PausePanel = Add<UIPausePanel>("PausePanel", canvas, false);
+		ui.PausePanel.match3text = text;
+		ui.LosLifePanel = Add<UILoseLifePanel>("LoseLifePanel", canvas, false);
+		ui.LosLifePanel.match3text = text;
+		ui.PowerUpBuyPanel = Add<UIPowerUpBuyPanel>("PowerUpBuyPanel", canvas, false);
+		ui.settingsPanel = Add<UISettingsPanel>("SettingsPanel", canvas, false);
+		ui.settingsPanelVk = Add<UISettingPanelVK>("SettingsPanelVk", canvas, false);
+		BackPanel(canvas);
+		Awakened(Add<UICrystalPanel>("CrystalPanel", canvas));
+		BonusFx(canvas);
+		FillUI(canvas);
+	}
+
+	/// <summary>
+	/// The object whose Assets hold the prefabs and sprites by name; the spawner and the effects
+	/// use the same Assets.
+	/// </summary>
+	static void GameController()
+	{
+		var go = Obj("GameController");
+		var assets = Add<Assets>(go);
+		assets.prefabs = AssetPrefabs();
+		assets.sprites = Array.ConvertAll(sprites, name => Resources.Load<Sprite>(name));
+		Add<global::GameController>(go);
+		Add<Spawner>(go).assets = assets;
+		Add<Fx.FxManager>(go).assets = assets;
+		Add<Params>(go);
+	}
+
+	static readonly string[] sprites = { "t_score", "t_steps", "t_time", "t_stars", "t_matchElem0",
+		"t_matchElem1", "t_matchElem2", "t_matchElem3", "t_matchElem4", "t_matchElem5", "t_matchElem6",
+		"t_matchUnder", "t_matchBrick", "t_nut", "t_nuts", "t_matchPizza", "t_matchMoreStep", "t_special",
+		"t_downElem", "super_bomb", "under_part", "brick_part" };
+
+	static readonly string[] effects = { "GarbageFx", "JewelExplos", "JewelExplosPS", "special", "damage",
+		"stepToBonus", "linePS", "bombPS", "DoubleBombFx", "SuperBonusFx", "fieldCellMove", "fieldCell1",
+		"fieldCell2", "DownArrow" };
+
+	/// <summary>
+	/// Bonus marks by BonusType name, effects, board cells, the tiles by CellFlag name (with their
+	/// "&lt;flag&gt;Fx"), the bee and the flying score.
+	/// </summary>
+	static GameObject[] AssetPrefabs()
+	{
+		var list = new List<GameObject>();
+		foreach (Jewel.BonusType type in Enum.GetValues(typeof(Jewel.BonusType)))
+			if (type != Jewel.BonusType.None)
+				list.Add(SpritePrefab(type.ToString()));
+		foreach (var name in effects)
+			list.Add(SpritePrefab(name));
+		foreach (CellFlag flag in Enum.GetValues(typeof(CellFlag)))
+		{
+			if (flag == CellFlag.None)
+				continue;
+			list.Add(TilePrefab(flag));
+			list.Add(SpritePrefab(flag + "Fx"));
+		}
+		list.Add(Prefab("Bee", go => go.AddComponent<Bee>()));
+		list.Add(Prefab("ScoreFlyFx", go => {
+			Obj("Score", go);
+			go.transform.GetChild(0).gameObject.AddComponent<Text>();
+		}));
+		return list.ToArray();
+	}
+
+	/// <summary>
+	/// A tile with three hit-point graphics (child i shows at HP i+1); pizza and more-steps take
+	/// three hits.
+	/// </summary>
+	static GameObject TilePrefab(CellFlag flag)
+	{
+		return Prefab(flag.ToString(), go => {
+			var gr = Obj("gr", go);
+			for (int i = 0; i < 3; i++)
+				Obj("hp" + (i + 1), gr);
+			var tile = go.AddComponent<Tile>();
+			tile.gr = gr.transform;
+			tile.maxHP = flag == CellFlag.Pizza || flag == CellFlag.MoreStep ? 3 : 1;
+		});
+	}
+
+	/// <summary>
+	/// A jewel of each type (0-6 colours, 7 the down jewel, 15 the garbage piece): graphics as
+	/// child 0.
+	/// </summary>
+	static Jewel[] JewelPrefabs()
+	{
+		var jewels = new Jewel[16];
+		for (int t = 0; t < jewels.Length; t++)
+		{
+			int type = t;
+			jewels[t] = Prefab("Jewel" + t, go => {
+				Obj("Graphics", go).AddComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("t_matchElem" + type);
+				go.AddComponent<Jewel>().type = type;
+			}).GetComponent<Jewel>();
+		}
+		return jewels;
+	}
+
+	/// <summary>
+	/// The board object "GameField" and the components the code fetches from it. The bot is off
+	/// (on only in the editor's bot mode).
+	/// </summary>
+	static GameField Board(bool active, bool editor = false)
+	{
+		var go = Obj("GameField", null, active);
+		var field = Add<GameField>(go);
+		field.jewelSelect = Obj("JewelSelect", go).transform;
+		field.fieldBG = Obj("FieldBG", go).transform;
+		field.JewelPrefabs = JewelPrefabs();
+		Add<Match3Logic>(go);
+		Add<Match3Bot>(go).enabled = false;
+		Add<Match3Hint>(go);
+		Add<Match3EndGame>(go);
+		var power = Add<PowerController>(go);
+		power.animator = Add<Animator>("Power", go);
+		power.animator.AddClip("MultiBimb", 1f);
+		Add<Match3Text>(go);
+		if (editor)
+			Add<EditorField>(go);
+		return field;
+	}
+
+	/// <summary>
+	/// The level's HUD (hidden until the level starts, so that its goals bind then): goals, moves
+	/// left, score bar and score, the power meter, and the in-level boosters.
+	/// </summary>
+	static UIBasePanel Hud(GameObject canvas, global::Level level, GameField board)
+	{
+		var hud = Add<UIBasePanel>("MainPanel", canvas, false);
+		hud.isModal = false;
+		var bar = Add<UIRequirementBar>("Goals", hud.gameObject);
+		bar.items = new UIRequirement[3];
+		for (int i = 0; i < bar.items.Length; i++)
+			bar.items[i] = Goal("Goal" + (i + 1), bar.gameObject);
+		Set(level, "stepsReqUI", Goal("Moves", hud.gameObject));
+		var score = Obj("ScoreBar", hud.gameObject);
+		Add<Slider>("Slider", score);
+		var stars = Obj("Stars", score);
+		var active = Obj("StarsActive", score);
+		for (int i = 0; i < 3; i++)
+		{
+			Add<RectTransform>("Star" + (i + 1), stars);
+			Add<RectTransform>("Star" + (i + 1), active).gameObject.SetActive(false);
+		}
+		Add<Fx.EffectProc>(score);
+		Add<UIScoreBar>(score);
+		Add<UITextCounter>(Label("Score", hud.gameObject).gameObject).statName = "t_score";
+		Add<UIStepPosition>("StepPosition", hud.gameObject);
+		Set(board.GetComponent<PowerController>(), "slider", Add<Slider>("Power", hud.gameObject));
+		foreach (var type in new[] { ItemManager.ItemType.Steps, ItemManager.ItemType.Mix, ItemManager.ItemType.Twist,
+			ItemManager.ItemType.Del, ItemManager.ItemType.Cross, ItemManager.ItemType.Swap, ItemManager.ItemType.Broom })
+			Booster(hud.gameObject, type);
+		return hud;
+	}
+
+	/// <summary>
+	/// A goal: its count as text on the object, the goal's icon and the tick shown when done.
+	/// </summary>
+	static UIRequirement Goal(string name, GameObject parent)
+	{
+		var go = Obj(name, parent);
+		Add<Text>(go);
+		var goal = Add<UIRequirement>(go);
+		goal.icon = Add<Image>("Icon", go);
+		goal.tick = Obj("Tick", go, false);
+		return goal;
+	}
+
+	static void Booster(GameObject hud, ItemManager.ItemType type)
+	{
+		var go = Obj("Bonus" + type, hud);
+		var toggle = Add<Toggle>(go);
+		toggle.isOn = false;
+		var bonus = Add<UIBonus>(go);
+		bonus.itemType = type;
+		bonus.textNum = Obj("Count", go);
+		Label("Text", bonus.textNum);
+		bonus.btnPlus = Obj("Plus", go);
+		bonus.priceCount = Label("Price", go);
+		toggle.onValueChanged.AddListener(bonus.OnValueChange);
+	}
+
+	/// <summary>
+	/// The start panel with its level number and the start boosters.
+	/// </summary>
+	static UIStartLevelPanel StartLevelPanel(GameObject canvas)
+	{
+		var panel = Add<UIStartLevelPanel>("StartLevelPanel", canvas, false);
+		foreach (var type in new[] { ItemManager.ItemType.Bomb1, ItemManager.ItemType.Bomb2, ItemManager.ItemType.Super })
+		{
+			var go = Obj("PowerUp" + type, panel.gameObject);
+			var powerUp = Add<UIPowerUp>(go);
+			powerUp.itemType = type;
+			powerUp.toggle = Add<Toggle>(go);
+			powerUp.toggle.onValueChanged.AddListener(powerUp.OnSelect);
+		}
+		return panel;
+	}
+
+	/// <summary>
+	/// The result: win, lose and no-more-levels panels.
+	/// </summary>
+	static UISammaryPanel Summary(GameObject canvas, Match3Text text)
+	{
+		var summary = Add<UISammaryPanel>("Summary", canvas);
+		summary.match3text = text;
+		summary.winPanel = Add<UILevelResultWin>("WinPanel", canvas, false);
+		summary.losePanel = Add<UIBasePanel>("LosePanel", canvas, false);
+		summary.noMoreLevels = Add<UIBasePanel>("NoMoreLevelsPanel", canvas, false);
+		return summary;
+	}
+
+	/// <summary>
+	/// The booster overlays; each hides itself in Awake and ends on its clip's OnComplete event.
+	/// </summary>
+	static void BonusFx(GameObject canvas)
+	{
+		var line = Add<UIBonusLineFx>("BonusLineFx", canvas);
+		Add<RectTransform>(line.gameObject);
+		line.verticalPos = Add<RectTransform>("Vertical", line.gameObject);
+		Clip(line, "show");
+		Clip(Add<UIBonusDelFx>("BonusDelFx", canvas), "show");
+		var swap = Add<UIBonusSwapFx>("BonusSwapFx", canvas);
+		foreach (var dir in new[] { "Left", "Right", "Up", "Down", "LeftUp", "RightUp", "LeftDown", "RightDown" })
+			Clip(swap, "mitten" + dir);
+		Clip(Add<UIBonusTwistFx>("BonusTwistFx", canvas), "show");
+	}
+
+	static void Clip(Component c, string state)
+	{
+		var animator = c.GetComponent<Animator>() ?? c.gameObject.AddComponent<Animator>();
+		animator.AddClip(state, 1f, "OnComplete");
+	}
+
+	// ---- EditorScene ----
+
+	/// <summary>
+	/// The level editor, as far as it opens: the assets and the board with its EditorField.
+	/// </summary>
+	static void EditorScene()
+	{
+		Camera();
+		GameController();
+		Board(true, true);
+		var canvas = Obj("Canvas");
+		BackPanel(canvas);
+		FillUI(canvas);
+	}
+
+	/// <summary>
+	/// Sets a private [SerializeField] reference, as the scene file did.
+	/// </summary>
+	static void Set(object target, string field, object value)
+	{
+		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+	}
+}

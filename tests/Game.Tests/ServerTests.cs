@@ -1,0 +1,308 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>
+/// Jobs 21, 22 (upload and download), 23 and 26: the server save, the levels file, the sheet sync
+/// and the connection check through the server stand-in (a folder), and their error paths.
+/// </summary>
+public class ServerTests : IDisposable
+{
+	const string SaveFile = "game-server.example/app/save.php";
+	const string Sheets = "sheets.example/exec?ssid=&sheet={0}&pass=&action=GetData";
+
+	readonly string data;
+	readonly string server;
+
+	public ServerTests()
+	{
+		data = Temp("server-tests-data-");
+		server = Temp("server-tests-server-");
+		Restart();
+		StandIn.DataFolder = data;
+		StandIn.ServerFolder = server;
+		StandIn.MicrophoneFile = null;
+	}
+
+	public void Dispose()
+	{
+		StandIn.Reset();
+		Directory.Delete(data, true);
+		Directory.Delete(server, true);
+	}
+
+	static string Temp(string prefix)
+	{
+		string dir = Path.Combine(Path.GetTempPath(), prefix + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dir);
+		return dir;
+	}
+
+	static void Restart()
+	{
+		StandIn.Reset();
+		Exp.PlayerData.Clear();
+		UIMsgPanel.prevMsg = string.Empty;
+		Scenes.Register();
+	}
+
+	string ServerPath(string file)
+	{
+		return Path.Combine(server, file);
+	}
+
+	void Write(string file, string text)
+	{
+		Directory.CreateDirectory(Path.GetDirectoryName(ServerPath(file)));
+		File.WriteAllText(ServerPath(file), text);
+	}
+
+	static bool RunUntil(Func<bool> done, float seconds = 60)
+	{
+		for (float t = 0; t < seconds && !done(); t += 0.05f)
+			StandIn.Frame(0.05f);
+		return done();
+	}
+
+	static bool MapUp()
+	{
+		return SceneManager.GetActiveScene().name == "Map" && !Scenes.Loading;
+	}
+
+	static void Boot()
+	{
+		SceneManager.LoadScene("Preloader");
+		Assert.True(RunUntil(MapUp));
+		StandIn.Run(1f);
+	}
+
+	// A save as GameSave posts it: the form field data.
+	static string SaveForm(int money, int prem, int level, string date)
+	{
+		var root = new GameSave.DataRoot { saveDate = date };
+		root.data.Add(new GameSave.SaveData { key = "money", data = money });
+		root.data.Add(new GameSave.SaveData { key = "prem", data = prem });
+		root.data.Add(new GameSave.SaveData { key = "currentLevel", data = level });
+		root.data.Add(new GameSave.SaveData { key = "life", data = 5 });
+		return "data=" + WebUtility.UrlEncode(JsonUtility.ToJson(root));
+	}
+
+	GameSave.DataRoot ServerSave()
+	{
+		string form = File.ReadAllText(ServerPath(SaveFile));
+		Assert.StartsWith("data=", form);
+		return JsonUtility.FromJson<GameSave.DataRoot>(WebUtility.UrlDecode(form.Substring("data=".Length)));
+	}
+
+	static string Loc(string term, params object[] args)
+	{
+		return string.Format(I2.Loc.LocalizationManager.GetTermTranslation(term), args);
+	}
+
+	// ---- 21: save and load with the server copy ----
+
+	[Fact]
+	public void Server_SaveCopyDifferingIsOfferedLoadedAndSentBack()
+	{
+		Write(SaveFile, SaveForm(1500, 60, 2, "01/15/2025 10:00:00"));
+
+		SceneManager.LoadScene("Preloader");
+		Assert.True(RunUntil(() => UICheckVersionPanel.inst && UICheckVersionPanel.inst.visible));
+		Assert.Equal(Loc("CheckVersionLevel", 3, 1500, 60), UICheckVersionPanel.inst.ServelLevel.text);
+		Assert.Equal(Loc("CheckVersionLevel", 1, GameData.inst.startMoney, GameData.inst.startPrem), UICheckVersionPanel.inst.MyLevel.text);
+		UICheckVersionPanel.inst.GetData();
+		Assert.True(RunUntil(MapUp));
+		StandIn.Run(1f);
+
+		Assert.Equal(1500, GameSave.inst.numMoney);
+		Assert.Equal(60, GameSave.inst.numPrem);
+		Assert.Equal(2, GameSave.inst.currentLevel);
+		var sent = ServerSave();
+		Assert.Equal(GameSave.inst.root.saveDate, sent.saveDate);
+		Assert.Equal(1500, GameSave.GetSaveData(sent.data, "money"));
+	}
+
+	[Fact]
+	public void Server_SaveProgressSurvivesRestartAndTheSameCopyIsNotOffered()
+	{
+		Boot();
+		GameSave.inst.numMoney = 1234;
+		StandIn.Run(0.2f);
+		Assert.Equal(1234, GameSave.GetSaveData(ServerSave().data, "money"));
+
+		Restart();
+		Boot();
+
+		Assert.Equal(1234, GameSave.inst.numMoney);
+	}
+
+	[Fact]
+	public void Server_SaveLocalChosenIsKeptAndSent()
+	{
+		Write(SaveFile, SaveForm(1500, 60, 2, "01/15/2025 10:00:00"));
+
+		SceneManager.LoadScene("Preloader");
+		Assert.True(RunUntil(() => UICheckVersionPanel.inst && UICheckVersionPanel.inst.visible));
+		UICheckVersionPanel.inst.NoGetData();
+		Assert.True(RunUntil(MapUp));
+		StandIn.Run(1f);
+
+		Assert.Equal(GameData.inst.startMoney, GameSave.inst.numMoney);
+		Assert.Equal(GameData.inst.startMoney, GameSave.GetSaveData(ServerSave().data, "money"));
+	}
+
+	[Fact]
+	public void Server_SaveMissingOnServerStartsWithDefaultsAndIsCreated()
+	{
+		Boot();
+
+		Assert.Equal(GameData.inst.startMoney, GameSave.inst.numMoney);
+		Assert.True(ParseMenager.inst.isPreloaderInit);
+		GameSave.inst.numMoney = 900;
+		StandIn.Run(0.2f);
+		Assert.Equal(900, GameSave.GetSaveData(ServerSave().data, "money"));
+	}
+
+	[Fact]
+	public void Server_SaveWithBadJsonIsIgnored()
+	{
+		Write(SaveFile, "data=" + WebUtility.UrlEncode("{\"saveDate\": \"01/15/2025 10:00:00\", \"data\": [{\"key\""));
+
+		Boot();
+
+		Assert.Equal(GameData.inst.startMoney, GameSave.inst.numMoney);
+		Assert.Empty(StandIn.Exceptions);
+	}
+
+	[Fact]
+	public void Server_SaveWithoutConnectionStaysLocal()
+	{
+		StandIn.ServerFolder = null;
+
+		Boot();
+		GameSave.inst.numMoney = 900;
+		StandIn.Run(0.2f);
+
+		Assert.Empty(Directory.GetFileSystemEntries(server));
+		Restart();
+		Boot();
+		Assert.Equal(900, GameSave.inst.numMoney);
+	}
+
+	// ---- 23: game data from the sheets ----
+
+	// The Preloader with loadGameData on: the GameData object is the sheet-synced one.
+	static void SheetsPreloader()
+	{
+		var build = typeof(Scenes).GetMethod("Preloader", BindingFlags.NonPublic | BindingFlags.Static);
+		StandIn.RegisterScene("Preloader", () => {
+			build.Invoke(null, null);
+			var preloader = UnityEngine.Object.FindObjectOfType<Preloader>();
+			preloader.loadGameData = true;
+			preloader.gameData = GameObject.Find("GameData");
+			preloader.gameDataBundle = null;
+		});
+	}
+
+	void WriteSheets(string config)
+	{
+		Write(string.Format(Sheets, "Shop"), "[{\"name\": \"Bench\", \"level\": 0, \"beauty\": 25, \"cost\": 250}]");
+		Write(string.Format(Sheets, "CrystalShop"), "[{\"count\": 12, \"price\": \"0.99\", \"paymentId\": \"gempack_1\", \"priceDollar\": \"0.99\"}]");
+		Write(string.Format(Sheets, "LevelCoins"), "[{\"coins\": 60, \"complexity\": 0}, {\"coins\": 90, \"complexity\": 1}]");
+		Write(string.Format(Sheets, "LevelConfig"), "[{\"move1\": 5, \"move5\": 10, \"move10\": 20, \"move10p\": 30}, {\"move1\": 10, \"move5\": 20, \"move10\": 30, \"move10p\": 40}]");
+		Write(string.Format(Sheets, "Config"), config);
+		Write(string.Format(Sheets, "Items"), "[{\"name\": \"ItemSteps\", \"type\": 0, \"price\": 7, \"desc\": \"ItemStepsDesc\"}]");
+		Write(string.Format(Sheets, "BeautyLevels"), "[{\"points\": 40}, {\"points\": 100}]");
+		Write(string.Format(Sheets, "Achievs"), "[{\"name\": \"AchChampion\", \"crystal\": 6, \"need\": 400}]");
+	}
+
+	const string Config = "[{\"key\": \"start_money\", \"value\": 1000}, {\"key\": \"start_crystal\", \"value\": 50}, "
+		+ "{\"key\": \"price_life\", \"value\": 8}, {\"key\": \"price_step\", \"value\": 7}, "
+		+ "{\"key\": \"gold_cost\", \"value\": 12}, {\"key\": \"money_beauty_level\", \"value\": 15}]";
+
+	// GameData's Inspector values, the defaults a failed sheet leaves.
+	[Serializable]
+	class Defaults
+	{
+		public int startMoney;
+		public System.Collections.Generic.List<int> beautyLevelsPoint;
+		public System.Collections.Generic.List<UICrystalPanel.CrystalData> listCrystalData;
+	}
+
+	static Defaults Inspector()
+	{
+		return JsonUtility.FromJson<Defaults>(Resources.Load<TextAsset>("Inspector/GameData").text);
+	}
+
+	[Fact]
+	public void Server_SheetsFillGameDataAndApplyIt()
+	{
+		WriteSheets(Config);
+		SheetsPreloader();
+
+		Boot();
+
+		var gd = GameData.inst;
+		Assert.Equal(1000, gd.startMoney);
+		Assert.Equal(50, gd.startPrem);
+		Assert.Equal(8, gd.priceLifeItem);
+		Assert.Equal(7, gd.priceStepsItem);
+		Assert.Equal(12, gd.goldCost);
+		Assert.Equal(15, gd.moneyBeautyLevel);
+		Assert.Equal(250, Assert.Single(gd.listShopItemData).cost);
+		Assert.Equal("gempack_1", Assert.Single(gd.listCrystalData).paymentId);
+		Assert.Equal(new[] { 60, 90 }, gd.listLevelCoins.ConvertAll(c => c.coins));
+		Assert.Equal(new[] { 5, 10 }, gd.listLevelComplexity.ConvertAll(c => c.move1));
+		Assert.Equal(new[] { 0, 40, 140 }, gd.beautyLevelsPoint);
+		Assert.Equal(7, ItemManager.inst.GetItemData(ItemManager.ItemType.Steps).price);
+		var champion = AchievementsManager.inst.GetItems().Find(a => a.name == "AchChampion");
+		Assert.Equal(400, Assert.Single(champion.listAchiv).need);
+	}
+
+	[Fact]
+	public void Server_SheetsWrongPasswordLeavesTheDefaults()
+	{
+		foreach (var sheet in new[] { "Shop", "CrystalShop", "LevelCoins", "LevelConfig", "Config", "Items", "BeautyLevels", "Achievs" })
+			Write(string.Format(Sheets, sheet), "\"Incorrect Password.\"");
+		SheetsPreloader();
+
+		Boot();
+
+		var defaults = Inspector();
+		Assert.Equal(defaults.startMoney, GameData.inst.startMoney);
+		Assert.Equal(defaults.beautyLevelsPoint, GameData.inst.beautyLevelsPoint);
+		Assert.Equal(defaults.listCrystalData.Count, GameData.inst.listCrystalData.Count);
+	}
+
+	[Fact]
+	public void Server_SheetWithBadJsonLeavesItsDefaultsOthersLand()
+	{
+		WriteSheets("[{\"key\": \"start_money\", \"value\"");
+		SheetsPreloader();
+
+		Boot();
+
+		Assert.Equal(Inspector().startMoney, GameData.inst.startMoney);
+		Assert.Equal(new[] { 0, 40, 140 }, GameData.inst.beautyLevelsPoint);
+	}
+
+	[Fact]
+	public void Server_SheetsMissingOrOfflineLeaveTheDefaults()
+	{
+		Write(string.Format(Sheets, "Config"), Config);
+		SheetsPreloader();
+		Boot();
+		Assert.Equal(1000, GameData.inst.startMoney);
+		Assert.Equal(Inspector().beautyLevelsPoint, GameData.inst.beautyLevelsPoint);
+
+		Restart();
+		StandIn.ServerFolder = null;
+		SheetsPreloader();
+		Boot();
+		Assert.Equal(Inspector().startMoney, GameData.inst.startMoney);
+	}
+}
