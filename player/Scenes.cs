@@ -89,7 +89,6 @@ public static partial class Scenes
 		ShopItems(Add<ShopDataBase>("ShopDataBase", data));
 		Add<BeautyController>("BeautyController", data);
 		Add<DialogMan>("DialogMan", data);
-		Add<QuestManager>("QuestManager", data);
 		Add<SocialManager>("SocialManager", data);
 		Add<ParseMenager>("ParseMenager", data);
 		Add<LoadingMenager>("LoadingMenager", data);
@@ -155,8 +154,11 @@ public static partial class Scenes
 		Add<UILifeTextBinding>(Label("Lives", player).gameObject).dataName = "life";
 		Add<UIGotLifeTime>(Label("LifeTime", player).gameObject);
 		map.mainPanel = Add<UIMainPanel>("MainPanel", canvas);
+		Add<QuestManager>("QuestManager", null);
 		BackPanel(canvas);
 		Awakened(Add<UICrystalPanel>("CrystalPanel", canvas));
+		Add<ConnectionManager>("ConnectionManager", null);
+		Add<UINoInternerMsg>("NoInternetMsg", canvas).panel = Awakened(Add<UINoInternetPanel>("NoInternetPanel", canvas));
 		map.noMoreLivesPanel = Add<UINoMoreLivesPanel>("NoMoreLivesPanel", canvas, false);
 		map.noMoreLevels = Add<UIBasePanel>("NoMoreLevelsPanel", canvas, false);
 		map.dailyBonusPanel = Add<UIDailyBonusPanel>("DailyBonusPanel", canvas, false);
@@ -334,8 +336,8 @@ public static partial class Scenes
 		Set(level, "stepsReqUI", Goal("Moves", hud.gameObject));
 		var score = Obj("ScoreBar", hud.gameObject);
 		Add<Slider>("Slider", score);
-		var stars = Obj("Stars", score);
-		var active = Obj("StarsActive", score);
+		var stars = Add<RectTransform>("Stars", score).gameObject;
+		var active = Add<RectTransform>("StarsActive", score).gameObject;
 		for (int i = 0; i < 3; i++)
 		{
 			Add<RectTransform>("Star" + (i + 1), stars);
@@ -353,12 +355,11 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// A goal: its count as text on the object, the goal's icon and the tick shown when done.
+	/// A goal: the goal's icon and the tick shown when done (its count's label is filled in).
 	/// </summary>
 	static UIRequirement Goal(string name, GameObject parent)
 	{
 		var go = Obj(name, parent);
-		Add<Text>(go);
 		var goal = Add<UIRequirement>(go);
 		goal.icon = Add<Image>("Icon", go);
 		goal.tick = Obj("Tick", go, false);

@@ -72,10 +72,12 @@ public static class ScreenText
 
 	/// <summary>
 	/// The lines of now that were not on the screen before, and "gone" for those no longer there
-	/// (a panel or text by its path).
+	/// (a panel or text by its path); all of now in another scene.
 	/// </summary>
 	public static List<string> Changes(List<string> before, List<string> now)
 	{
+		if (before.Count == 0 || before[0] != now[0])
+			return now;
 		var changed = now.Where(l => !before.Contains(l)).ToList();
 		foreach (var line in before)
 		{

@@ -89,6 +89,7 @@ public class Level : MonoBehaviour
 
 	public void StartLevel()
 	{
+		GameSave.inst.RobLife();
 		// Statistics are cleared before goals subscribe, so earlier values cannot complete them.
 		GameStatistic.inst.Reset();
 		gameField.gameObject.SetActive(true);

@@ -93,8 +93,7 @@ public class QuestManager : MonoBehaviour
         if (data.crystal > 0)
             GameSave.inst.numPrem += data.crystal;
 
-        // The used flag is keyed by data.name, while CheckUsed reads closeDataParametr.
-        SetUsed(data.name);
+        SetUsed(data.closeDataParametr);
         Refrash();
         UIMap.current.mainPanel.TaskNotificationCalc();
 

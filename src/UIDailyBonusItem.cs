@@ -57,10 +57,12 @@ public class UIDailyBonusItem : MonoBehaviour
     }
 
     /// <summary>
-    /// Only changes the visuals and plays the sound; nothing here grants the reward.
+    /// Pays the shown value in coins and records today as the day of the last claim.
     /// </summary>
     public void Claim()
     {
+        GameSave.inst.numMoney += int.Parse(txt_value.text);
+        GameSave.inst.lastBonus = System.DateTime.Now.ToShortDateString();
         btn.SetActive(false);
         txt_value.gameObject.SetActive(true);
         icon_question.SetActive(false);

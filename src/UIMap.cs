@@ -85,17 +85,16 @@ public class UIMap: MonoBehaviour {
 	}
 
 	private void ShowDailyBonus() {
-		var days = 0;
-
-        // The days value passed to the panel stays 0; the parse here only feeds the log.
+        // The first run keeps its day, so the days count from it.
         DateTime lastTime = new DateTime();
-        GameSave.inst.lastBonus = ("11/09/2016");
+        GameSave.inst.lastBonus = GameSave.inst.lastBonus;
         string str = GameSave.inst.lastBonus;
         lastTime = DateTime.Parse(str);
        
         DateTime today = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day);
 
         Debug.Log("lasttime:"+lastTime+" total days:"+(today-lastTime).TotalDays);
+        var days = (int)(today - lastTime).TotalDays;
         
 			dailyBonusPanel.Setup(days);
 	}

@@ -76,6 +76,7 @@ public class VoiceManager : MonoBehaviour
             sourceAudio = transform.GetComponent<AudioSource>();
         }
         ChoiseDefaultMicrophone();
+        StartCoroutine(GetRepeatedSlips());
         // This writes to inst, not this, so a second instance's Start turns off repeat mode on the
         // first.
         inst.repeatengOn = false;
