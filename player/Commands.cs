@@ -69,9 +69,10 @@ public static class Commands
 	{
 		var scene = SceneManager.GetActiveScene().name;
 		StandIn.Run(1f, Dt);
-		for (float t = 0; t < 10 && Scenes.Loading; t += 0.5f)
+		bool loaded = SceneManager.GetActiveScene().name != scene;
+		for (float t = 0; t < 10 && Scenes.Loading; t += 0.5f, loaded = true)
 			StandIn.Run(0.5f, Dt);
-		if (SceneManager.GetActiveScene().name != scene)
+		if (loaded)
 			StandIn.Run(1f, Dt);
 	}
 

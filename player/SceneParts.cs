@@ -25,12 +25,13 @@ public static partial class Scenes
 
 	/// <summary>
 	/// Adds a component and applies its Inspector values, if the game ships them as
-	/// Resources/Inspector/&lt;Class&gt;.json.
+	/// Resources/Inspector/&lt;Class&gt;.&lt;object name&gt;.json or else &lt;Class&gt;.json.
 	/// </summary>
 	static T Add<T>(GameObject go) where T : Component
 	{
 		var c = go.AddComponent<T>();
-		var values = Resources.Load<TextAsset>("Inspector/" + typeof(T).Name);
+		var values = Resources.Load<TextAsset>("Inspector/" + typeof(T).Name + "." + go.name)
+			?? Resources.Load<TextAsset>("Inspector/" + typeof(T).Name);
 		if (values != null)
 			JsonUtility.FromJsonOverwrite(values.text, c);
 		return c;

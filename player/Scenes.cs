@@ -118,8 +118,6 @@ public static partial class Scenes
 	/// </summary>
 	static void ShopItems(ShopDataBase shop)
 	{
-		if (shop._items == null)
-			return;
 		foreach (var item in shop._items)
 			if (item.Prefab == null)
 				item.Prefab = SpritePrefab(item.name);
@@ -140,8 +138,8 @@ public static partial class Scenes
 	// ---- Map ----
 
 	/// <summary>
-	/// The map, as far as the start of a level needs: UIMap with its panels, the main panel and
-	/// the player's money, gems and lives.
+	/// The map, as far as the start of a level needs: UIMap with its panels, the main panel, the
+	/// player's money, gems and lives, and the tutorial.
 	/// </summary>
 	static void Map()
 	{
@@ -162,6 +160,7 @@ public static partial class Scenes
 		map.noMoreLivesPanel = Add<UINoMoreLivesPanel>("NoMoreLivesPanel", canvas, false);
 		map.noMoreLevels = Add<UIBasePanel>("NoMoreLevelsPanel", canvas, false);
 		map.dailyBonusPanel = Add<UIDailyBonusPanel>("DailyBonusPanel", canvas, false);
+		Tutorial<UITutorialStep>(canvas);
 		FillUI(canvas);
 	}
 
@@ -170,6 +169,24 @@ public static partial class Scenes
 		var back = Awakened(Add<UIBackPanel>("BackPanel", canvas));
 		back.isModal = false;
 		return back;
+	}
+
+	/// <summary>
+	/// The tutorial: its steps from the Inspector values, each shown by a panel of its own whose
+	/// text is the step's term ("map_hello": TutorMapHello).
+	/// </summary>
+	static void Tutorial<T>(GameObject canvas) where T : UITutorialStep
+	{
+		var go = Obj("Tutorial", canvas);
+		Add<Image>(go);
+		var tutorial = Add<TutorialMan>(go);
+		foreach (var step in (List<TutorialMan.TutorStep>)Get(tutorial, "steps"))
+		{
+			var panel = Add<T>("Tutor_" + step.id, canvas, false);
+			var term = "Tutor" + string.Concat(Array.ConvertAll(step.id.Split('_'), w => char.ToUpper(w[0]) + w.Substring(1)));
+			Label("Text", panel.gameObject).text = I2.Loc.LocalizationManager.GetTermTranslation(term);
+			step.panel = panel;
+		}
 	}
 
 	// ---- Game ----
@@ -192,7 +209,7 @@ public static partial class Scenes
 		var touch = Obj("TouchPanel", canvas);
 		Add<Image>(touch);
 		Add<TouchPanel>(touch);
-		ui.MainPanel = Hud(canvas, level, board);
+		Hud(canvas, ui, level, board);
 		ui.StartLevelPanel = StartLevelPanel(canvas);
 		var text = board.GetComponent<Match3Text>();
 		ui.SummaryPanel = Summary(canvas, text);
@@ -208,6 +225,8 @@ public static partial class Scenes
 		BackPanel(canvas);
 		Awakened(Add<UICrystalPanel>("CrystalPanel", canvas));
 		BonusFx(canvas);
+		TutorField(canvas);
+		Tutorial<UITutorialGameStep>(canvas);
 		FillUI(canvas);
 	}
 
@@ -256,10 +275,7 @@ public static partial class Scenes
 			list.Add(SpritePrefab(flag + "Fx"));
 		}
 		list.Add(Prefab("Bee", go => go.AddComponent<Bee>()));
-		list.Add(Prefab("ScoreFlyFx", go => {
-			Obj("Score", go);
-			go.transform.GetChild(0).gameObject.AddComponent<Text>();
-		}));
+		list.Add(Prefab("ScoreFlyFx", go => Obj("Score", go).AddComponent<Text>()));
 		return list.ToArray();
 	}
 
@@ -325,11 +341,13 @@ public static partial class Scenes
 	/// The level's HUD (hidden until the level starts, so that its goals bind then): goals, moves
 	/// left, score bar and score, the power meter, and the in-level boosters.
 	/// </summary>
-	static UIBasePanel Hud(GameObject canvas, global::Level level, GameField board)
+	static void Hud(GameObject canvas, GameUI ui, global::Level level, GameField board)
 	{
 		var hud = Add<UIBasePanel>("MainPanel", canvas, false);
 		hud.isModal = false;
+		ui.MainPanel = hud;
 		var bar = Add<UIRequirementBar>("Goals", hud.gameObject);
+		ui.RequirementBar = bar;
 		bar.items = new UIRequirement[3];
 		for (int i = 0; i < bar.items.Length; i++)
 			bar.items[i] = Goal("Goal" + (i + 1), bar.gameObject);
@@ -351,11 +369,11 @@ public static partial class Scenes
 		foreach (var type in new[] { ItemManager.ItemType.Steps, ItemManager.ItemType.Mix, ItemManager.ItemType.Twist,
 			ItemManager.ItemType.Del, ItemManager.ItemType.Cross, ItemManager.ItemType.Swap, ItemManager.ItemType.Broom })
 			Booster(hud.gameObject, type);
-		return hud;
 	}
 
 	/// <summary>
-	/// A goal: the goal's icon and the tick shown when done (its count's label is filled in).
+	/// A goal: the goal's icon, the tick shown when done and the piece that flies to it (its
+	/// count's label is filled in).
 	/// </summary>
 	static UIRequirement Goal(string name, GameObject parent)
 	{
@@ -363,6 +381,10 @@ public static partial class Scenes
 		var goal = Add<UIRequirement>(go);
 		goal.icon = Add<Image>("Icon", go);
 		goal.tick = Obj("Tick", go, false);
+		goal.PrefabFx = Prefab("GoalFx", fx => {
+			Obj("Trail", fx).AddComponent<ChangeColor>();
+			fx.AddComponent<Image>();
+		});
 		return goal;
 	}
 
@@ -398,13 +420,17 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// The result: win, lose and no-more-levels panels.
+	/// The result: win (its total counts up by an effect sent to the text), lose and
+	/// no-more-levels panels.
 	/// </summary>
 	static UISammaryPanel Summary(GameObject canvas, Match3Text text)
 	{
 		var summary = Add<UISammaryPanel>("Summary", canvas);
 		summary.match3text = text;
 		summary.winPanel = Add<UILevelResultWin>("WinPanel", canvas, false);
+		var total = Label("TotalMoney", summary.winPanel.gameObject);
+		Add<Fx.EffectProc>(total.gameObject);
+		Set(summary.winPanel, "totalMoneyText", total);
 		summary.losePanel = Add<UIBasePanel>("LosePanel", canvas, false);
 		summary.noMoreLevels = Add<UIBasePanel>("NoMoreLevelsPanel", canvas, false);
 		return summary;
@@ -426,6 +452,17 @@ public static partial class Scenes
 		Clip(Add<UIBonusTwistFx>("BonusTwistFx", canvas), "show");
 	}
 
+	/// <summary>
+	/// The cover over the board that a game tutorial step opens cell by cell (a child a cell).
+	/// </summary>
+	static void TutorField(GameObject canvas)
+	{
+		var cover = Awakened(Add<UITutorField>("TutorField", canvas));
+		cover.field = Obj("Field", cover.gameObject).transform;
+		for (int i = 0; i < 81; i++)
+			Add<Image>("Cell" + i, cover.field.gameObject);
+	}
+
 	static void Clip(Component c, string state)
 	{
 		var animator = c.GetComponent<Animator>() ?? c.gameObject.AddComponent<Animator>();
@@ -435,16 +472,65 @@ public static partial class Scenes
 	// ---- EditorScene ----
 
 	/// <summary>
-	/// The level editor, as far as it opens: the assets and the board with its EditorField.
+	/// The level editor: the assets, the board with its EditorField, the level's settings
+	/// (inputs named by goal stat and reward item, a chance slider a jewel type named by the
+	/// type), the step list, the level list, the game panel and the mail form.
 	/// </summary>
 	static void EditorScene()
 	{
 		Camera();
 		GameController();
-		Board(true, true);
+		var board = Board(true, true);
 		var canvas = Obj("Canvas");
+		var editor = board.GetComponent<EditorField>();
+		editor.numLevelLabel = Label("NumLevel", canvas);
+		editor.chapterDropdown = Add<Dropdown>("Chapters", canvas);
+		Set(board.GetComponent<PowerController>(), "slider", Add<Slider>("Power", canvas));
+		LevelSettings(canvas);
+		var steps = Add<UIEditStepsPanel>("StepsPanel", canvas, false);
+		steps.gf = board;
+		steps.Contant = Obj("Content", steps.gameObject).transform;
+		Add<UIEditStepItem>("Step", steps.Contant.gameObject);
+		var levels = Add<UILevelPanel>("LevelPanel", canvas, false);
+		levels.container = Add<RectTransform>("Content", levels.gameObject);
+		Obj("Plus", levels.container.gameObject);
+		levels.ItemPrefab = Prefab("LevelItem", go => {
+			Obj("Text", go).AddComponent<Text>();
+			go.AddComponent<UILevelNumItem>();
+		});
+		Add<UIEditGame>("EditGame", canvas);
+		Add<SendEmail>("Mail", canvas);
+		var msg = Add<UIMsgPanel>("MsgPanel", canvas);
+		Add<RectTransform>(msg.gameObject);
 		BackPanel(canvas);
 		FillUI(canvas);
+	}
+
+	static readonly string[] goals = { "t_steps", "t_time", "t_score", "t_stars", "t_matchElem0", "t_matchElem1",
+		"t_matchElem2", "t_matchElem3", "t_matchElem4", "t_matchElem5", "t_matchElem6", "t_matchUnder",
+		"t_matchBrick", "t_nut", "t_matchPizza", "t_matchMoreStep", "t_special", "t_downElem" };
+
+	static void LevelSettings(GameObject canvas)
+	{
+		var settings = Add<UISettingLevelPanel>("SettingLevelPanel", canvas);
+		settings.ReqInputs = Obj("Requirements", settings.gameObject).transform;
+		foreach (var stat in goals)
+			Add<InputField>(stat, settings.ReqInputs.gameObject);
+		settings.StartsInputs = Obj("Stars", settings.gameObject).transform;
+		for (int i = 0; i < 3; i++)
+			Add<InputField>("Star" + (i + 1), settings.StartsInputs.gameObject);
+		settings.RewardsInputs = Obj("Rewards", settings.gameObject).transform;
+		foreach (ItemManager.ItemType item in Enum.GetValues(typeof(ItemManager.ItemType)))
+			if (item != ItemManager.ItemType.None)
+				Add<InputField>(item.ToString(), settings.RewardsInputs.gameObject);
+		settings.ChanceSliders = Obj("Chances", settings.gameObject).transform;
+		for (int t = 0; t < 7; t++)
+		{
+			var type = Obj("Type" + t, settings.ChanceSliders.gameObject);
+			Add<Slider>(t.ToString(), type);
+			Add<Toggle>("Toggle", type);
+			Obj("tick", type);
+		}
 	}
 
 	/// <summary>
@@ -453,5 +539,10 @@ public static partial class Scenes
 	static void Set(object target, string field, object value)
 	{
 		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+	}
+
+	static object Get(object target, string field)
+	{
+		return target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
 	}
 }

@@ -55,7 +55,6 @@ public class UIPlayerDataText : MonoBehaviour
 
     protected virtual void RefreshLabel(float value)
     {
-        // Shows the stored value plus one, e.g. a stored 0 displays as 1.
-        text = (value+1).ToString();
+        text = value.ToString();
     }
 }

@@ -124,6 +124,7 @@ public class ServerTests : IDisposable
 		var sent = ServerSave();
 		Assert.Equal(GameSave.inst.root.saveDate, sent.saveDate);
 		Assert.Equal(1500, GameSave.GetSaveData(sent.data, "money"));
+		Assert.Empty(StandIn.Exceptions);
 	}
 
 	[Fact]
@@ -228,9 +229,9 @@ public class ServerTests : IDisposable
 	[Serializable]
 	class Defaults
 	{
-		public int startMoney;
-		public System.Collections.Generic.List<int> beautyLevelsPoint;
-		public System.Collections.Generic.List<UICrystalPanel.CrystalData> listCrystalData;
+		public int startMoney = 0;
+		public System.Collections.Generic.List<int> beautyLevelsPoint = null;
+		public System.Collections.Generic.List<UICrystalPanel.CrystalData> listCrystalData = null;
 	}
 
 	static Defaults Inspector()
@@ -261,6 +262,7 @@ public class ServerTests : IDisposable
 		Assert.Equal(7, ItemManager.inst.GetItemData(ItemManager.ItemType.Steps).price);
 		var champion = AchievementsManager.inst.GetItems().Find(a => a.name == "AchChampion");
 		Assert.Equal(400, Assert.Single(champion.listAchiv).need);
+		Assert.Empty(StandIn.Exceptions);
 	}
 
 	[Fact]
@@ -304,5 +306,158 @@ public class ServerTests : IDisposable
 		SheetsPreloader();
 		Boot();
 		Assert.Equal(Inspector().startMoney, GameData.inst.startMoney);
+	}
+
+	// ---- 26: connection check ----
+
+	[Fact]
+	public void Server_OfflineShowsNoInternetAndConnectReloadsTheScene()
+	{
+		StandIn.ServerFolder = null;
+		Boot();
+		var map = UIMap.current;
+
+		UINoInternerMsg.inst.CheckInternet();
+		StandIn.Run(0.5f);
+		Assert.False(ConnectionManager.inst.isOnline);
+		Assert.True(UINoInternetPanel.inst.visible);
+
+		StandIn.ServerFolder = server;
+		Write("google.com", "ok");
+		UINoInternetPanel.inst.OnConnectClick();
+		Assert.True(RunUntil(() => UIMap.current && UIMap.current != map));
+		StandIn.Run(1f);
+		UINoInternerMsg.inst.CheckInternet();
+		StandIn.Run(0.5f);
+		Assert.True(ConnectionManager.inst.isOnline);
+		Assert.False(UINoInternetPanel.inst.visible);
+		Assert.Empty(StandIn.Exceptions);
+	}
+
+	[Fact]
+	public void Server_CheckFailsWhenTheTargetIsMissing()
+	{
+		Boot();
+
+		UINoInternerMsg.inst.CheckInternet();
+		StandIn.Run(0.5f);
+
+		Assert.False(ConnectionManager.inst.isOnline);
+		Assert.True(UINoInternetPanel.inst.visible);
+	}
+
+	[Fact]
+	public void Server_ManifestVersionIsReadOnlineAndKeptOffline()
+	{
+		Write("game-server.example/app/server/version.php", "3");
+		Boot();
+		var connection = ConnectionManager.inst;
+
+		connection.StartCoroutine(connection.CheckMnifestVersion());
+		StandIn.Run(0.1f);
+		Assert.Equal(3, connection.manifestVersion);
+
+		connection.manifestVersion = 0;
+		connection.isOnline = false;
+		connection.StartCoroutine(connection.CheckMnifestVersion());
+		StandIn.Run(0.1f);
+		Assert.Equal(3, connection.manifestVersion);
+	}
+
+	// ---- 22: levels upload and download ----
+
+	const string LevelsFile = "levels.example/game/11.01level.txt";
+	const string MailFile = "game-server.example/app/mail.php";
+
+	const string TwoLevels = "<?xml version=\"1.0\" encoding=\"utf-8\"?><xml version=\"11.01\"><chapters><chapter><level_data>"
+		+ "<level index=\"0\"><field rows=\"9\" cols=\"9\"/><requirements><requirement stat=\"t_steps\" count=\"20\"/></requirements></level>"
+		+ "<level index=\"1\"><field rows=\"9\" cols=\"9\"/><requirements><requirement stat=\"t_steps\" count=\"25\"/></requirements></level>"
+		+ "</level_data></chapter></chapters></xml>";
+
+	static void Editor()
+	{
+		Boot();
+		SceneManager.LoadScene("EditorScene");
+		StandIn.Run(1f);
+	}
+
+	System.Collections.Generic.Dictionary<string, string> Posted(string file)
+	{
+		var fields = new System.Collections.Generic.Dictionary<string, string>();
+		foreach (var pair in File.ReadAllText(ServerPath(file)).Split('&'))
+		{
+			int eq = pair.IndexOf('=');
+			fields[pair.Substring(0, eq)] = WebUtility.UrlDecode(pair.Substring(eq + 1));
+		}
+		return fields;
+	}
+
+	[Fact]
+	public void Server_LevelsUploadPostsTheLevels()
+	{
+		Editor();
+		var mail = UnityEngine.Object.FindObjectOfType<SendEmail>();
+		mail.tex.text = "maker@example.com";
+
+		mail.Mail();
+		StandIn.Run(0.5f);
+
+		var form = Posted(MailFile);
+		Assert.Equal("11.01", form["ver"]);
+		Assert.Equal("maker@example.com", form["mail"]);
+		string levels = System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(form["data"]));
+		Assert.Contains("<level_data>", levels);
+		Assert.Equal("levels v11.01 successfully uploaded to the server", UIMsgPanel.inst.MSG.text);
+		Assert.Empty(StandIn.Exceptions);
+	}
+
+	[Fact]
+	public void Server_LevelsUploadOfflineSaysItFailed()
+	{
+		StandIn.ServerFolder = null;
+		Editor();
+
+		UnityEngine.Object.FindObjectOfType<SendEmail>().Mail();
+		StandIn.Run(0.5f);
+
+		Assert.Equal("levels upload failed: Cannot connect to host", UIMsgPanel.inst.MSG.text);
+		Assert.Empty(Directory.GetFileSystemEntries(server));
+	}
+
+	[Fact]
+	public void Server_LevelsDownloadReplacesTheLevelsAndReloadsTheEditor()
+	{
+		Write(LevelsFile, TwoLevels);
+		Editor();
+		var editor = EditorField.inst;
+		Assert.NotEqual(2, LevelManager.inst.GetLevelsCount(0));
+
+		editor.LoadFromServer();
+		Assert.True(RunUntil(() => EditorField.inst && EditorField.inst != editor));
+		StandIn.Run(1f);
+
+		Assert.Equal(2, LevelManager.inst.GetLevelsCount(0));
+		Assert.Equal(25, LevelManager.inst.GetLevelData(0, 1).requirements[0].count);
+		Assert.Equal("levels v11.01 successfully downloaded from the server", UIMsgPanel.inst.MSG.text);
+		Assert.Empty(StandIn.Exceptions);
+	}
+
+	[Fact]
+	public void Server_LevelsDownloadMissingOrOfflineKeepsTheLevels()
+	{
+		Editor();
+		var editor = EditorField.inst;
+		int count = LevelManager.inst.GetLevelsCount(0);
+
+		editor.LoadFromServer();
+		StandIn.Run(1f);
+		Assert.Equal("levels download failed: 404 Not Found", UIMsgPanel.inst.MSG.text);
+		StandIn.ServerFolder = null;
+		editor.LoadFromServer();
+		StandIn.Run(1f);
+		Assert.Equal("levels download failed: Cannot connect to host", UIMsgPanel.inst.MSG.text);
+
+		Assert.Equal(count, LevelManager.inst.GetLevelsCount(0));
+		Assert.Same(editor, EditorField.inst);
 	}
 }

@@ -1,0 +1,108 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// Jobs 1 and 2: the game starts from Preloader to the map, and a level is chosen and started,
+/// through the player's scene builders.
+/// </summary>
+public class StartTests : IDisposable
+{
+	readonly string data;
+
+	public StartTests()
+	{
+		StandIn.Reset();
+		Exp.PlayerData.Clear();
+		data = Path.Combine(Path.GetTempPath(), "start-tests-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(data);
+		StandIn.DataFolder = data;
+		StandIn.ServerFolder = null;
+		StandIn.MicrophoneFile = null;
+		Scenes.Register();
+		Scenes.Boot();
+	}
+
+	public void Dispose()
+	{
+		StandIn.Reset();
+		Directory.Delete(data, true);
+	}
+
+	static string TextOf(string name)
+	{
+		var go = GameObject.Find(name);
+		Assert.NotNull(go);
+		return go.GetComponent<Text>().text;
+	}
+
+	static bool Shown(string name)
+	{
+		return StandIn.AllObjects.Any(go => go.name == name && go.GetComponent<UIBasePanel>() != null && go.activeSelf);
+	}
+
+	static void StartLevel(int level)
+	{
+		UIMap.current.StartLevel(level);
+		Commands.Settle();
+	}
+
+	[Fact]
+	public void StartGame_PreloaderLoadsMapShowingMoneyGemsLives()
+	{
+		Assert.Equal("Map", SceneManager.GetActiveScene().name);
+		Assert.NotNull(UIMap.current);
+		Assert.Equal(GameData.inst.startMoney, GameSave.inst.numMoney);
+		Assert.Equal(GameData.inst.startPrem, GameSave.inst.numPrem);
+		Assert.Equal(GameData.inst.startMoney.ToString(), TextOf("Money"));
+		Assert.Equal(GameData.inst.startPrem.ToString(), TextOf("Gems"));
+		Assert.Equal("5/5", TextOf("Lives"));
+	}
+
+	[Fact]
+	public void StartLevel_LoadsGameWithSelectedLevel()
+	{
+		StartLevel(0);
+
+		Assert.Equal("Game", SceneManager.GetActiveScene().name);
+		Assert.True(Shown("StartLevelPanel"));
+		UnityEngine.Object.FindObjectOfType<UIStartLevelPanel>().OnPlayClick();
+		StandIn.Run(2f);
+
+		Assert.Equal(0, global::Level.current.index);
+		var stepsGoal = LevelManager.inst.selectLevelData.requirements.First(r => r.stat == "t_steps");
+		Assert.Equal("t_steps", global::Level.current.mainReq.statName);
+		Assert.Equal(stepsGoal.count, global::Level.current.leftSteps);
+		var board = UnityEngine.Object.FindObjectOfType<GameField>();
+		Assert.All(Enumerable.Range(0, board.field.numCells), itr => Assert.NotNull(board.jewels[itr]));
+		Assert.Equal(1, GameSave.inst.root.levelStat.tryCount);
+	}
+
+	[Fact]
+	public void StartLevel_WithoutLives_ShowsNoMoreLivesPanel()
+	{
+		for (int i = 0; i < GameSave.inst.maxNumLife; i++)
+			GameSave.inst.RobLife();
+
+		StartLevel(0);
+
+		Assert.Equal("Map", SceneManager.GetActiveScene().name);
+		Assert.True(Shown("NoMoreLivesPanel"));
+	}
+
+	[Fact]
+	public void StartLevel_PastLastLevel_ShowsNoMoreLevelsPanel()
+	{
+		GameSave.inst.currentLevel = LevelManager.inst.GetLevelsCount(0) - 1;
+
+		UIMap.current.StartLevel();
+		Commands.Settle();
+
+		Assert.Equal("Map", SceneManager.GetActiveScene().name);
+		Assert.True(Shown("NoMoreLevelsPanel"));
+	}
+}
