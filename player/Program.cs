@@ -9,6 +9,7 @@ using UnityEngine.SceneManagement;
 ///   --data DIR    (GAME_DATA)   the data folder: save and PlayerPrefs; default ./save
 ///   --server DIR  (GAME_SERVER) the game server's stand-in folder; default none: offline
 ///   --mic FILE    (GAME_MIC)    the microphone's WAV file; default none: no microphone
+///   --sync        (GAME_SYNC=1) the preloader syncs the game data from the sheets on the server
 /// </summary>
 public static class Program
 {
@@ -17,6 +18,7 @@ public static class Program
 		string data = Environment.GetEnvironmentVariable("GAME_DATA") ?? "save";
 		string server = Environment.GetEnvironmentVariable("GAME_SERVER");
 		string mic = Environment.GetEnvironmentVariable("GAME_MIC");
+		Scenes.SyncSheets = Environment.GetEnvironmentVariable("GAME_SYNC") == "1";
 		string commands = null;
 		for (int i = 0; i < args.Length; i++)
 		{
@@ -25,6 +27,7 @@ public static class Program
 				case "--data": data = args[++i]; break;
 				case "--server": server = args[++i]; break;
 				case "--mic": mic = args[++i]; break;
+				case "--sync": Scenes.SyncSheets = true; break;
 				default: commands = args[i]; break;
 			}
 		}

@@ -14,6 +14,11 @@ using UnityEngine.UI;
 public static partial class Scenes
 {
 	/// <summary>
+	/// The preloader syncs the game data from the sheets (Preloader.loadGameData).
+	/// </summary>
+	public static bool SyncSheets;
+
+	/// <summary>
 	/// Registers the builders. Call after StandIn.Reset, which forgets the sceneLoaded hook.
 	/// </summary>
 	public static void Register()
@@ -103,10 +108,10 @@ public static partial class Scenes
 		var preloader = Add<global::Preloader>(canvas);
 		preloader.version = Label("Version", canvas);
 		preloader.progressBar = Add<Slider>("ProgressBar", Obj("Loading", canvas));
-		// The bundled data is the GameData above; the sheet-synced one (job 23) stays off.
-		preloader.loadGameData = false;
-		preloader.gameDataBundle = data;
-		preloader.gameData = Obj("GameDataSheets", null, false);
+		// The GameData above is the bundled data, or with SyncSheets the one synced from the sheets (job 23).
+		preloader.loadGameData = SyncSheets;
+		preloader.gameDataBundle = SyncSheets ? null : data;
+		preloader.gameData = SyncSheets ? data : Obj("GameDataSheets", null, false);
 		var menu = Add<UIMainMenu>("MainMenu", canvas);
 		menu.Comics = Add<UIComics>("Comics", menu.gameObject, false);
 		Awakened(Add<UICheckVersionPanel>("CheckVersionPanel", canvas));

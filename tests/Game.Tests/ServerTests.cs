@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Net;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -31,6 +30,7 @@ public class ServerTests : IDisposable
 	public void Dispose()
 	{
 		StandIn.Reset();
+		Scenes.SyncSheets = false;
 		Directory.Delete(data, true);
 		Directory.Delete(server, true);
 	}
@@ -196,17 +196,10 @@ public class ServerTests : IDisposable
 
 	// ---- 23: game data from the sheets ----
 
-	// The Preloader with loadGameData on: the GameData object is the sheet-synced one.
+	// The Preloader with loadGameData on, as the player's --sync setting.
 	static void SheetsPreloader()
 	{
-		var build = typeof(Scenes).GetMethod("Preloader", BindingFlags.NonPublic | BindingFlags.Static);
-		StandIn.RegisterScene("Preloader", () => {
-			build.Invoke(null, null);
-			var preloader = UnityEngine.Object.FindObjectOfType<Preloader>();
-			preloader.loadGameData = true;
-			preloader.gameData = GameObject.Find("GameData");
-			preloader.gameDataBundle = null;
-		});
+		Scenes.SyncSheets = true;
 	}
 
 	void WriteSheets(string config)
