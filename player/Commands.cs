@@ -9,10 +9,16 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The touch screen's stand-in: typed commands that do what a tap, a drag or typing would.
-///   tap Class.Method [args]    the handler a button is bound to, on the active instance
+///   tap Class.Method [args]    the handler a button is bound to, on the active instance (or
+///                              its object: tap Class.SetActive True)
+///                              (Class#n: the n-th active one, as the screen lists them)
+///   taps n Class.Method [args] n taps a fifth of a second apart (a fast finger)
 ///   swap col row col row       a drag on the board from one cell to the next
-///   touch ObjectName           a tap on a world object (OnMouseDown, OnMouseUpAsButton)
+///   touch ObjectName           a tap on a world object (OnMouseDown, a frame pressed at its point, OnMouseUpAsButton)
+///   touch GameField col row    a tap on the board's cell (the level editor)
 ///   type Class.field text      an InputField's text and its end-edit event
+///                              (a Slider field: its value, dragged to the number; no field: the
+///                              InputField under Class named so)
 ///   wait seconds               time passes
 ///   screen                     the whole screen
 ///   quit
@@ -39,8 +45,9 @@ public static class Commands
 			switch (words[0])
 			{
 				case "tap": Tap(words[1], words.Skip(2).ToArray()); break;
+				case "taps": for (int i = int.Parse(words[1]); i > 0; i--, StandIn.Run(0.2f, Dt)) Tap(words[2], words.Skip(3).ToArray()); break;
 				case "swap": Swap(int.Parse(words[1]), int.Parse(words[2]), int.Parse(words[3]), int.Parse(words[4])); break;
-				case "touch": Touch(words[1]); break;
+				case "touch": Touch(words[1], words.Skip(2).Select(int.Parse).ToArray()); break;
 				case "type": Type(words[1], line.Substring(line.IndexOf(words[1]) + words[1].Length).Trim()); break;
 				case "wait": StandIn.Run(Number(words[1]), Dt); PrintChanges(); return true;
 				case "screen": Print(ScreenText.Lines()); return true;
@@ -91,10 +98,17 @@ public static class Commands
 
 	static void Tap(string handler, string[] args)
 	{
-		var target = Instance(handler);
+		object target = Instance(handler);
 		var name = handler.Substring(handler.IndexOf('.') + 1);
-		var method = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+		Func<MethodInfo> find = () => target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
 			.FirstOrDefault(m => m.Name == name && m.GetParameters().Length == args.Length);
+		var method = find();
+		// Else a method of its object: a button bound to the object's SetActive.
+		if (method == null)
+		{
+			target = ((Component)target).gameObject;
+			method = find();
+		}
 		if (method == null)
 			throw new ArgumentException("no method " + handler + " taking " + args.Length + " arguments");
 		var ps = method.GetParameters();
@@ -109,15 +123,18 @@ public static class Commands
 	}
 
 	/// <summary>
-	/// The active instance of the class named before the dot (a class of the game).
+	/// The active instance of the class named before the dot (a class of the game; "Class#n" the
+	/// n-th), else a hidden one: a button bound to a hidden panel's Show reaches it so.
 	/// </summary>
 	static Component Instance(string member)
 	{
 		var className = member.Substring(0, member.IndexOf('.'));
+		int nth = className.Contains("#") ? int.Parse(className.Substring(className.IndexOf('#') + 1)) : 1;
+		className = className.Split('#')[0];
 		var type = typeof(GameField).Assembly.GetTypes().FirstOrDefault(t => t.Name == className);
 		if (type == null)
 			throw new ArgumentException("no class " + className);
-		var target = UnityEngine.Object.FindObjectOfType(type) as Component;
+		var target = StandIn.AllObjects.OrderBy(go => !go.activeInHierarchy).Select(go => go.GetComponent(type)).Where(c => c != null).Skip(nth - 1).FirstOrDefault();
 		if (target == null)
 			throw new ArgumentException("no active " + className);
 		return target;
@@ -143,12 +160,21 @@ public static class Commands
 		gf.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
 	}
 
-	static void Touch(string name)
+	static void Touch(string name, int[] cell)
 	{
 		var go = GameObject.Find(name);
 		if (go == null)
 			throw new ArgumentException("no active object " + name);
+		var collider = go.GetComponent<Collider2D>();
+		if (collider != null && !collider.enabled)
+			throw new ArgumentException(name + " takes no touch now (its collider is off)");
+		// The finger is down on the object's point for a frame (Camera.main maps one to one), or
+		// on the board's cell col row.
+		StandIn.MousePosition = cell.Length == 2 ? go.GetComponent<GameField>().IndexToGlobalPoint(new Match3.Index(cell[0], cell[1])) : go.transform.position;
+		StandIn.MouseButtons[0] = true;
 		go.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
+		StandIn.Frame(Dt);
+		StandIn.MouseButtons[0] = false;
 		go.SendMessage("OnMouseUpAsButton", SendMessageOptions.DontRequireReceiver);
 	}
 
@@ -157,7 +183,13 @@ public static class Commands
 		var target = Instance(member);
 		var name = member.Substring(member.IndexOf('.') + 1);
 		var field = target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-		var input = field == null ? null : field.GetValue(target) as InputField;
+		var slider = field == null ? null : field.GetValue(target) as Slider;
+		if (slider != null)
+		{
+			slider.value = Number(text);
+			return;
+		}
+		var input = field == null ? target.GetComponentsInChildren<InputField>(true).FirstOrDefault(i => i.name == name) : field.GetValue(target) as InputField;
 		if (input == null)
 			throw new ArgumentException("no InputField " + member);
 		input.text = text;

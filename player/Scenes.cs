@@ -165,7 +165,11 @@ public static partial class Scenes
 		map.noMoreLivesPanel = Add<UINoMoreLivesPanel>("NoMoreLivesPanel", canvas, false);
 		map.noMoreLevels = Add<UIBasePanel>("NoMoreLevelsPanel", canvas, false);
 		map.dailyBonusPanel = Add<UIDailyBonusPanel>("DailyBonusPanel", canvas, false);
+		MapQuest(canvas, map);
 		Tutorial<UITutorialStep>(canvas);
+		MapPet(canvas, map);
+		MapShop(canvas, map);
+		MapEditor(canvas, map);
 		FillUI(canvas);
 	}
 
@@ -189,7 +193,7 @@ public static partial class Scenes
 		{
 			var panel = Add<T>("Tutor_" + step.id, canvas, false);
 			var term = "Tutor" + string.Concat(Array.ConvertAll(step.id.Split('_'), w => char.ToUpper(w[0]) + w.Substring(1)));
-			Label("Text", panel.gameObject).text = I2.Loc.LocalizationManager.GetTermTranslation(term);
+			Add<I2.Loc.Localize>(Label("Text", panel.gameObject).gameObject).Term = term;
 			step.panel = panel;
 		}
 	}
@@ -229,7 +233,9 @@ public static partial class Scenes
 		ui.settingsPanelVk = Add<UISettingPanelVK>("SettingsPanelVk", canvas, false);
 		BackPanel(canvas);
 		Awakened(Add<UICrystalPanel>("CrystalPanel", canvas));
+		CrystalShop(canvas);
 		BonusFx(canvas);
+		EditGame(canvas);
 		TutorField(canvas);
 		Tutorial<UITutorialGameStep>(canvas);
 		FillUI(canvas);
@@ -274,7 +280,7 @@ public static partial class Scenes
 			list.Add(SpritePrefab(name));
 		foreach (CellFlag flag in Enum.GetValues(typeof(CellFlag)))
 		{
-			if (flag == CellFlag.None)
+			if (flag == CellFlag.None || flag == CellFlag.Bee)
 				continue;
 			list.Add(TilePrefab(flag));
 			list.Add(SpritePrefab(flag + "Fx"));
@@ -450,11 +456,11 @@ public static partial class Scenes
 		Add<RectTransform>(line.gameObject);
 		line.verticalPos = Add<RectTransform>("Vertical", line.gameObject);
 		Clip(line, "show");
-		Clip(Add<UIBonusDelFx>("BonusDelFx", canvas), "show");
+		Clip(Add<UIBonusDelFx>("BonusDelFx", canvas), "show").defaultState = "show";
 		var swap = Add<UIBonusSwapFx>("BonusSwapFx", canvas);
 		foreach (var dir in new[] { "Left", "Right", "Up", "Down", "LeftUp", "RightUp", "LeftDown", "RightDown" })
 			Clip(swap, "mitten" + dir);
-		Clip(Add<UIBonusTwistFx>("BonusTwistFx", canvas), "show");
+		Clip(Add<UIBonusTwistFx>("BonusTwistFx", canvas), "show").defaultState = "show";
 	}
 
 	/// <summary>
@@ -468,18 +474,19 @@ public static partial class Scenes
 			Add<Image>("Cell" + i, cover.field.gameObject);
 	}
 
-	static void Clip(Component c, string state)
+	static Animator Clip(Component c, string state)
 	{
 		var animator = c.GetComponent<Animator>() ?? c.gameObject.AddComponent<Animator>();
 		animator.AddClip(state, 1f, "OnComplete");
+		return animator;
 	}
 
 	// ---- EditorScene ----
 
 	/// <summary>
 	/// The level editor: the assets, the board with its EditorField, the level's settings
-	/// (inputs named by goal stat and reward item, a chance slider a jewel type named by the
-	/// type), the step list, the level list, the game panel and the mail form.
+	/// (inputs named by goal stat and reward item, a chance slider (0-100) a jewel type named by
+	/// the type, on while its toggle is), the step list, the level list and the mail form.
 	/// </summary>
 	static void EditorScene()
 	{
@@ -498,12 +505,11 @@ public static partial class Scenes
 		Add<UIEditStepItem>("Step", steps.Contant.gameObject);
 		var levels = Add<UILevelPanel>("LevelPanel", canvas, false);
 		levels.container = Add<RectTransform>("Content", levels.gameObject);
-		Obj("Plus", levels.container.gameObject);
+		Add<RectTransform>("Plus", levels.container.gameObject);
 		levels.ItemPrefab = Prefab("LevelItem", go => {
 			Obj("Text", go).AddComponent<Text>();
 			go.AddComponent<UILevelNumItem>();
 		});
-		Add<UIEditGame>("EditGame", canvas);
 		Add<SendEmail>("Mail", canvas);
 		var msg = Add<UIMsgPanel>("MsgPanel", canvas);
 		Add<RectTransform>(msg.gameObject);
@@ -532,8 +538,11 @@ public static partial class Scenes
 		for (int t = 0; t < 7; t++)
 		{
 			var type = Obj("Type" + t, settings.ChanceSliders.gameObject);
-			Add<Slider>(t.ToString(), type);
-			Add<Toggle>("Toggle", type);
+			var chance = Add<Slider>(t.ToString(), type);
+			chance.maxValue = 100;
+			var on = Add<Toggle>("Toggle", type);
+			on.isOn = true;
+			on.onValueChanged.AddListener(value => chance.interactable = value);
 			Obj("tick", type);
 		}
 	}

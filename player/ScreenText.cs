@@ -7,8 +7,9 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The renderer's stand-in: the screen as lines of text — the scene loaded, each panel shown or
-/// hidden, each text set on an active object (its path: text), and in a level the board as a grid
-/// of jewel types.
+/// hidden, each text set on an active object (its path: text), each active slider's value and
+/// input's text, each world object a touch reaches, and in a level or the editor the board as a
+/// grid of jewel types.
 /// </summary>
 public static class ScreenText
 {
@@ -29,6 +30,14 @@ public static class ScreenText
 			foreach (var text in go.GetComponents<Text>())
 				if (text.enabled && !string.IsNullOrEmpty(text.text))
 					lines.Add("text " + Path(go) + ": " + text.text);
+			foreach (var slider in go.GetComponents<Slider>())
+				lines.Add("slider " + Path(go) + ": " + slider.value.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture));
+			foreach (var input in go.GetComponents<InputField>())
+				if (!string.IsNullOrEmpty(input.text))
+					lines.Add("input " + Path(go) + ": " + input.text);
+			var collider = go.GetComponent<Collider2D>();
+			if (collider != null && collider.enabled)
+				lines.Add("object " + Path(go) + ": touchable");
 		}
 		var board = Board();
 		if (board != null)
@@ -43,7 +52,7 @@ public static class ScreenText
 	public static string Board()
 	{
 		var gf = Object.FindObjectOfType<GameField>();
-		if (gf == null || SceneManager.GetActiveScene().name != "Game" || gf.jewels == null)
+		if (gf == null || SceneManager.GetActiveScene().name == "Preloader" || gf.jewels == null)
 			return null;
 		var sb = new StringBuilder("board");
 		for (int j = 0; j < gf.field.cols; j++)

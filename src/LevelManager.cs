@@ -420,6 +420,8 @@ public class LevelManager : MonoBehaviour
 		{
 			AddChapter();
 		}
+		// The selected level is kept inside the new levels (the setter clamps it).
+		selectLevel = selectLevel;
 		
 		Debug.Log("LevelManager.LoadServer");
 		

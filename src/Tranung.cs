@@ -210,7 +210,7 @@ public class Tranung : MonoBehaviour {
                 d = "{0} sec";
             }
 
-            recordText.text = string.Format(d, timer.ToString("#.#"));
+            recordText.text = string.Format(d, record);
             NewLabel.SetActive(false);
         }
     }

@@ -117,7 +117,7 @@ public class UIEatPanel : UIBasePanel
 
     /// <summary>
     /// Fills the first free plate in order 1, 2, 3. The showcase closes once all plates are full.
-    /// If none is free, the money spent in UIEatItem is not returned.
+    /// If none is free, the money spent in UIEatItem is given back.
     /// </summary>
     public void BuyEat(EatManager.EatData eatDataItem, Transform fromFly)
     {
@@ -138,6 +138,7 @@ public class UIEatPanel : UIBasePanel
         }
         else
         {
+            GameSave.inst.numMoney += eatDataItem.price;
             HideShowcase();
         }
 

@@ -223,7 +223,7 @@ namespace Match3
 				UseItem(itr);
 				return;
 			}
-			if (indexSelect.IsValid() && indexSelect.Equals(index))
+			if (indexSelect.Equals(index))
 				return;
 			if (!field.IsNext(indexSelect, index))
 			{
@@ -492,7 +492,7 @@ namespace Match3
 			Jewel jewel = gf.jewels[itr];
 			if (jewel == null || field.IsStateLock(itr) || field.IsUpJewelTile(itr) || field.GetType(itr) == 7)
 			{
-				gf.OnMatchJewel(itr, type, _itemAction != null, false);
+				gf.OnMatchJewel(itr, type, _itemAction != null, type == MatchType.Simple);
 				return;
 			}
 			if (jewel.isDestroy || field.IsLock(itr))
@@ -552,6 +552,10 @@ namespace Match3
 		/// <summary> Fires a bonus of the given kind at itr (also where no jewel is, as a pizza). </summary>
 		public void AddApplyBonus(int itr, Jewel.BonusType type)
 		{
+			// GameField damages a pizza even on a locked cell, where it cannot remove it: such a
+			// pizza is still there and fires when it goes.
+			if (type == Jewel.BonusType.PizzaBomb && field.IsState(itr, CellFlag.Pizza))
+				return;
 			Index index = field.ItrToIndex(itr);
 			// FxManager's bomb effect reads the jewel of the cell.
 			if (gf.jewels[itr] != null)
@@ -856,13 +860,38 @@ namespace Match3
 		}
 
 		/// <summary>
-		/// Shuffles the usable jewels, recolours any that match at once and makes a move if none is
-		/// left; false when no move can be made.
+		/// Shuffles the usable jewels until there is a move (recolouring any that match at once, and
+		/// making a move if need be); false when none came (the jewels stay shuffled).
 		/// </summary>
 		public bool MixField()
 		{
 			List<int> cells = field.GetCanUseIndexes();
 			cells.RemoveAll(i => field.GetType(i) >= 7);
+			bool haveMove = false;
+			for (int attempt = 0; attempt < 10 && !haveMove; attempt++)
+			{
+				Shuffle(cells);
+				haveMove = SearchMatch() != null || GenerateRandomCombo();
+			}
+
+			foreach (int itr in cells)
+			{
+				GameObject go = gf.jewels[itr].gameObject;
+				EffectProc ep = FxManager.GetEffectProc(go);
+				ep.DoneEffects();
+				ep.AddEffect(new FxMoveTo(go, MIX_TIME) { to = gf.IndexToWorldPoint(field.ItrToIndex(itr)), isLocal = true });
+			}
+			checkMatchList.AddRange(cells);
+			if (!haveMove)
+				return false;
+
+			AddAction(new MixFieldAction(MIX_TIME));
+			SendMessage("OnMixField", SendMessageOptions.DontRequireReceiver);
+			return true;
+		}
+
+		void Shuffle(List<int> cells)
+		{
 			var jewels = new List<Jewel>();
 			var types = new List<int>();
 			foreach (int itr in cells)
@@ -894,25 +923,11 @@ namespace Match3
 					gf.AddJewel(field.ItrToIndex(itr), field.GetType(itr));
 				}
 			}
-			if (SearchMatch() == null && !GenerateRandomCombo())
-				return false;
-
-			foreach (int itr in cells)
-			{
-				GameObject go = gf.jewels[itr].gameObject;
-				EffectProc ep = FxManager.GetEffectProc(go);
-				ep.DoneEffects();
-				ep.AddEffect(new FxMoveTo(go, MIX_TIME) { to = gf.IndexToWorldPoint(field.ItrToIndex(itr)), isLocal = true });
-			}
-			checkMatchList.AddRange(cells);
-			AddAction(new MixFieldAction(MIX_TIME));
-			SendMessage("OnMixField", SendMessageOptions.DontRequireReceiver);
-			return true;
 		}
 
 		/// <summary>
-		/// Makes one move on a board without any: two plain jewels in line beyond a cell take the
-		/// colour of that cell's neighbour, when that makes no match at once.
+		/// Makes one move on a board without any: two plain jewels in line with a cell (not through
+		/// its neighbour) take the colour of that neighbour, when that makes no match at once.
 		/// </summary>
 		public bool GenerateRandomCombo()
 		{
@@ -929,11 +944,15 @@ namespace Match3
 					int type = field.GetType(pair);
 					if (!field.CanUseCell(pair) || type >= 7 || field.CheckType(itr, pair))
 						continue;
+					// The line goes on away from the pair (d) or crosses it (e).
 					Index pairIndex = field.ItrToIndex(pair);
-					Index a = new Index(2 * index.i - pairIndex.i, 2 * index.j - pairIndex.j);
-					Index b = new Index(3 * index.i - 2 * pairIndex.i, 3 * index.j - 2 * pairIndex.j);
-					if (TrySetCombo(a, b, type))
-						return true;
+					int di = index.i - pairIndex.i, dj = index.j - pairIndex.j, ei = dj, ej = di;
+					int[,] lines = { { di, dj, 2 * di, 2 * dj }, { ei, ej, 2 * ei, 2 * ej }, { -ei, -ej, -2 * ei, -2 * ej }, { -ei, -ej, ei, ej } };
+					for (int l = 0; l < 4; l++)
+					{
+						if (TrySetCombo(new Index(index.i + lines[l, 0], index.j + lines[l, 1]), new Index(index.i + lines[l, 2], index.j + lines[l, 3]), type))
+							return true;
+					}
 				}
 			}
 			return false;

@@ -21,8 +21,11 @@ namespace I2.Loc
 
 		static LocalizationManager()
 		{
-			StandIn.OnReset.Add(() => s_File = s_Current = null);
+			StandIn.OnReset.Add(() => { s_File = s_Current = null; OnLocalizeEvent = null; });
 		}
+
+		// Raised when the language changes: each enabled Localize shows its term again.
+		public static event Action OnLocalizeEvent;
 
 		// The first language by default; an unknown language is ignored.
 		public static string CurrentLanguage
@@ -35,8 +38,11 @@ namespace I2.Loc
 			set
 			{
 				Load();
-				if (s_Languages.Contains(value))
-					s_Current = value;
+				if (!s_Languages.Contains(value) || value == s_Current)
+					return;
+				s_Current = value;
+				if (OnLocalizeEvent != null)
+					OnLocalizeEvent();
 			}
 		}
 

@@ -30,6 +30,10 @@ namespace UnityEngine
 		bool eventsSent;
 
 		public float speed { get; set; } = 1f;
+
+		// Stand-in only: the controller's default state, played each time the animator is enabled.
+		public string defaultState { get; set; }
+		bool wasEnabled;
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
 		// Stand-in only: the clip of a state, its length in seconds and the methods its end event calls.
@@ -76,6 +80,11 @@ namespace UnityEngine
 
 		internal void Tick(float dt)
 		{
+			if (isActiveAndEnabled && !wasEnabled && defaultState != null)
+				Play(defaultState);
+			wasEnabled = isActiveAndEnabled;
+			if (!wasEnabled)
+				return;
 			Clip c = Current;
 			if (c == null || eventsSent)
 				return;

@@ -1,5 +1,5 @@
 // Stand-in for Unity's audio (headless): clips hold their samples, a source's play position
-// advances with unscaled frame time, the microphone is a device backed by a WAV file (StandIn.MicrophoneFile),
+// advances with unscaled frame time (one-shots play over it), the microphone is a device backed by a WAV file (StandIn.MicrophoneFile),
 // and the mixer keeps its parameters. No sound is made.
 using System;
 using System.Collections.Generic;
@@ -169,27 +169,41 @@ namespace UnityEngine
 			m_StartSample = 0;
 		}
 
+		// Clips played once over the source's clip: each with its start time and volume scale.
+		readonly List<Tuple<AudioClip, float, float>> m_OneShots = new List<Tuple<AudioClip, float, float>>();
+
 		public void PlayOneShot(AudioClip clip)
 		{
+			PlayOneShot(clip, 1f);
 		}
 
 		public void PlayOneShot(AudioClip clip, float volumeScale)
 		{
+			if (clip != null && clip.samples > 0)
+				m_OneShots.Add(Tuple.Create(clip, Time.unscaledTime, volumeScale));
 		}
 
-		// The clip's samples from the play position on, at the source's volume (silence when stopped).
+		// The clip's samples from the play position on, and the one-shots still playing, at the source's
+		// volume (silence when stopped).
 		public void GetOutputData(float[] samples, int channel)
 		{
 			Array.Clear(samples, 0, samples.Length);
-			if (!isPlaying || mute)
+			if (mute)
 				return;
 			int pos = timeSamples;
-			for (int i = 0; i < samples.Length; i++)
+			for (int i = 0; isPlaying && i < samples.Length; i++)
 			{
 				int frame = pos + i;
 				if (loop)
 					frame %= m_Clip.samples;
 				samples[i] = m_Clip.Sample(frame, channel) * m_Volume;
+			}
+			m_OneShots.RemoveAll(s => (Time.unscaledTime - s.Item2) * s.Item1.frequency >= s.Item1.samples);
+			foreach (var shot in m_OneShots)
+			{
+				int start = (int)((Time.unscaledTime - shot.Item2) * shot.Item1.frequency);
+				for (int i = 0; i < samples.Length; i++)
+					samples[i] += shot.Item1.Sample(start + i, channel) * shot.Item3 * m_Volume;
 			}
 		}
 	}

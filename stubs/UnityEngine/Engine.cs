@@ -472,11 +472,12 @@ namespace UnityEngine
 								mb.StartCoroutine(routine);
 						}
 				}
+				Physics.Step(Time.deltaTime);
 				ForEachStarted("Update");
 				RunCoroutines(false);
 				RunInvokes();
 				foreach (var a in animators.ToArray())
-					if (!a.destroyed && a.isActiveAndEnabled)
+					if (!a.destroyed)
 						a.Tick(Time.deltaTime);
 				foreach (var hook in StandIn.OnFrame.ToArray())
 					hook();

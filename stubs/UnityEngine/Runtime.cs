@@ -1,5 +1,5 @@
 // Stand-in for Unity's runtime services (headless): Time, Application, Debug, Input, Screen, SystemInfo,
-// Physics, Camera and the plain components, yield instructions, attributes and Android bridges.
+// Camera and the plain components, yield instructions, attributes and Android bridges.
 using System;
 using System.Collections;
 
@@ -89,16 +89,6 @@ namespace UnityEngine
 		public static string deviceUniqueIdentifier { get { return "standin-device"; } }
 	}
 
-	public static class Physics
-	{
-		// No physics world: rays hit nothing.
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
-		{
-			hitInfo = default(RaycastHit);
-			return false;
-		}
-	}
-
 	public class Camera : Behaviour
 	{
 		public static Camera main { get { return (Camera)Object.FindObjectsOfType(typeof(Camera)).FirstOrNull(c => ((Camera)c).enabled); } }
@@ -122,19 +112,8 @@ namespace UnityEngine
 	{
 	}
 
-	public class Collider : Component
-	{
-	}
-
 	public class Collider2D : Behaviour
 	{
-	}
-
-	public class Rigidbody : Component
-	{
-		public bool isKinematic { get; set; }
-		public bool useGravity { get; set; } = true;
-		public Vector3 velocity { get; set; }
 	}
 
 	public class UnityException : Exception

@@ -45,7 +45,8 @@ namespace UnityEngine
 
 		static bool IsList(Type t) { return t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>); }
 
-		// Fills the null serialized fields as Unity does when it makes a component or a scene object.
+		// Fills the null serialized fields as Unity does when it makes a component or a scene object (a list
+		// only of elements Unity serializes: a List<object> stays null).
 		internal static void FillDefaults(object target) { FillDefaults(target, 0); }
 
 		static void FillDefaults(object target, int depth)
@@ -62,7 +63,7 @@ namespace UnityEngine
 						v = "";
 					else if (t.IsArray && t.GetArrayRank() == 1)
 						v = Array.CreateInstance(t.GetElementType(), 0);
-					else if (IsList(t) || (typeof(UnityEventBase).IsAssignableFrom(t) && !t.IsAbstract) || IsSerializableClass(t))
+					else if (IsList(t) ? Copyable(t.GetGenericArguments()[0]) : (typeof(UnityEventBase).IsAssignableFrom(t) && !t.IsAbstract) || IsSerializableClass(t))
 						v = Activator.CreateInstance(t, true);
 					else
 						continue;

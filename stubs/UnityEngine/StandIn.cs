@@ -28,7 +28,7 @@ namespace UnityEngine
 
 		public static void RegisterScene(string name, Action build) { scenes[name] = build; }
 
-		// One frame: destroys asked for between frames, Start of new behaviours, Update, coroutines, Invoke timers,
+		// One frame: destroys asked for between frames, Start of new behaviours, a physics step, Update, coroutines, Invoke timers,
 		// animators and OnFrame hooks, LateUpdate, WaitForEndOfFrame, end-of-frame destroys, then a pending scene load.
 		public static void Frame(float dt) { Engine.Frame(dt); }
 
