@@ -285,7 +285,7 @@ public static partial class Scenes
 			list.Add(TilePrefab(flag));
 			list.Add(SpritePrefab(flag + "Fx"));
 		}
-		list.Add(Prefab("Bee", go => go.AddComponent<Bee>()));
+		list.Add(Prefab("Bee", go => { Obj("core", go).AddComponent<Animator>(); go.AddComponent<Bee>(); }));
 		list.Add(Prefab("ScoreFlyFx", go => Obj("Score", go).AddComponent<Text>()));
 		return list.ToArray();
 	}
@@ -456,7 +456,9 @@ public static partial class Scenes
 		Add<RectTransform>(line.gameObject);
 		line.verticalPos = Add<RectTransform>("Vertical", line.gameObject);
 		Clip(line, "show");
-		Clip(Add<UIBonusDelFx>("BonusDelFx", canvas), "show").defaultState = "show";
+		var del = Add<UIBonusDelFx>("BonusDelFx", canvas);
+		Add<RectTransform>(del.gameObject);
+		Clip(del, "show").defaultState = "show";
 		var swap = Add<UIBonusSwapFx>("BonusSwapFx", canvas);
 		foreach (var dir in new[] { "Left", "Right", "Up", "Down", "LeftUp", "RightUp", "LeftDown", "RightDown" })
 			Clip(swap, "mitten" + dir);

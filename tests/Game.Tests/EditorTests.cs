@@ -1,0 +1,183 @@
+using System;
+using System.IO;
+using System.Linq;
+using Facebook.Unity;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>
+/// Jobs 22 (level editor), 24 (friends) and 25 (map gift and gold), through the player's scene
+/// builders and typed commands.
+/// </summary>
+public class EditorTests : IDisposable
+{
+	readonly string data;
+	readonly string server;
+
+	public EditorTests()
+	{
+		StandIn.Reset();
+		Exp.PlayerData.Clear();
+		data = Path.Combine(Path.GetTempPath(), "editor-tests-" + Guid.NewGuid().ToString("N"));
+		server = data + "-server";
+		Directory.CreateDirectory(data);
+		Directory.CreateDirectory(server);
+		StandIn.DataFolder = data;
+		StandIn.ServerFolder = server;
+		StandIn.MicrophoneFile = null;
+		Scenes.Register();
+	}
+
+	public void Dispose()
+	{
+		StandIn.Reset();
+		Directory.Delete(data, true);
+		Directory.Delete(server, true);
+	}
+
+	void Write(string file, string text)
+	{
+		var path = Path.Combine(server, file);
+		Directory.CreateDirectory(Path.GetDirectoryName(path));
+		File.WriteAllText(path, text);
+	}
+
+	static void Run(string command)
+	{
+		Commands.Run(command);
+	}
+
+	static GameField Board()
+	{
+		return UnityEngine.Object.FindObjectOfType<GameField>();
+	}
+
+	/// <summary>
+	/// From a level to the editor (its overlay's EditCurLevel).
+	/// </summary>
+	static void OpenEditor()
+	{
+		Scenes.Boot();
+		Run("tap UIMap.StartLevel 0");
+		Run("tap UIEditGame.EditCurLevel");
+		Assert.Equal("EditorScene", SceneManager.GetActiveScene().name);
+	}
+
+	[Fact]
+	public void Editor_EditsSavesAndTheBotPlaysTheLevel()
+	{
+		OpenEditor();
+		Run("tap EditorField.OnSelectJewel 3");
+		Run("touch GameField 0 0");
+		Run("touch GameField 12 3");
+		Run("tap EditorField.OnSelectFlag 32");
+		Run("touch GameField 1 0");
+		Run("tap EditorField.OnSelectJewel 20");
+		Run("touch GameField 4 4");
+		Run("type UISettingLevelPanel.t_steps 15");
+		Run("tap EditorField.Save");
+
+		var level = LevelManager.inst.selectLevelData;
+		Assert.StartsWith("4 ", level.field.types);
+		Assert.Equal("32", level.field.flags.Split(' ')[9]);
+		Assert.Equal("2", level.field.bonuses.Split(' ')[40]);
+		Assert.Equal(15, level.requirements.First(r => r.stat == "t_steps").count);
+		Assert.Contains("<requirement stat=\"t_steps\" count=\"15\" />", File.ReadAllText(Path.Combine(data, "levels.xml")));
+
+		Run("tap EditorField.PlayGame");
+		Run("tap UIStartLevelPanel.OnPlayClick");
+		Assert.Equal(3, Board().jewels[0].type);
+		Run("tap UIEditGame.ToggleBot True");
+		Assert.True(global::Level.current.leftSteps < 15);
+
+		Run("tap UIEditGame.EditCurLevel");
+		Assert.Equal(3, Board().field.GetType(0));
+		Assert.Empty(StandIn.Exceptions);
+	}
+
+	[Fact]
+	public void Editor_DownloadOfFewerLevelsKeepsTheSelectionInThem()
+	{
+		Write("levels.example/game/11.01level.txt", "<?xml version=\"1.0\" encoding=\"utf-8\"?><xml version=\"11.01\"><chapters><chapter>"
+			+ "<level_data><level index=\"0\"><field rows=\"9\" cols=\"9\"/><requirements><requirement stat=\"t_steps\" count=\"20\"/>"
+			+ "</requirements></level></level_data></chapter></chapters></xml>");
+		OpenEditor();
+		Run("tap EditorField.OnClickNextLevel");
+
+		Run("tap EditorField.LoadFromServer");
+		Commands.Settle();
+
+		Assert.Equal(0, LevelManager.inst.selectLevel);
+		Assert.Equal("1", EditorField.inst.numLevelLabel.text);
+		Assert.Empty(StandIn.Exceptions);
+	}
+
+	[Fact]
+	public void Friends_ListedWithLevelsLifeSentAndTakenInviteAndShare()
+	{
+		const string save = "data={\"data\":[{\"key\":\"currentLevel\",\"data\":3},{\"key\":\"beauty_points\",\"data\":0}]}";
+		Write("game-server.example/app/save.php?id=f1", save);
+		Write("game-server.example/app/save.php?id=f2", save);
+		FB.TestSignIn("u1", "Ann", "Lee", ("f1", "Bob", "Ray"), ("f2", "Cid", "Fox"));
+		FB.TestAddRequest("r1", "f1");
+		Scenes.Boot();
+		Run("tap UIFacebookPanel.Show");
+		Run("tap UIFacebookPanel.OnClickConnectBtn");
+
+		Run("tap UIFacebookFriendsPanel.Show");
+		var rows = UIMap.current.uIFacebookFriendsPanel.content.GetComponentsInChildren<UIFriendsItem>();
+		Assert.Equal(new[] { "Bob Ray Level 3", "Cid Fox Level 3" }, rows.Select(r => r.username.text + " " + r.level.text));
+		Run("tap UIFriendsItem.OnClickLive");
+		Assert.Contains("AppRequest f1 LiveSend", FB.TestSent);
+		Assert.False(rows[0].live.activeSelf);
+		Run("tap UIFacebookFriendsPanel.OnClickFriendsButton");
+		Assert.Contains(FB.TestSent, s => s.StartsWith("AppInvite "));
+
+		// Lives full: the life waits.
+		Run("tap UIFacebookFriendsLives.Show");
+		Run("tap UIFriendsLive.OnClickLive");
+		Assert.True(UIMap.current.fullLifePanel.visible);
+		UIMap.current.fullLifePanel.Hide();
+		GameSave.inst.RobLife();
+		Run("tap UIFacebookFriendsLives.Show");
+		Run("tap UIFriendsLive.OnClickLive");
+		Assert.Equal(5, GameSave.inst.numLife);
+		Assert.Empty(SocialManager.inst.Lives);
+
+		Run("tap UIMap.StartLevel 0");
+		UnityEngine.Object.FindObjectOfType<UISammaryPanel>().PostToFeed();
+		StandIn.Run(0.5f);
+		Assert.Contains(FB.TestSent, s => s.StartsWith("ShareLink "));
+		Assert.Empty(StandIn.Exceptions);
+	}
+
+	[Fact]
+	public void MapExtras_GiftOpensOnceAndGoldPaysTappedOrLeft()
+	{
+		Scenes.Boot();
+		int money = GameSave.inst.numMoney;
+		var surprise = GameObject.Find("GiftSurprise");
+		int opened = 0;
+		UnityEngine.Events.UnityAction count = () => opened++;
+		GameEvents.OnOpenMapGift.AddListener(count);
+		try
+		{
+			Run("touch Gift");
+			Run("touch Gift");
+		}
+		finally
+		{
+			GameEvents.OnOpenMapGift.RemoveListener(count);
+		}
+		Assert.Equal(1, opened);
+		Assert.True(surprise.GetComponent<Collider2D>().enabled);
+
+		Run("touch Gold1");
+		Assert.Null(GameObject.Find("GiftPlace"));
+		Assert.Equal(money + GameData.inst.goldCost, GameSave.inst.numMoney);
+		Run("wait 3");
+		Assert.Equal(money + 2 * GameData.inst.goldCost, GameSave.inst.numMoney);
+		Assert.Empty(StandIn.Exceptions);
+	}
+}
