@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Linq;
 using Facebook.Unity;
@@ -10,42 +9,12 @@ using Xunit;
 /// Jobs 22 (level editor), 24 (friends) and 25 (map gift and gold), through the player's scene
 /// builders and typed commands.
 /// </summary>
-public class EditorTests : IDisposable
+public class EditorTests : GameTest
 {
-	readonly string data;
-	readonly string server;
-
 	public EditorTests()
 	{
-		StandIn.Reset();
-		Exp.PlayerData.Clear();
-		data = Path.Combine(Path.GetTempPath(), "editor-tests-" + Guid.NewGuid().ToString("N"));
-		server = data + "-server";
-		Directory.CreateDirectory(data);
-		Directory.CreateDirectory(server);
-		StandIn.DataFolder = data;
-		StandIn.ServerFolder = server;
-		StandIn.MicrophoneFile = null;
-		Scenes.Register();
-	}
-
-	public void Dispose()
-	{
-		StandIn.Reset();
-		Directory.Delete(data, true);
-		Directory.Delete(server, true);
-	}
-
-	void Write(string file, string text)
-	{
-		var path = Path.Combine(server, file);
-		Directory.CreateDirectory(Path.GetDirectoryName(path));
-		File.WriteAllText(path, text);
-	}
-
-	static void Run(string command)
-	{
-		Commands.Run(command);
+		server = NewFolder("server");
+		Start(false);
 	}
 
 	static GameField Board()

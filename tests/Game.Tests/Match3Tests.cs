@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Text;
 using Match3;
@@ -13,27 +11,11 @@ using Xunit;
 /// Jobs 3, 4 and 6 and the board rules: a level of known cells is started from the map through
 /// the player's scene builders, and moves are made as the player's "swap" command drags them.
 /// </summary>
-public class Match3Tests : IDisposable
+public class Match3Tests : GameTest
 {
-	readonly string data;
-
 	public Match3Tests()
 	{
-		StandIn.Reset();
-		Exp.PlayerData.Clear();
-		data = Path.Combine(Path.GetTempPath(), "match3-tests-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(data);
-		StandIn.DataFolder = data;
-		StandIn.ServerFolder = null;
-		StandIn.MicrophoneFile = null;
-		Scenes.Register();
-		Scenes.Boot();
-	}
-
-	public void Dispose()
-	{
-		StandIn.Reset();
-		Directory.Delete(data, true);
+		Start();
 	}
 
 	/// <summary>
@@ -97,7 +79,7 @@ public class Match3Tests : IDisposable
 
 	static void Swap(GameField gf, int col1, int row1, int col2, int row2)
 	{
-		Commands.Run(string.Format("swap {0} {1} {2} {3}", col1, row1, col2, row2));
+		Run(string.Format("swap {0} {1} {2} {3}", col1, row1, col2, row2));
 		Idle(gf);
 	}
 

@@ -9,51 +9,23 @@ using Xunit;
 /// Jobs 13 to 18, the pet on the map: feeding, sleep, training, needs over time, voice and the ball
 /// game, through the player's scene builders and typed commands.
 /// </summary>
-public class PetTests : IDisposable
+public class PetTests : GameTest
 {
-	readonly string data;
 	int money;
 
 	public PetTests()
 	{
-		data = Path.Combine(Path.GetTempPath(), "pet-tests-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(data);
-		StandIn.ServerFolder = null;
-		StandIn.MicrophoneFile = null;
-		Boot();
+		Start();
 	}
 
-	public void Dispose()
+	// Each start (and restart) also waits for the map's gold, which pays its coins when it goes,
+	// five seconds in; money is then the coins to count from.
+	protected override void Start(bool boot = true)
 	{
-		StandIn.Reset();
-		Directory.Delete(data, true);
-	}
-
-	// A start of the program on the data folder (a restart after the first).
-	void Boot()
-	{
-		StandIn.Reset();
-		Exp.PlayerData.Clear();
-		StandIn.DataFolder = data;
-		Scenes.Register();
-		Scenes.Boot();
-		// The map's gold pays its coins when it goes, five seconds in.
+		base.Start(boot);
 		while (UnityEngine.Object.FindObjectOfType<MapGold>() != null)
 			StandIn.Frame(0.05f);
 		money = GameSave.inst.numMoney;
-	}
-
-	void Restart()
-	{
-		StandIn.Quit();
-		Boot();
-	}
-
-	static void Run(params string[] commands)
-	{
-		foreach (var c in commands)
-			Commands.Run(c);
-		Assert.Empty(StandIn.Exceptions);
 	}
 
 	static T Find<T>(string name) where T : Component
@@ -181,9 +153,9 @@ public class PetTests : IDisposable
 	// A microphone of a second: a loud half second, then silence.
 	void UseMicrophone()
 	{
-		var file = Path.Combine(data, "mic.wav");
+		mic = Path.Combine(data, "mic.wav");
 		var samples = Enumerable.Range(0, 8000).Select(i => (short)(i < 4000 && i / 8 % 2 == 0 ? 12000 : i < 4000 ? -12000 : 0)).ToArray();
-		using (var w = new BinaryWriter(File.Create(file)))
+		using (var w = new BinaryWriter(File.Create(mic)))
 		{
 			w.Write("RIFF".ToCharArray());
 			w.Write(36 + samples.Length * 2);
@@ -200,7 +172,7 @@ public class PetTests : IDisposable
 			foreach (var s in samples)
 				w.Write(s);
 		}
-		StandIn.MicrophoneFile = file;
+		StandIn.MicrophoneFile = mic;
 	}
 
 	// The loudest sample the voice manager's speaker gives out now.

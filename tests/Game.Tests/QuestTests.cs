@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -9,40 +7,16 @@ using Xunit;
 /// Jobs 10, 11, 19 and 20 on the map: quests and missions, achievements, the tutorial and dialog
 /// texts, the settings with the language and the player's name; each kept over a restart.
 /// </summary>
-public class QuestTests : IDisposable
+public class QuestTests : GameTest
 {
-	readonly string data;
-
 	public QuestTests()
 	{
-		data = Path.Combine(Path.GetTempPath(), "quest-tests-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(data);
-		StandIn.DataFolder = data;
-		StandIn.ServerFolder = null;
-		StandIn.MicrophoneFile = null;
-		Restart();
-	}
-
-	public void Dispose()
-	{
-		Assert.Empty(StandIn.Exceptions);
-		StandIn.Reset();
-		Directory.Delete(data, true);
-	}
-
-	// Quits (the save is written) and starts again on the same data folder.
-	static void Restart()
-	{
-		StandIn.Quit();
-		StandIn.Reset();
-		Exp.PlayerData.Clear();
-		Scenes.Register();
-		Scenes.Boot();
+		Start();
 	}
 
 	static void Tap(string command)
 	{
-		Assert.True(Commands.Run("tap " + command));
+		Run("tap " + command);
 	}
 
 	static string[] Texts(string path)

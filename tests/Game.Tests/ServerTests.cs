@@ -9,56 +9,20 @@ using Xunit;
 /// Jobs 21, 22 (upload and download), 23 and 26: the server save, the levels file, the sheet sync
 /// and the connection check through the server stand-in (a folder), and their error paths.
 /// </summary>
-public class ServerTests : IDisposable
+public class ServerTests : GameTest
 {
 	const string SaveFile = "game-server.example/app/save.php";
 	const string Sheets = "sheets.example/exec?ssid=&sheet={0}&pass=&action=GetData";
 
-	readonly string data;
-	readonly string server;
-
 	public ServerTests()
 	{
-		data = Temp("server-tests-data-");
-		server = Temp("server-tests-server-");
-		Restart();
-		StandIn.DataFolder = data;
-		StandIn.ServerFolder = server;
-		StandIn.MicrophoneFile = null;
-	}
-
-	public void Dispose()
-	{
-		StandIn.Reset();
-		Scenes.SyncSheets = false;
-		Directory.Delete(data, true);
-		Directory.Delete(server, true);
-	}
-
-	static string Temp(string prefix)
-	{
-		string dir = Path.Combine(Path.GetTempPath(), prefix + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(dir);
-		return dir;
-	}
-
-	static void Restart()
-	{
-		StandIn.Reset();
-		Exp.PlayerData.Clear();
-		UIMsgPanel.prevMsg = string.Empty;
-		Scenes.Register();
+		server = NewFolder("server");
+		Start(false);
 	}
 
 	string ServerPath(string file)
 	{
 		return Path.Combine(server, file);
-	}
-
-	void Write(string file, string text)
-	{
-		Directory.CreateDirectory(Path.GetDirectoryName(ServerPath(file)));
-		File.WriteAllText(ServerPath(file), text);
 	}
 
 	static bool RunUntil(Func<bool> done, float seconds = 60)
@@ -135,7 +99,7 @@ public class ServerTests : IDisposable
 		StandIn.Run(0.2f);
 		Assert.Equal(1234, GameSave.GetSaveData(ServerSave().data, "money"));
 
-		Restart();
+		Restart(false);
 		Boot();
 
 		Assert.Equal(1234, GameSave.inst.numMoney);
@@ -189,7 +153,8 @@ public class ServerTests : IDisposable
 		StandIn.Run(0.2f);
 
 		Assert.Empty(Directory.GetFileSystemEntries(server));
-		Restart();
+		Restart(false);
+		StandIn.ServerFolder = null;
 		Boot();
 		Assert.Equal(900, GameSave.inst.numMoney);
 	}
@@ -294,7 +259,7 @@ public class ServerTests : IDisposable
 		Assert.Equal(1000, GameData.inst.startMoney);
 		Assert.Equal(Inspector().beautyLevelsPoint, GameData.inst.beautyLevelsPoint);
 
-		Restart();
+		Restart(false);
 		StandIn.ServerFolder = null;
 		SheetsPreloader();
 		Boot();

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Advertisements;
@@ -12,35 +11,11 @@ using Xunit;
 /// Jobs 7 (lives), 8 (shops), 9 (room editor) and 12 (daily bonus) on the map, through the
 /// player's scene builders.
 /// </summary>
-public class ShopTests : IDisposable
+public class ShopTests : GameTest
 {
-	readonly string data;
-
 	public ShopTests()
 	{
-		data = Path.Combine(Path.GetTempPath(), "shop-tests-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(data);
 		Start();
-	}
-
-	void Start()
-	{
-		StandIn.Reset();
-		Exp.PlayerData.Clear();
-		// Fresh as at a process start: the last world's beauty bar (not destroyed by Reset) listens no more.
-		GameEvents.OnBuySuccess.RemoveAllListeners();
-		StandIn.DataFolder = data;
-		StandIn.ServerFolder = null;
-		StandIn.MicrophoneFile = null;
-		Scenes.Register();
-		Scenes.Boot();
-	}
-
-	public void Dispose()
-	{
-		Assert.Empty(StandIn.Exceptions);
-		StandIn.Reset();
-		Directory.Delete(data, true);
 	}
 
 	/// <summary>

@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -10,27 +8,11 @@ using Xunit;
 /// Jobs 1 and 2: the game starts from Preloader to the map, and a level is chosen and started,
 /// through the player's scene builders.
 /// </summary>
-public class StartTests : IDisposable
+public class StartTests : GameTest
 {
-	readonly string data;
-
 	public StartTests()
 	{
-		StandIn.Reset();
-		Exp.PlayerData.Clear();
-		data = Path.Combine(Path.GetTempPath(), "start-tests-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(data);
-		StandIn.DataFolder = data;
-		StandIn.ServerFolder = null;
-		StandIn.MicrophoneFile = null;
-		Scenes.Register();
-		Scenes.Boot();
-	}
-
-	public void Dispose()
-	{
-		StandIn.Reset();
-		Directory.Delete(data, true);
+		Start();
 	}
 
 	static string TextOf(string name)
