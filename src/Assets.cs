@@ -6,7 +6,6 @@ using UnityEngine;
 public class Assets : MonoBehaviour
 {
 	public GameObject[] prefabs;
-	public PrefabArray[] prefabLists;
 	public Sprite[] sprites;
 
 	/// <summary>
@@ -14,13 +13,7 @@ public class Assets : MonoBehaviour
 	/// </summary>
 	public GameObject GetPrefab(string name)
 	{
-		var go = Find(prefabs, name);
-		foreach (var list in prefabLists)
-		{
-			if (go == null && list != null)
-				go = Find(list.prefabs, name);
-		}
-		return go;
+		return Find(prefabs, name);
 	}
 
 	/// <summary>

@@ -1,8 +1,8 @@
 // Stand-in for the Facebook SDK for Unity (sign-in service, headless). Init calls back at once;
 // nobody is signed in and a login answers cancelled, unless a test signed a user in with
 // FB.TestSignIn. Graph API calls answer from that user, the friends and the requests a test set:
-// "me" (id, first_name, last_name, name, picture.data.url), "me/friends" and
-// "me/invitable_friends" ({"data":[friends]}), "me/apprequests" ({"data":[{id, from.id, ...}]}),
+// "me" (id, first_name, last_name, name, picture.data.url), "me/friends" ({"data":[friends]}),
+// "me/apprequests" ({"data":[{id, from.id}]}),
 // DELETE of a request id. Dialogs (app request, invite, share) succeed when signed in and are
 // listed in FB.TestSent. StandIn.Reset signs out and forgets all of it.
 using System;
@@ -227,7 +227,6 @@ namespace Facebook.Unity
 				case "me":
 					return Result.Ok(PersonData(s_User));
 				case "me/friends":
-				case "me/invitable_friends":
 					var friends = new List<object>();
 					foreach (var f in s_Friends)
 						friends.Add(PersonData(f));
@@ -237,7 +236,7 @@ namespace Facebook.Unity
 					foreach (var r in s_Requests)
 					{
 						var from = new Dictionary<string, object> { { "id", r.Value } };
-						requests.Add(new Dictionary<string, object> { { "id", r.Key }, { "from", from }, { "data", "LiveSend" } });
+						requests.Add(new Dictionary<string, object> { { "id", r.Key }, { "from", from } });
 					}
 					return Result.Ok(new Dictionary<string, object> { { "data", requests } });
 			}

@@ -28,22 +28,16 @@ namespace UnityEngine
 
 		public Texture2D texture { get; private set; }
 		public Rect rect { get; private set; }
-		public Vector2 pivot { get; private set; }
 
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
 		{
-			return new Sprite { texture = texture, rect = rect, pivot = pivot };
+			return new Sprite { texture = texture, rect = rect };
 		}
 	}
 
 	public class TextAsset : Object
 	{
 		readonly byte[] m_Bytes;
-
-		public TextAsset(string text)
-		{
-			m_Bytes = Encoding.UTF8.GetBytes(text ?? string.Empty);
-		}
 
 		public TextAsset(byte[] bytes)
 		{

@@ -111,7 +111,6 @@ namespace UnityEngine
 		float m_Volume = 1f;
 
 		public bool loop { get; set; }
-		public bool mute { get; set; }
 
 		public float volume
 		{
@@ -188,8 +187,6 @@ namespace UnityEngine
 		public void GetOutputData(float[] samples, int channel)
 		{
 			Array.Clear(samples, 0, samples.Length);
-			if (mute)
-				return;
 			int pos = timeSamples;
 			for (int i = 0; isPlaying && i < samples.Length; i++)
 			{
@@ -255,16 +252,6 @@ namespace UnityEngine
 			s_Loop = loop;
 			s_StartTime = Time.unscaledTime;
 			return clip;
-		}
-
-		public static void End(string deviceName)
-		{
-			s_Clip = null;
-		}
-
-		public static bool IsRecording(string deviceName)
-		{
-			return s_Clip != null;
 		}
 
 		// Samples recorded so far (wrapping when looping); above 0 at once after Start.

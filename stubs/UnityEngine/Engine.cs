@@ -374,17 +374,10 @@ namespace UnityEngine
 					continue;   // the parent goes on at once
 				}
 				object y = top.Current;
-				if (y is IEnumerator nested && !(y is CustomYieldInstruction))
+				if (y is IEnumerator nested)
 				{
 					co.stack.Push(nested);
 					continue;
-				}
-				if (y is CustomYieldInstruction custom)
-				{
-					if (!custom.keepWaiting)
-						continue;
-					co.stack.Push(custom);
-					return;
 				}
 				co.waitFor = y;
 				if (y is WaitForSeconds ws)
@@ -405,13 +398,7 @@ namespace UnityEngine
 					coroutines.Remove(co);
 					continue;
 				}
-				if (co.stack.Peek() is CustomYieldInstruction custom)
-				{
-					if (endOfFrame || co.lastFrame == Time.frameCount || custom.keepWaiting)
-						continue;
-					co.stack.Pop();
-				}
-				else if (Waiting(co, endOfFrame))
+				if (Waiting(co, endOfFrame))
 					continue;
 				Step(co);
 			}

@@ -59,7 +59,6 @@ namespace UnityEngine
 		}
 
 		public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Instantiate(original, null, false, null); }
-		public static T Instantiate<T>(T original, Transform parent) where T : Object { return Instantiate(original, parent, false); }
 		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
 		{
 			return (T)Cloner.Instantiate(original, parent, worldPositionStays, null);

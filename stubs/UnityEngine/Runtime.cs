@@ -37,8 +37,8 @@ namespace UnityEngine
 		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
 		public static string identifier { get { return "com.standin.game"; } }
 
-		// Opened addresses are recorded in StandIn.OpenedUrls, nothing is opened.
-		public static void OpenURL(string url) { StandIn.OpenedUrls.Add(url); }
+		// Nothing is opened.
+		public static void OpenURL(string url) { }
 		public static void ExternalCall(string functionName, params object[] args) { }
 	}
 
@@ -118,20 +118,16 @@ namespace UnityEngine
 
 	public class UnityException : Exception
 	{
-		public UnityException() { }
 		public UnityException(string message) : base(message) { }
 	}
 
 	// Android bridges: the stand-in is no Android device, these are never reached.
-	public class AndroidJavaObject : IDisposable
+	public class AndroidJavaObject
 	{
 		public AndroidJavaObject(string className, params object[] args) { throw new UnityException("No Android in the stand-in"); }
-		public void Call(string methodName, params object[] args) { throw new UnityException("No Android in the stand-in"); }
 		public T Call<T>(string methodName, params object[] args) { throw new UnityException("No Android in the stand-in"); }
 		public T CallStatic<T>(string methodName, params object[] args) { throw new UnityException("No Android in the stand-in"); }
-		public void CallStatic(string methodName, params object[] args) { throw new UnityException("No Android in the stand-in"); }
 		public T GetStatic<T>(string fieldName) { throw new UnityException("No Android in the stand-in"); }
-		public void Dispose() { }
 	}
 
 	public class AndroidJavaClass : AndroidJavaObject
@@ -154,14 +150,6 @@ namespace UnityEngine
 	{
 	}
 
-	public abstract class CustomYieldInstruction : IEnumerator
-	{
-		public abstract bool keepWaiting { get; }
-		public object Current { get { return null; } }
-		public bool MoveNext() { return keepWaiting; }
-		public void Reset() { }
-	}
-
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour owner;
@@ -176,7 +164,6 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; }
-		public float progress { get; internal set; }
 		public bool allowSceneActivation { get; set; } = true;
 		internal int startFrame;
 		internal string sceneName;

@@ -54,12 +54,10 @@ namespace UnityEngine.SceneManagement
 			{
 				if (op.startFrame >= Time.frameCount)
 					continue;
-				op.progress = 0.9f;
 				if (!op.allowSceneActivation)
 					continue;
 				asyncLoads.Remove(op);
 				Load(op.sceneName);
-				op.progress = 1f;
 				op.isDone = true;
 			}
 			if (pending != null)

@@ -20,8 +20,7 @@ namespace UnityEngine
 		// Hooks of other stand-ins: run every frame (after Invoke timers and animators, before LateUpdate) and on Reset.
 		public static readonly List<Action> OnFrame = new List<Action>();
 		public static readonly List<Action> OnReset = new List<Action>();
-		// Addresses given to Application.OpenURL; exceptions thrown by engine-called code (logged, as Unity does).
-		public static readonly List<string> OpenedUrls = new List<string>();
+		// Exceptions thrown by engine-called code (logged, as Unity does).
 		public static readonly List<Exception> Exceptions = new List<Exception>();
 
 		internal static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
@@ -49,7 +48,6 @@ namespace UnityEngine
 			MousePosition = Vector3.zero;
 			MouseButtons = new bool[3];
 			Application.systemLanguage = SystemLanguage.English;
-			OpenedUrls.Clear();
 			Exceptions.Clear();
 			foreach (var hook in OnReset.ToArray())
 				hook();

@@ -76,14 +76,6 @@ namespace UnityEngine
 			get { return parentValue == null ? localScale : Vector3.Scale(parentValue.lossyScale, localScale); }
 		}
 
-		public Vector3 eulerAngles
-		{
-			get { return rotation.eulerAngles; }
-			set { rotation = Quaternion.Euler(value); }
-		}
-
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
-
 		public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
 
 		public Vector3 InverseTransformPoint(Vector3 p)

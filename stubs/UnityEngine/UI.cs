@@ -175,11 +175,6 @@ namespace UnityEngine.UI
 		{
 		}
 
-		[Serializable]
-		public class OnChangeEvent : UnityEvent<string>
-		{
-		}
-
 		public enum ContentType
 		{
 			Standard,
@@ -198,7 +193,6 @@ namespace UnityEngine.UI
 		int m_CharacterLimit;
 
 		public SubmitEvent onEndEdit = new SubmitEvent();
-		public OnChangeEvent onValueChanged = new OnChangeEvent();
 
 		public ContentType contentType { get; set; }
 
@@ -223,7 +217,6 @@ namespace UnityEngine.UI
 				if (m_Text == v)
 					return;
 				m_Text = v;
-				onValueChanged.Invoke(m_Text);
 			}
 		}
 	}
@@ -232,22 +225,14 @@ namespace UnityEngine.UI
 	public class ScrollRect : UIBehaviour
 	{
 		float m_Horizontal;
-		float m_Vertical;
 
 		public bool horizontal { get; set; } = true;
-		public bool vertical { get; set; } = true;
 
 		// Content bounds are not laid out here: positions are kept, clamped to 0..1.
 		public float horizontalNormalizedPosition
 		{
 			get { return m_Horizontal; }
 			set { m_Horizontal = value < 0f ? 0f : value > 1f ? 1f : value; }
-		}
-
-		public float verticalNormalizedPosition
-		{
-			get { return m_Vertical; }
-			set { m_Vertical = value < 0f ? 0f : value > 1f ? 1f : value; }
 		}
 	}
 
@@ -256,34 +241,11 @@ namespace UnityEngine.UI
 		[Serializable]
 		public class OptionData
 		{
-			public OptionData()
-			{
-			}
-
-			public OptionData(string text)
-			{
-				this.text = text;
-			}
-
 			public string text { get; set; }
-			public Sprite image { get; set; }
-		}
-
-		[Serializable]
-		public class DropdownEvent : UnityEvent<int>
-		{
 		}
 
 		List<OptionData> m_Options = new List<OptionData>();
 		int m_Value;
-
-		public DropdownEvent onValueChanged = new DropdownEvent();
-
-		public List<OptionData> options
-		{
-			get { return m_Options; }
-			set { m_Options = value; }
-		}
 
 		public int value
 		{
@@ -293,7 +255,6 @@ namespace UnityEngine.UI
 				if (value == m_Value || m_Options.Count == 0)
 					return;
 				m_Value = Math.Max(0, Math.Min(value, m_Options.Count - 1));
-				onValueChanged.Invoke(m_Value);
 			}
 		}
 
@@ -306,12 +267,6 @@ namespace UnityEngine.UI
 		public void AddOptions(List<OptionData> options)
 		{
 			m_Options.AddRange(options);
-		}
-
-		public void AddOptions(List<string> options)
-		{
-			foreach (var option in options)
-				m_Options.Add(new OptionData(option));
 		}
 	}
 }

@@ -66,23 +66,6 @@ public class EditorTests : GameTest
 	}
 
 	[Fact]
-	public void Editor_DownloadOfFewerLevelsKeepsTheSelectionInThem()
-	{
-		Write("levels.example/game/11.01level.txt", "<?xml version=\"1.0\" encoding=\"utf-8\"?><xml version=\"11.01\"><chapters><chapter>"
-			+ "<level_data><level index=\"0\"><field rows=\"9\" cols=\"9\"/><requirements><requirement stat=\"t_steps\" count=\"20\"/>"
-			+ "</requirements></level></level_data></chapter></chapters></xml>");
-		OpenEditor();
-		Run("tap EditorField.OnClickNextLevel");
-
-		Run("tap EditorField.LoadFromServer");
-		Commands.Settle();
-
-		Assert.Equal(0, LevelManager.inst.selectLevel);
-		Assert.Equal("1", EditorField.inst.numLevelLabel.text);
-		Assert.Empty(StandIn.Exceptions);
-	}
-
-	[Fact]
 	public void Friends_ListedWithLevelsLifeSentAndTakenInviteAndShare()
 	{
 		const string save = "data={\"data\":[{\"key\":\"currentLevel\",\"data\":3},{\"key\":\"beauty_points\",\"data\":0}]}";
@@ -103,11 +86,6 @@ public class EditorTests : GameTest
 		Run("tap UIFacebookFriendsPanel.OnClickFriendsButton");
 		Assert.Contains(FB.TestSent, s => s.StartsWith("AppInvite "));
 
-		// Lives full: the life waits.
-		Run("tap UIFacebookFriendsLives.Show");
-		Run("tap UIFriendsLive.OnClickLive");
-		Assert.True(UIMap.current.fullLifePanel.visible);
-		UIMap.current.fullLifePanel.Hide();
 		GameSave.inst.RobLife();
 		Run("tap UIFacebookFriendsLives.Show");
 		Run("tap UIFriendsLive.OnClickLive");

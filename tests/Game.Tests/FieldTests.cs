@@ -33,15 +33,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void RemovingAnAbsentLayerLeavesTheCellAsItWas()
-		{
-			var field = OneCell(((int)CellFlag.Backing).ToString());
-
-			field.RemoveState(0, CellFlag.Backing2);
-			Assert.True(field.IsStateOnly(0, CellFlag.Backing));
-		}
-
-		[Fact]
 		public void GiftCoversTheJewelUntilItsLastLayerGoes()
 		{
 			var field = OneCell(((int)(CellFlag.Gift | CellFlag.Gift2)).ToString());

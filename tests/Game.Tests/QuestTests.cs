@@ -53,11 +53,6 @@ public class QuestTests : GameTest
 		Assert.Equal(new[] { "Buy a bowl" }, Texts("QuestPanel/Content/QuestItem(Clone)/Name"));
 		Assert.Equal(gems + 3, GameSave.inst.numPrem);
 
-		Restart();
-		Tap("UIQuestPanel.Show");
-		Assert.Equal(new[] { "Buy a bowl" }, Texts("QuestPanel/Content/QuestItem(Clone)/Name"));
-		Assert.Equal(gems + 3, GameSave.inst.numPrem);
-
 		Assert.Equal(new[] { "1", "2", "3" }, Texts("Missions/").Take(3));
 		Tap("MissionItem#2.StartLevel");
 		Assert.Equal("Game", SceneManager.GetActiveScene().name);

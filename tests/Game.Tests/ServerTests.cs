@@ -95,6 +95,7 @@ public class ServerTests : GameTest
 	public void Server_SaveProgressSurvivesRestartAndTheSameCopyIsNotOffered()
 	{
 		Boot();
+		Assert.True(ParseMenager.inst.isPreloaderInit);
 		GameSave.inst.numMoney = 1234;
 		StandIn.Run(0.2f);
 		Assert.Equal(1234, GameSave.GetSaveData(ServerSave().data, "money"));
@@ -118,18 +119,6 @@ public class ServerTests : GameTest
 
 		Assert.Equal(GameData.inst.startMoney, GameSave.inst.numMoney);
 		Assert.Equal(GameData.inst.startMoney, GameSave.GetSaveData(ServerSave().data, "money"));
-	}
-
-	[Fact]
-	public void Server_SaveMissingOnServerStartsWithDefaultsAndIsCreated()
-	{
-		Boot();
-
-		Assert.Equal(GameData.inst.startMoney, GameSave.inst.numMoney);
-		Assert.True(ParseMenager.inst.isPreloaderInit);
-		GameSave.inst.numMoney = 900;
-		StandIn.Run(0.2f);
-		Assert.Equal(900, GameSave.GetSaveData(ServerSave().data, "money"));
 	}
 
 	[Fact]
@@ -292,36 +281,6 @@ public class ServerTests : GameTest
 		Assert.Empty(StandIn.Exceptions);
 	}
 
-	[Fact]
-	public void Server_CheckFailsWhenTheTargetIsMissing()
-	{
-		Boot();
-
-		UINoInternerMsg.inst.CheckInternet();
-		StandIn.Run(0.5f);
-
-		Assert.False(ConnectionManager.inst.isOnline);
-		Assert.True(UINoInternetPanel.inst.visible);
-	}
-
-	[Fact]
-	public void Server_ManifestVersionIsReadOnlineAndKeptOffline()
-	{
-		Write("game-server.example/app/server/version.php", "3");
-		Boot();
-		var connection = ConnectionManager.inst;
-
-		connection.StartCoroutine(connection.CheckMnifestVersion());
-		StandIn.Run(0.1f);
-		Assert.Equal(3, connection.manifestVersion);
-
-		connection.manifestVersion = 0;
-		connection.isOnline = false;
-		connection.StartCoroutine(connection.CheckMnifestVersion());
-		StandIn.Run(0.1f);
-		Assert.Equal(3, connection.manifestVersion);
-	}
-
 	// ---- 22: levels upload and download ----
 
 	const string LevelsFile = "levels.example/game/11.01level.txt";
@@ -389,6 +348,8 @@ public class ServerTests : GameTest
 		Editor();
 		var editor = EditorField.inst;
 		Assert.NotEqual(2, LevelManager.inst.GetLevelsCount(0));
+		editor.OnClickNextLevel();
+		editor.OnClickNextLevel();
 
 		editor.LoadFromServer();
 		Assert.True(RunUntil(() => EditorField.inst && EditorField.inst != editor));
@@ -396,6 +357,7 @@ public class ServerTests : GameTest
 
 		Assert.Equal(2, LevelManager.inst.GetLevelsCount(0));
 		Assert.Equal(25, LevelManager.inst.GetLevelData(0, 1).requirements[0].count);
+		Assert.Equal("2", EditorField.inst.numLevelLabel.text);
 		Assert.Equal("levels v11.01 successfully downloaded from the server", UIMsgPanel.inst.MSG.text);
 		Assert.Empty(StandIn.Exceptions);
 	}

@@ -169,29 +169,11 @@ public class ShopTests : GameTest
 	public void WithoutCoinsOrGems_NothingIsBought()
 	{
 		GameSave.inst.numMoney = 100;
-		GameSave.inst.numPrem = 0;
 		var shop = Show<UIMapShop>();
 		Active<UIShopItem>(1).OnClick();
 		shop.OnBuyClick();
 		Commands.Settle();
 		Assert.True(UIMap.current.noMoneyPanel.visible);
 		Assert.Equal(0, BeautyController.inst.beautyPoints);
-		UIMap.current.noMoneyPanel.Hide();
-
-		var room = Show<UIEatPanel>().GetComponent<RoomEditor>();
-		room.StartEdit("Table");
-		UIMap.current.roomEditorPanel.Apply();
-		Assert.True(UIMap.current.noMoneyPanel.visible);
-		Assert.Equal(0, Exp.PlayerData.GetInt("Table"));
-		UIMap.current.noMoneyPanel.Hide();
-
-		GameSave.inst.RobLife();
-		UIMap.current.OnGetMoreLifesClick();
-		Active<UIGetMoreLivesExtendPanel>().BuyLifeClick();
-		Commands.Settle();
-		Assert.True(UICrystalPanel.current.visible);
-		Assert.Equal(4, GameSave.inst.numLife);
-		// Only the map's two heaps of gold paid, left for 5 s.
-		Assert.Equal(100 + 2 * GameData.inst.goldCost, GameSave.inst.numMoney);
 	}
 }

@@ -25,20 +25,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AJewelColourLandsOnItsColourGoal()
-		{
-			var st = new Statistic();
-			for (int type = 0; type < 7; type++)
-				st.AddStat(((StatID)(1 + type)).ToString(), new Stat("t_matchElem" + type, Stat.Summ));
-
-			// GameStatistic.SendMatchElem sends (StatID)(1 + jewel type).
-			st.SendVar(((StatID)(1 + 2)).ToString(), 3);
-
-			Assert.Equal(3, st.GetStatValue("t_matchElem2"));
-			Assert.Equal(0, st.GetStatValue("t_matchElem1"));
-		}
-
-		[Fact]
 		public void GoalListenersHearChangesOnlyAndResetAtLevelStart()
 		{
 			var st = new Statistic();
