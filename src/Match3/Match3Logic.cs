@@ -192,6 +192,10 @@ namespace Match3
 			if (!_isChain)
 				return;
 
+			// Falls again until none starts: cells under a blocker are filled obliquely.
+			CheckFallAll();
+			if (haveActions)
+				return;
 			jdLogic.CheckAll();
 			if (haveActions)
 				return;
@@ -466,6 +470,12 @@ namespace Match3
 			}
 			indexes[first] = indexes[0];
 			indexes[0] = result.indexes[first];
+			// A chained jewel stays, as in a 3-match: only its chain is hit.
+			foreach (int i in indexes.FindAll(n => n != indexes[0] && field.IsStateLock(n)))
+			{
+				OnMatchJewel(i, MatchType.Simple);
+				indexes.Remove(i);
+			}
 
 			var action = new CollectBonusAction(gf, indexes, COLLECT_TIME) { bonusType = result.bonusType };
 			gf.OnMatchJewel(action.itr, MatchType.Simple, false, true);

@@ -198,6 +198,51 @@ public class Match3Tests : GameTest
 		Assert.Empty(StandIn.Exceptions);
 	}
 
+	[Fact]
+	public void Chain_CellUnderItRefillsObliquely()
+	{
+		// The chain at (2, 3) stands over the matched cell (2, 4).
+		var gf = Play(Board(new Dictionary<Index, int> { { new Index(0, 4), 2 }, { new Index(1, 4), 2 } }), Goals,
+			new Dictionary<int, int> { { 2 * 9 + 3, (int)CellFlag.Lock } });
+
+		Swap(gf, 2, 5, 2, 4);
+
+		AssertFull(gf);
+		Assert.Empty(StandIn.Exceptions);
+	}
+
+	[Fact]
+	public void Chain_FourMatchBreaksItAndLeavesJewel()
+	{
+		// Four in row 4 through the chained jewel at (1, 4).
+		var gf = Play(Board(new Dictionary<Index, int> {
+				{ new Index(0, 4), 2 }, { new Index(1, 4), 2 }, { new Index(3, 4), 2 }, { new Index(4, 4), 3 } }),
+			Goals, new Dictionary<int, int> { { 1 * 9 + 4, (int)CellFlag.Lock } });
+		var chained = At(gf, 1, 4);
+
+		Swap(gf, 2, 5, 2, 4);
+
+		Assert.Equal(Jewel.BonusType.VLine, At(gf, 2, 4).bonusType);
+		Assert.Same(chained, At(gf, 1, 4));
+		Assert.False(gf.field.IsState(1 * 9 + 4, CellFlag.Lock));
+		AssertFull(gf);
+		Assert.Empty(StandIn.Exceptions);
+	}
+
+	[Fact]
+	public void Hint_MovesTheSwapPair()
+	{
+		var gf = Play(Board(new Dictionary<Index, int> { { new Index(0, 4), 2 }, { new Index(1, 4), 2 } }, false), Goals);
+		// Both moves of this board take the jewel at (2, 5): its hint leans toward the other cell.
+		var pair = At(gf, 2, 5);
+		gf.GetComponent<Match3Hint>().StopHint();
+
+		StandIn.Run(Params.inst.hintTime + 0.1f);
+
+		Vector2 at = pair.transform.localPosition;
+		Assert.True((at - gf.IndexToWorldPoint(new Index(2, 5))).magnitude > 0.01f);
+	}
+
 	class MixCounter : MonoBehaviour
 	{
 		public int count;
