@@ -57,12 +57,14 @@ public class UIDailyBonusItem : MonoBehaviour
     }
 
     /// <summary>
-    /// Pays the shown value in coins and records today as the day of the last claim.
+    /// Pays the shown value in coins and records today as the day of the last claim, and its day
+    /// as the days claimed.
     /// </summary>
     public void Claim()
     {
         GameSave.inst.numMoney += int.Parse(txt_value.text);
         GameSave.inst.lastBonus = System.DateTime.Now.ToShortDateString();
+        GameSave.inst.dailyBonus = id + 1;
         btn.SetActive(false);
         txt_value.gameObject.SetActive(true);
         icon_question.SetActive(false);

@@ -95,8 +95,9 @@ public class UIMap: MonoBehaviour {
 
         Debug.Log("lasttime:"+lastTime+" total days:"+(today-lastTime).TotalDays);
         var days = (int)(today - lastTime).TotalDays;
-        
-			dailyBonusPanel.Setup(days);
+        // A new day offers the day after the last one claimed; after the panel's last day the week
+        // starts again at day 1.
+			dailyBonusPanel.Setup(days > 0 ? GameSave.inst.dailyBonus % dailyBonusPanel.items.Count + 1 : 0);
 	}
 
     void GetGift() {
@@ -127,9 +128,9 @@ public class UIMap: MonoBehaviour {
 
     public void StartLevel(int level) { 
 		if (GameSave.inst.canPlay) {
-			// The last indexed level counts as having no next level, so the store prompt appears
-			// there.
-			if (GameSave.inst.currentLevel + 1 >= LevelManager.inst.GetLevelsCount(0)) {
+			// Once the last level is won currentLevel equals the level count: no next level, so the
+			// store prompt appears.
+			if (GameSave.inst.currentLevel >= LevelManager.inst.GetLevelsCount(0)) {
 				noMoreLevels.Show();
 			} else {
 				GameSave.inst.root.levelStat.replay = false;

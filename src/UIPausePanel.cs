@@ -20,13 +20,15 @@ public class UIPausePanel : UIBasePanel
 
     public void OnClickExitBtn()
     {
-        // After at least one step, leaving costs a life, so confirmation is asked first.
+        // After at least one step, leaving costs a life, so confirmation is asked first; before
+        // it, the life taken at the start is given back.
         if(GameStatistic.inst.GetStatValue("t_steps")>0)
         {
             GameUI.current.LosLifePanel.ShowConfirm(ExitMap);
         }
         else
         {
+            GameSave.inst.AddLife(1);
             LoadingMenager.inst.Load("Map");
         }
         

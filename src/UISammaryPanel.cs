@@ -108,9 +108,9 @@ public class UISammaryPanel : MonoBehaviour
     public void OnNextLevelClick()
     {
         winPanel.Hide();
-        // Levels are zero-based in this check: with 20 levels in group 0, currentLevel 19 gives 20
-        // >= 20 and the no-more-levels panel shows.
-        if (GameSave.inst.currentLevel + 1 >= LevelManager.inst.GetLevelsCount(0))
+        // A won last level leaves currentLevel at the level count: with 20 levels in group 0,
+        // currentLevel 20 gives 20 >= 20 and the no-more-levels panel shows.
+        if (GameSave.inst.currentLevel >= LevelManager.inst.GetLevelsCount(0))
         {
             noMoreLevels.Show();
             return;

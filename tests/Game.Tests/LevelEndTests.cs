@@ -102,6 +102,15 @@ public class LevelEndTests : GameTest
 	}
 
 	[Fact]
+	public void PauseQuitBeforeAnyMove_KeepsTheLife()
+	{
+		Play(20, 600);
+		Run("tap GameUI.OnClickPausa", "tap UIPausePanel.OnClickExitBtn");
+		Assert.Equal("Map", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+		Assert.Equal(5, GameSave.inst.numLife);
+	}
+
+	[Fact]
 	public void PauseQuitWithConfirm_AndDecliningSteps_LoseTheLevelAndItsLife()
 	{
 		Play(2, 100000);

@@ -142,9 +142,10 @@ public class ShopTests : GameTest
 	}
 
 	[Fact]
-	public void DailyBonus_NewDayShowsTheDay_ClaimPaysOnce()
+	public void DailyBonus_NewDayShowsTheDayAfterTheClaimedOnes_ClaimPaysOnce_WeekStartsAgain()
 	{
-		PlayerPrefs.SetString("lastBonus", DateTime.Now.AddDays(-3).ToShortDateString());
+		PlayerPrefs.SetString("lastBonus", DateTime.Now.AddDays(-1).ToShortDateString());
+		GameSave.inst.dailyBonus = 2;
 		SceneManager.LoadScene("Map");
 		StandIn.Run(1f);
 
@@ -158,11 +159,18 @@ public class ShopTests : GameTest
 		Assert.Equal(GameData.inst.startMoney + 300 + gold, GameSave.inst.numMoney);
 		Assert.False(day.btn.activeSelf);
 		Assert.Equal(DateTime.Now.ToShortDateString(), GameSave.inst.lastBonus);
+		Assert.Equal(3, GameSave.inst.dailyBonus);
 
 		SceneManager.LoadScene("Map");
 		StandIn.Run(1f);
 		Assert.False(Panel<UIDailyBonusPanel>().visible);
 		Assert.Equal(GameData.inst.startMoney + 300 + 2 * gold, GameSave.inst.numMoney);
+
+		PlayerPrefs.SetString("lastBonus", DateTime.Now.AddDays(-1).ToShortDateString());
+		GameSave.inst.dailyBonus = panel.items.Count;
+		SceneManager.LoadScene("Map");
+		StandIn.Run(1f);
+		Assert.True(Active<UIDailyBonusPanel>().items[0].btn.activeSelf);
 	}
 
 	[Fact]

@@ -77,13 +77,26 @@ public class StartTests : GameTest
 	}
 
 	[Fact]
-	public void StartLevel_PastLastLevel_ShowsNoMoreLevelsPanel()
+	public void StartLevel_LastLevelStartsFromMapAndWinPanel_OnceWonNoMoreLevelsPanel()
 	{
-		GameSave.inst.currentLevel = LevelManager.inst.GetLevelsCount(0) - 1;
-
+		int last = LevelManager.inst.GetLevelsCount(0) - 1;
+		GameSave.inst.currentLevel = last;
 		UIMap.current.StartLevel();
 		Commands.Settle();
+		Assert.Equal("Game", SceneManager.GetActiveScene().name);
+		GameUI.current.SummaryPanel.OnNextLevelClick();
+		Commands.Settle();
+		Assert.Equal(last, LevelManager.inst.selectLevel);
+		Assert.False(Shown("NoMoreLevelsPanel"));
 
+		GameSave.inst.SetResultLevel(last, 1);
+		GameUI.current.SummaryPanel.OnNextLevelClick();
+		Commands.Settle();
+		Assert.True(Shown("NoMoreLevelsPanel"));
+		LoadingMenager.inst.Load("Map");
+		Commands.Settle();
+		UIMap.current.StartLevel();
+		Commands.Settle();
 		Assert.Equal("Map", SceneManager.GetActiveScene().name);
 		Assert.True(Shown("NoMoreLevelsPanel"));
 	}
