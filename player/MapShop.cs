@@ -15,7 +15,7 @@ public static partial class Scenes
 		map.indicatorsPanel = Add<UIIndicatorsPanel>("IndicatorsPanel", canvas);
 		map.indicatorsPanel.isModal = false;
 		var sprites = Object.FindObjectOfType<SpriteCollection>() ?? Add<SpriteCollection>("SpriteCollection", null);
-		sprites.sprites = sprites.sprites.Concat(ShopDataBase.inst._items.Select(i => Resources.Load<Sprite>(i.iconName))).ToArray();
+		sprites.sprites = sprites.sprites.Concat(Object.FindObjectOfType<ShopDataBase>()._items.Select(i => Resources.Load<Sprite>(i.iconName))).ToArray();
 		Shop(canvas);
 		Beauty(canvas);
 		var money = Add<UIMoneyPanel>("MoneyPanel", canvas, false);

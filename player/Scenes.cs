@@ -91,7 +91,6 @@ public static partial class Scenes
 		Add<AchievementsManager>("AchievementsManager", data);
 		Add<ItemManager>("ItemManager", data);
 		Add<LevelManager>("LevelManager", data).textAsset = levels;
-		ShopItems(Add<ShopDataBase>("ShopDataBase", data));
 		Add<BeautyController>("BeautyController", data);
 		Add<DialogMan>("DialogMan", data);
 		Add<SocialManager>("SocialManager", data);
@@ -144,11 +143,13 @@ public static partial class Scenes
 
 	/// <summary>
 	/// The map, as far as the start of a level needs: UIMap with its panels, the main panel, the
-	/// player's money, gems and lives, and the tutorial.
+	/// player's money, gems and lives, and the tutorial. The shop catalogue wakes here, after the
+	/// preloader's sheet sync, and takes the synced values.
 	/// </summary>
 	static void Map()
 	{
 		Camera();
+		ShopItems(Add<ShopDataBase>("ShopDataBase", null));
 		var canvas = Obj("Canvas");
 		var map = Add<UIMap>(canvas);
 		var player = Obj("PlayerPanel", canvas);
@@ -425,6 +426,8 @@ public static partial class Scenes
 			var powerUp = Add<UIPowerUp>(go);
 			powerUp.itemType = type;
 			powerUp.toggle = Add<Toggle>(go);
+			// On, as a toggle starts in the editor: turned off it chooses the booster (UIPowerUp.OnSelect).
+			powerUp.toggle.isOn = true;
 			powerUp.toggle.onValueChanged.AddListener(powerUp.OnSelect);
 		}
 		return panel;

@@ -224,6 +224,19 @@ public class ServerTests : GameTest
 	}
 
 	[Fact]
+	public void Server_SheetShopValuesReachTheShop()
+	{
+		WriteSheets(Config);
+		SheetsPreloader();
+		Boot();
+
+		Run("tap UIMapShop.Show");
+		Assert.Equal("250", UnityEngine.Object.FindObjectOfType<UIShopItem>().costText.text);
+		Run("tap UIShopItem#1.OnClick", "tap UIMapShop.OnBuyClick");
+		Assert.Equal(25, BeautyController.inst.beautyPoints);
+	}
+
+	[Fact]
 	public void Server_SheetsWrongPasswordLeavesTheDefaults()
 	{
 		foreach (var sheet in new[] { "Shop", "CrystalShop", "LevelCoins", "LevelConfig", "Config", "Items", "BeautyLevels", "Achievs" })
