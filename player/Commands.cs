@@ -70,23 +70,30 @@ public static class Commands
 	}
 
 	/// <summary>
-	/// A second of frames, more while a scene load is under way, and a second in the new scene.
+	/// A second of frames, more while a scene load is under way (what it shows printed), a second
+	/// in the new scene, and more until the board is idle (at most a minute).
 	/// </summary>
 	public static void Settle()
 	{
 		var scene = SceneManager.GetActiveScene().name;
 		StandIn.Run(1f, Dt);
 		bool loaded = SceneManager.GetActiveScene().name != scene;
+		if (Scenes.Loading)
+			PrintChanges();
 		for (float t = 0; t < 10 && Scenes.Loading; t += 0.5f, loaded = true)
 			StandIn.Run(0.5f, Dt);
 		if (loaded)
 			StandIn.Run(1f, Dt);
+		var gf = UnityEngine.Object.FindObjectOfType<GameField>();
+		for (float t = 0; gf && t < 60 && !gf.m3Logic.isFreeState; t += Dt)
+			StandIn.Frame(Dt);
 	}
 
 	public static void PrintChanges()
 	{
 		var now = ScreenText.Lines();
 		Print(ScreenText.Changes(shown, now));
+		Print(ScreenText.Sounds());
 		shown = now;
 	}
 

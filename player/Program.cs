@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using UnityEngine;
+using UnityEngine.Advertisements;
 using UnityEngine.SceneManagement;
 
 /// <summary>
@@ -10,6 +11,7 @@ using UnityEngine.SceneManagement;
 ///   --server DIR  (GAME_SERVER) the game server's stand-in folder; default none: offline
 ///   --mic FILE    (GAME_MIC)    the microphone's WAV file; default none: no microphone
 ///   --sync        (GAME_SYNC=1) the preloader syncs the game data from the sheets on the server
+///   --ads RESULT  (GAME_ADS)    an ad is ready and ends Finished, Skipped or Failed; default none ready
 /// </summary>
 public static class Program
 {
@@ -18,6 +20,7 @@ public static class Program
 		string data = Environment.GetEnvironmentVariable("GAME_DATA") ?? "save";
 		string server = Environment.GetEnvironmentVariable("GAME_SERVER");
 		string mic = Environment.GetEnvironmentVariable("GAME_MIC");
+		string ads = Environment.GetEnvironmentVariable("GAME_ADS");
 		Scenes.SyncSheets = Environment.GetEnvironmentVariable("GAME_SYNC") == "1";
 		string commands = null;
 		for (int i = 0; i < args.Length; i++)
@@ -28,6 +31,7 @@ public static class Program
 				case "--server": server = args[++i]; break;
 				case "--mic": mic = args[++i]; break;
 				case "--sync": Scenes.SyncSheets = true; break;
+				case "--ads": ads = args[++i]; break;
 				default: commands = args[i]; break;
 			}
 		}
@@ -35,6 +39,8 @@ public static class Program
 		StandIn.DataFolder = Path.GetFullPath(data);
 		StandIn.ServerFolder = string.IsNullOrEmpty(server) ? null : Path.GetFullPath(server);
 		StandIn.MicrophoneFile = string.IsNullOrEmpty(mic) ? null : Path.GetFullPath(mic);
+		if (!string.IsNullOrEmpty(ads))
+			Advertisement.TestSetReady(true, (ShowResult)Enum.Parse(typeof(ShowResult), ads));
 
 		Scenes.Register();
 		SceneManager.sceneLoaded += (scene, mode) => Commands.PrintChanges();

@@ -151,6 +151,7 @@ public static partial class Scenes
 		Camera();
 		var canvas = Obj("Canvas");
 		var map = Add<UIMap>(canvas);
+		MapLevels(canvas);
 		var player = Obj("PlayerPanel", canvas);
 		Add<UIPlayerDataText>(Label("Money", player).gameObject).dataName = "money";
 		Add<UIPlayerDataText>(Label("Gems", player).gameObject).dataName = "prem";
@@ -171,6 +172,19 @@ public static partial class Scenes
 		MapShop(canvas, map);
 		MapEditor(canvas, map);
 		FillUI(canvas);
+	}
+
+	/// <summary>
+	/// A marker a level, named "Level (i)" as UIMapLevel reads its index, its button bound to OnClick.
+	/// </summary>
+	static void MapLevels(GameObject canvas)
+	{
+		var levels = Obj("Levels", canvas);
+		for (int i = 0; i < LevelManager.inst.GetLevelsCount(0); i++)
+		{
+			var marker = Add<UIMapLevel>("Level (" + i + ")", levels);
+			Add<Button>(marker.gameObject).onClick.AddListener(marker.OnClick);
+		}
 	}
 
 	static UIBackPanel BackPanel(GameObject canvas)

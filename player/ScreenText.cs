@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using Match3;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -8,8 +9,9 @@ using UnityEngine.UI;
 /// <summary>
 /// The renderer's stand-in: the screen as lines of text — the scene loaded, each panel shown or
 /// hidden, each text set on an active object (its path: text), each active slider's value and
-/// input's text, each world object a touch reaches, and in a level or the editor the board as a
-/// grid of jewel types.
+/// input's text, each world object a touch reaches, the current level's marker on the map, and
+/// in a level or the editor the board as a grid of jewel types and one of obstacles; and the
+/// clips that start playing.
 /// </summary>
 public static class ScreenText
 {
@@ -36,8 +38,12 @@ public static class ScreenText
 				if (!string.IsNullOrEmpty(input.text))
 					lines.Add("input " + Path(go) + ": " + input.text);
 			var collider = go.GetComponent<Collider2D>();
-			if (collider != null && collider.enabled)
+			var collider3D = go.GetComponent<Collider>();
+			if (collider != null && collider.enabled || collider3D != null && collider3D.enabled && !collider3D.isTrigger)
 				lines.Add("object " + Path(go) + ": touchable");
+			var marker = go.GetComponent<UIMapLevel>();
+			if (marker != null && marker.enabledLevel)
+				lines.Add("marker " + Path(go) + ": current");
 		}
 		var board = Board();
 		if (board != null)
@@ -45,9 +51,20 @@ public static class ScreenText
 		return lines;
 	}
 
+	// A letter a bonus kind, by Jewel.BonusType (None first).
+	const string bonusMarks = " HVXBCDESPWTZ";
+
+	// The obstacles a cell holds, the top one first, as their CellFlag layers, and their letters.
+	static readonly CellFlag[][] obstacles = { new[] { CellFlag.Lock, CellFlag.Lock2 }, new[] { CellFlag.Freeze },
+		new[] { CellFlag.Stone }, new[] { CellFlag.Brick, CellFlag.Brick2, CellFlag.Brick3 }, new[] { CellFlag.Gift, CellFlag.Gift2 },
+		new[] { CellFlag.Syrup }, new[] { CellFlag.Pizza }, new[] { CellFlag.MoreStep }, new[] { CellFlag.Nut },
+		new[] { CellFlag.Backing, CellFlag.Backing2, CellFlag.Backing3 } };
+	const string obstacleMarks = "lisbgypmnu";
+
 	/// <summary>
-	/// The board's jewels by cell: a row a line (row 0 at the top), its type 0-f, then the first
-	/// letter of its bonus; "." for a cell without a jewel.
+	/// The board's jewels by cell: a row a line (row 0 at the top), its type 0-f, then the letter
+	/// of its bonus; "." for a cell without a jewel. Then the obstacles: the letter of the cell's
+	/// top obstacle and its layers when more than one; "." for none.
 	/// </summary>
 	public static string Board()
 	{
@@ -55,20 +72,38 @@ public static class ScreenText
 		if (gf == null || SceneManager.GetActiveScene().name == "Preloader" || gf.jewels == null)
 			return null;
 		var sb = new StringBuilder("board");
+		Grid(sb, gf, itr => gf.jewels[itr] == null ? ". " : gf.jewels[itr].type.ToString("x") + bonusMarks[(int)gf.jewels[itr].bonusType]);
+		sb.Append("\nobstacles");
+		Grid(sb, gf, itr => {
+			for (int k = 0; k < obstacles.Length; k++)
+			{
+				int layers = obstacles[k].Count(flag => gf.field.IsState(itr, flag));
+				if (layers > 0)
+					return obstacleMarks[k] + (layers > 1 ? layers.ToString() : " ");
+			}
+			return ". ";
+		});
+		return sb.ToString();
+	}
+
+	static void Grid(StringBuilder sb, GameField gf, System.Func<int, string> cell)
+	{
 		for (int j = 0; j < gf.field.cols; j++)
 		{
 			sb.Append("\n ");
 			for (int i = 0; i < gf.field.rows; i++)
-			{
-				var jewel = gf.jewels[gf.field.IndexToItr(new Match3.Index(i, j))];
-				sb.Append(' ');
-				if (jewel == null)
-					sb.Append(". ");
-				else
-					sb.Append(jewel.type.ToString("x")).Append(jewel.isBonus ? jewel.bonusType.ToString()[0] : ' ');
-			}
+				sb.Append(' ').Append(cell(gf.field.IndexToItr(new Match3.Index(i, j))));
 		}
-		return sb.ToString();
+	}
+
+	/// <summary>
+	/// A line for each clip an AudioSource started playing since the last call (its source: clip), once.
+	/// </summary>
+	public static List<string> Sounds()
+	{
+		var lines = StandIn.Played.Select(p => "sound " + Path(p.Key.gameObject) + ": " + p.Value.name).Distinct().ToList();
+		StandIn.Played.Clear();
+		return lines;
 	}
 
 	static string Path(GameObject go)

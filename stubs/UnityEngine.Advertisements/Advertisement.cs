@@ -1,4 +1,5 @@
-// Stand-in for Unity Ads (headless): no ad is ready unless a test called Advertisement.TestSetReady;
+// Stand-in for Unity Ads (headless): no ad is ready unless the host's setting (the player's --ads) or
+// a test called Advertisement.TestSetReady;
 // Show answers the result the test set (Failed when no ad is ready). StandIn.Reset makes none ready.
 using System;
 

@@ -1,5 +1,5 @@
 // Stand-in for Unity's audio (headless): clips hold their samples, a source's play position
-// advances with unscaled frame time (one-shots play over it), the microphone is a device backed by a WAV file (StandIn.MicrophoneFile),
+// advances with unscaled frame time (one-shots play over it; each start is noted in StandIn.Played), the microphone is a device backed by a WAV file (StandIn.MicrophoneFile),
 // and the mixer keeps its parameters. No sound is made.
 using System;
 using System.Collections.Generic;
@@ -161,6 +161,8 @@ namespace UnityEngine
 			m_StartSample = m_Clip != null && pos >= m_Clip.samples ? 0 : pos;
 			m_StartTime = Time.unscaledTime;
 			m_Playing = true;
+			if (m_Clip != null)
+				StandIn.Played.Add(new KeyValuePair<AudioSource, AudioClip>(this, m_Clip));
 		}
 
 		public void Stop()
@@ -180,7 +182,10 @@ namespace UnityEngine
 		public void PlayOneShot(AudioClip clip, float volumeScale)
 		{
 			if (clip != null && clip.samples > 0)
+			{
 				m_OneShots.Add(Tuple.Create(clip, Time.unscaledTime, volumeScale));
+				StandIn.Played.Add(new KeyValuePair<AudioSource, AudioClip>(this, clip));
+			}
 		}
 
 		// The clip's samples from the play position on, and the one-shots still playing, at the source's

@@ -23,6 +23,8 @@ namespace UnityEngine
 		// Addresses given to Application.OpenURL; exceptions thrown by engine-called code (logged, as Unity does).
 		public static readonly List<string> OpenedUrls = new List<string>();
 		public static readonly List<Exception> Exceptions = new List<Exception>();
+		// Clips an AudioSource started playing (Play, PlayOneShot), with the source; the host takes them.
+		public static readonly List<KeyValuePair<AudioSource, AudioClip>> Played = new List<KeyValuePair<AudioSource, AudioClip>>();
 
 		internal static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
 
@@ -51,6 +53,7 @@ namespace UnityEngine
 			Application.systemLanguage = SystemLanguage.English;
 			OpenedUrls.Clear();
 			Exceptions.Clear();
+			Played.Clear();
 			foreach (var hook in OnReset.ToArray())
 				hook();
 		}

@@ -175,6 +175,20 @@ public class Match3Tests : GameTest
 	}
 
 	[Fact]
+	public void MoveTypedWhileTheBoardIsBusy_IsMadeOnceItIsIdle()
+	{
+		var gf = Play(Board(new Dictionary<Index, int> {
+			{ new Index(0, 4), 2 }, { new Index(1, 4), 2 }, { new Index(3, 4), 2 }, { new Index(4, 4), 2 } }), Goals);
+		Swap(gf, 2, 5, 2, 4);
+
+		// Five in row 4 make a super jewel; fired, it clears a colour and the board falls and
+		// refills for a while; the spare move typed next is still made.
+		Run("swap 2 4 2 3", "swap 8 7 8 8");
+
+		Assert.Equal(3, Stat("t_steps"));
+	}
+
+	[Fact]
 	public void Booster_ChosenCrossIsSpentAndClearsRowAndColumn()
 	{
 		var gf = Play(Board(new Dictionary<Index, int> { { new Index(0, 4), 2 }, { new Index(1, 4), 2 } }), Goals);

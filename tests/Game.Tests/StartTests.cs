@@ -65,6 +65,17 @@ public class StartTests : GameTest
 	}
 
 	[Fact]
+	public void MapMarkerOfTheCurrentLevel_SelectsIt()
+	{
+		GameSave.inst.currentLevel = 2;
+		Restart();
+
+		Run("tap UIMapLevel#3.OnClick");
+
+		Assert.Equal(2, LevelManager.inst.selectLevel);
+	}
+
+	[Fact]
 	public void StartLevel_WithoutLives_ShowsNoMoreLivesPanel()
 	{
 		for (int i = 0; i < GameSave.inst.maxNumLife; i++)
