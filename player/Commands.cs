@@ -22,7 +22,8 @@ using UnityEngine.UI;
 ///   wait seconds               time passes
 ///   screen                     the whole screen
 ///   quit
-/// After each command frames run until things settle a little, then what changed is printed.
+/// After each command frames run until things settle a little and the board is idle, then what
+/// changed is printed.
 /// </summary>
 public static class Commands
 {

@@ -1,6 +1,6 @@
 // Stand-in for Unity Ads (headless): no ad is ready unless the host's setting (the player's --ads) or
-// a test called Advertisement.TestSetReady;
-// Show answers the result the test set (Failed when no ad is ready). StandIn.Reset makes none ready.
+// a test called Advertisement.TestSetReady; Show answers the result so set (Failed when no ad is
+// ready). StandIn.Reset makes none ready.
 using System;
 
 namespace UnityEngine.Advertisements
