@@ -22,6 +22,8 @@ namespace UnityEngine
 		public static readonly List<Action> OnReset = new List<Action>();
 		// Exceptions thrown by engine-called code (logged, as Unity does).
 		public static readonly List<Exception> Exceptions = new List<Exception>();
+		// Clips an AudioSource started playing (Play, PlayOneShot), with the source; the host takes them.
+		public static readonly List<KeyValuePair<AudioSource, AudioClip>> Played = new List<KeyValuePair<AudioSource, AudioClip>>();
 
 		internal static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
 
@@ -49,6 +51,7 @@ namespace UnityEngine
 			MouseButtons = new bool[3];
 			Application.systemLanguage = SystemLanguage.English;
 			Exceptions.Clear();
+			Played.Clear();
 			foreach (var hook in OnReset.ToArray())
 				hook();
 		}
