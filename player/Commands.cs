@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -96,11 +97,43 @@ public static class Commands
 			Console.WriteLine(l);
 	}
 
+	/// <summary>
+	/// A tap on the button (a toggle: set to the value given) bound to the handler, of the Class#n
+	/// that has one: only an active, interactable one takes it. A public handler that no button of
+	/// the scenes is bound to is called on the instance (or its object: tap Class.SetActive True).
+	/// </summary>
 	static void Tap(string handler, string[] args)
 	{
-		object target = Instance(handler);
 		var name = handler.Substring(handler.IndexOf('.') + 1);
-		Func<MethodInfo> find = () => target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+		int nth;
+		var type = Class(handler, out nth);
+		var buttons = StandIn.AllObjects.SelectMany(go => go.GetComponents<Selectable>())
+			.Concat(Scenes.Prefabs.SelectMany(go => go.GetComponentsInChildren<Selectable>(true)))
+			.SelectMany(s => Listeners(s).Where(d => type.IsInstanceOfType(d.Target) && Calls(d.Method, name, args.Length)).Select(d => Tuple.Create(s, d.Target)))
+			.ToList();
+		if (buttons.Count > 0)
+		{
+			var owner = Instances(type).Where(c => buttons.Any(b => b.Item2 == c)).Skip(nth - 1).FirstOrDefault();
+			var button = buttons.Where(b => b.Item2 == owner).Select(b => b.Item1).FirstOrDefault(s => s.isActiveAndEnabled && s.interactable);
+			bool on = button is Toggle && (bool)Convert(args[0], typeof(bool));
+			if (button == null)
+				Console.WriteLine(handler + ": its button is not shown");
+			else
+				try
+				{
+					if (button is Toggle)
+						((Toggle)button).isOn = on;
+					else
+						((Button)button).onClick.Invoke();
+				}
+				catch (Exception e)
+				{
+					throw new TargetInvocationException(e);
+				}
+			return;
+		}
+		object target = Instance(handler);
+		Func<MethodInfo> find = () => target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
 			.FirstOrDefault(m => m.Name == name && m.GetParameters().Length == args.Length);
 		var method = find();
 		// Else a method of its object: a button bound to the object's SetActive.
@@ -115,6 +148,38 @@ public static class Commands
 		method.Invoke(target, args.Select((a, i) => Convert(a, ps[i].ParameterType)).ToArray());
 	}
 
+	static readonly FieldInfo listeners = typeof(UnityEventBase).GetField("listeners", BindingFlags.Instance | BindingFlags.NonPublic);
+
+	static List<Delegate> Listeners(Selectable s)
+	{
+		var e = s is Button ? ((Button)s).onClick : s is Toggle ? ((Toggle)s).onValueChanged : (UnityEventBase)null;
+		return e == null ? new List<Delegate>() : (List<Delegate>)listeners.GetValue(e);
+	}
+
+	/// <summary>
+	/// A listener bound to the handler, or a lambda whose body calls it (the game binds some
+	/// buttons so: a call instruction's method token in its IL).
+	/// </summary>
+	static bool Calls(MethodInfo listener, string name, int args)
+	{
+		if (!listener.Name.StartsWith("<"))
+			return listener.Name == name && listener.GetParameters().Length == args;
+		var il = listener.GetMethodBody().GetILAsByteArray();
+		for (int i = 0; i + 4 < il.Length; i++)
+		{
+			try
+			{
+				var called = il[i] == 0x28 || il[i] == 0x6F ? listener.Module.ResolveMethod(BitConverter.ToInt32(il, i + 1)) : null;
+				if (called != null && called.Name == name && called.GetParameters().Length == args)
+					return true;
+			}
+			catch (ArgumentException)
+			{
+			}
+		}
+		return false;
+	}
+
 	static object Convert(string value, System.Type type)
 	{
 		if (type.IsEnum)
@@ -123,20 +188,34 @@ public static class Commands
 	}
 
 	/// <summary>
-	/// The active instance of the class named before the dot (a class of the game; "Class#n" the
-	/// n-th), else a hidden one: a button bound to a hidden panel's Show reaches it so.
+	/// The class of the game named before the dot, and n of "Class#n" (else 1).
 	/// </summary>
-	static Component Instance(string member)
+	static System.Type Class(string member, out int nth)
 	{
 		var className = member.Substring(0, member.IndexOf('.'));
-		int nth = className.Contains("#") ? int.Parse(className.Substring(className.IndexOf('#') + 1)) : 1;
+		nth = className.Contains("#") ? int.Parse(className.Substring(className.IndexOf('#') + 1)) : 1;
 		className = className.Split('#')[0];
 		var type = typeof(GameField).Assembly.GetTypes().FirstOrDefault(t => t.Name == className);
 		if (type == null)
 			throw new ArgumentException("no class " + className);
-		var target = StandIn.AllObjects.OrderBy(go => !go.activeInHierarchy).Select(go => go.GetComponent(type)).Where(c => c != null).Skip(nth - 1).FirstOrDefault();
+		return type;
+	}
+
+	/// <summary>
+	/// The instances of the class, the active ones first (as the screen lists them), then hidden
+	/// ones: a button bound to a hidden panel's Show reaches it so.
+	/// </summary>
+	static IEnumerable<Component> Instances(System.Type type)
+	{
+		return StandIn.AllObjects.OrderBy(go => !go.activeInHierarchy).Select(go => go.GetComponent(type)).Where(c => c != null);
+	}
+
+	static Component Instance(string member)
+	{
+		int nth;
+		var target = Instances(Class(member, out nth)).Skip(nth - 1).FirstOrDefault();
 		if (target == null)
-			throw new ArgumentException("no active " + className);
+			throw new ArgumentException("no active " + member.Substring(0, member.IndexOf('.')));
 		return target;
 	}
 

@@ -67,7 +67,8 @@ public static partial class Scenes
 		for (int i = 0; i < plates.Length; i++)
 		{
 			var plate = plates[i] = Add<UIEatPlate>("Plate" + (i + 1), eat.gameObject);
-			plate.icon = Add<Image>("Food", plate.gameObject);
+			// The food on the plate is the button that feeds it.
+			plate.icon = Add<Image>(Click("Food", plate.gameObject, new UnityEngine.Events.UnityAction[] { eat.Plate1Eat, eat.Plate2Eat, eat.Plate3Eat }[i]).gameObject);
 			plate.plus = Picture("Plus", plate.gameObject, "+");
 			plate.animator = pet;
 			plate.myAnimator = Add<Animator>(plate.gameObject);
@@ -81,6 +82,7 @@ public static partial class Scenes
 		eat.content = Obj("Content", eat.showcase).transform;
 		eat.prefabItem = Prefab("EatItem", go => {
 			var item = go.AddComponent<UIEatItem>();
+			go.AddComponent<Button>().onClick.AddListener(item.BuyEat);
 			item.myIcon = Obj("Icon", go).AddComponent<Image>();
 			item.myPrice = Obj("Price", go).AddComponent<Text>();
 		}).GetComponent<UIEatItem>();
@@ -122,13 +124,14 @@ public static partial class Scenes
 		var room = Awakened(Add<UITrainingPanel>("UITrainingPanel", canvas));
 		var training = Add<Tranung>("Training", room.gameObject);
 		training.myAnimator = pet;
-		training.btnStartTraining = Obj("StartButton", training.gameObject);
+		training.btnStartTraining = Click("StartButton", training.gameObject, training.StartTraning).gameObject;
 		training.btnGameBall = Obj("BallButton", training.gameObject);
 		var run = training.TraningWindow = Obj("Run", training.gameObject, false);
 		training.mySlider = Add<Slider>("Speed", run);
 		training.mySlider.maxValue = 2.7f;
 		training.textDistance = Label("Distance", run);
 		training.textTimerGame = Label("Clock", run);
+		Click("Faster", run, training.NornemexAddSpeed);
 		var result = training.WinTraningPanel = Obj("Result", training.gameObject, false);
 		training.distanceText = Label("Distance", result);
 		training.speedText = Label("Speed", result);
@@ -136,6 +139,7 @@ public static partial class Scenes
 		training.recordText = Label("Record", result);
 		training.NewLabel = Picture("NewRecord", result, "new record", false);
 		training.GameOwer = Picture("GameOver", result, "game over", false);
+		Click("Close", result, training.HideWinTraningPanel);
 	}
 
 	/// <summary>

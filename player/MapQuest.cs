@@ -20,8 +20,8 @@ public static partial class Scenes
 		map.questpanel.prefab = Prefab("QuestItem", go => {
 			var item = go.AddComponent<UIQuestPanelItem>();
 			item.nameQuest = Obj("Name", go).AddComponent<Text>();
-			item.buttonRun = ButtonLabel("Run", go, "QuestRun").transform;
-			item.buttonTake = ButtonLabel("Take", go, "QuestTake").transform;
+			item.buttonRun = ButtonLabel("Run", go, "QuestRun", item.ClickRun).transform;
+			item.buttonTake = ButtonLabel("Take", go, "QuestTake", item.ClickTake).transform;
 			item.context = Obj("Rewards", go).transform;
 			item.prefabReward = Prefab("RewardItem", r => {
 				var reward = r.AddComponent<UIRewardItem>();
@@ -47,7 +47,7 @@ public static partial class Scenes
 		row.cubs = Obj("Levels", row.gameObject).transform;
 		for (int i = 0; i < 2; i++)
 			Obj("Done", Obj("Level" + (i + 1), row.cubs.gameObject));
-		row.button = ButtonLabel("PickUp", row.gameObject, "QuestTake");
+		row.button = ButtonLabel("PickUp", row.gameObject, "QuestTake", row.ButtonClickPickUp);
 
 		Add<UITextDialog>(Label("PetDialog", canvas).gameObject);
 
@@ -73,11 +73,11 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// A button with its localised label.
+	/// A button bound to its handler, with its localised label.
 	/// </summary>
-	static Button ButtonLabel(string name, GameObject parent, string term)
+	static Button ButtonLabel(string name, GameObject parent, string term, UnityEngine.Events.UnityAction click)
 	{
-		var button = Add<Button>(name, parent);
+		var button = Click(name, parent, click);
 		Add<Localize>(Label("Text", button.gameObject).gameObject).Term = term;
 		return button;
 	}

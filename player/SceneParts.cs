@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 /// <summary>
@@ -64,6 +66,21 @@ public static partial class Scenes
 	}
 
 	static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
+
+	public static IEnumerable<GameObject> Prefabs
+	{
+		get { return prefabs.Values.Where(go => go); }
+	}
+
+	/// <summary>
+	/// A button bound to a handler, as the scene held it (its onClick's listener).
+	/// </summary>
+	static Button Click(string name, GameObject parent, UnityAction handler)
+	{
+		var button = Add<Button>(name, parent);
+		button.onClick.AddListener(handler);
+		return button;
+	}
 
 	/// <summary>
 	/// A plain effect or board piece prefab: a sprite that can also carry particles.

@@ -224,6 +224,8 @@ public static partial class Scenes
 		ui.SummaryPanel = Summary(canvas, text);
 		ui.OutStepsPanel = Add<UIOutStepsPanel>("OutStepsPanel", canvas, false);
 		ui.OutStepsPanel.match3text = text;
+		Click("BuySteps", ui.OutStepsPanel.gameObject, ui.OutStepsPanel.OnBuyStepsClick);
+		Click("Close", ui.OutStepsPanel.gameObject, ui.OutStepsPanel.OnClickClose);
 		ui.PausePanel = Add<UIPausePanel>("PausePanel", canvas, false);
 		ui.PausePanel.match3text = text;
 		ui.LosLifePanel = Add<UILoseLifePanel>("LoseLifePanel", canvas, false);
@@ -425,7 +427,9 @@ public static partial class Scenes
 			var powerUp = Add<UIPowerUp>(go);
 			powerUp.itemType = type;
 			powerUp.toggle = Add<Toggle>(go);
+			powerUp.toggle.isOn = true;
 			powerUp.toggle.onValueChanged.AddListener(powerUp.OnSelect);
+			powerUp.btnPlus = Click("Plus", go, powerUp.OnClickBtnPlus).gameObject;
 		}
 		return panel;
 	}

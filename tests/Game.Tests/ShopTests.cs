@@ -166,6 +166,22 @@ public class ShopTests : GameTest
 	}
 
 	[Fact]
+	public void Tap_HiddenOrLockedButton_DoesNothing()
+	{
+		PlayerPrefs.SetString("lastBonus", DateTime.Now.AddDays(-3).ToShortDateString());
+		SceneManager.LoadScene("Map");
+		StandIn.Run(1f);
+		int money = GameSave.inst.numMoney;
+		Run("taps 2 UIDailyBonusItem#3.Claim", "tap UIDailyBonusItem#2.Claim");
+		Assert.Equal(money + 300, GameSave.inst.numMoney);
+
+		// A start booster below its level: its toggle takes no tap.
+		Run("tap UIMap.StartLevel 0", "tap UIPowerUp#1.OnSelect False");
+		Assert.False(GameUI.current.PowerUpBuyPanel.visible);
+		Assert.Empty(ItemManager.inst.startItems);
+	}
+
+	[Fact]
 	public void WithoutCoinsOrGems_NothingIsBought()
 	{
 		GameSave.inst.numMoney = 100;
