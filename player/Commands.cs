@@ -10,9 +10,10 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The touch screen's stand-in: typed commands that do what a tap, a drag or typing would.
-///   tap Class.Method [args]    the handler a button is bound to, on the active instance (or
-///                              its object: tap Class.SetActive True)
-///                              (Class#n: the n-th active one, as the screen lists them)
+///   tap Class.Method [args]    a tap on the button (a toggle: set to the value) bound to the
+///                              handler, if shown and interactable (Class#n: the n-th with one,
+///                              as the screen lists them); a handler no button is bound to is
+///                              called on the active instance (or its object: tap Class.SetActive True)
 ///   taps n Class.Method [args] n taps a fifth of a second apart (a fast finger)
 ///   swap col row col row       a drag on the board from one cell to the next
 ///   touch ObjectName           a tap on a world object (OnMouseDown, a frame pressed at its point, OnMouseUpAsButton)
@@ -203,17 +204,20 @@ public static class Commands
 
 	/// <summary>
 	/// The instances of the class, the active ones first (as the screen lists them), then hidden
-	/// ones: a button bound to a hidden panel's Show reaches it so.
+	/// ones.
 	/// </summary>
 	static IEnumerable<Component> Instances(System.Type type)
 	{
 		return StandIn.AllObjects.OrderBy(go => !go.activeInHierarchy).Select(go => go.GetComponent(type)).Where(c => c != null);
 	}
 
+	/// <summary>
+	/// The Class#n, active, or else a hidden panel: a button bound to a hidden panel's Show reaches it so.
+	/// </summary>
 	static Component Instance(string member)
 	{
 		int nth;
-		var target = Instances(Class(member, out nth)).Skip(nth - 1).FirstOrDefault();
+		var target = Instances(Class(member, out nth)).Where(c => c.gameObject.activeInHierarchy || c is UIBasePanel).Skip(nth - 1).FirstOrDefault();
 		if (target == null)
 			throw new ArgumentException("no active " + member.Substring(0, member.IndexOf('.')));
 		return target;

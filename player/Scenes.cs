@@ -162,7 +162,9 @@ public static partial class Scenes
 		Awakened(Add<UICrystalPanel>("CrystalPanel", canvas));
 		Add<ConnectionManager>("ConnectionManager", null);
 		Add<UINoInternerMsg>("NoInternetMsg", canvas).panel = Awakened(Add<UINoInternetPanel>("NoInternetPanel", canvas));
-		map.noMoreLivesPanel = Add<UINoMoreLivesPanel>("NoMoreLivesPanel", canvas, false);
+		var noLives = Add<UINoMoreLivesPanel>("NoMoreLivesPanel", canvas, false);
+		noLives.adsButton = Click("Ads", noLives.gameObject, noLives.ShowAds).gameObject;
+		map.noMoreLivesPanel = noLives;
 		map.noMoreLevels = Add<UIBasePanel>("NoMoreLevelsPanel", canvas, false);
 		map.dailyBonusPanel = Add<UIDailyBonusPanel>("DailyBonusPanel", canvas, false);
 		MapQuest(canvas, map);
@@ -410,7 +412,7 @@ public static partial class Scenes
 		bonus.itemType = type;
 		bonus.textNum = Obj("Count", go);
 		Label("Text", bonus.textNum);
-		bonus.btnPlus = Obj("Plus", go);
+		bonus.btnPlus = Click("Plus", go, bonus.OnClickBtnPlus).gameObject;
 		bonus.priceCount = Label("Price", go);
 		toggle.onValueChanged.AddListener(bonus.OnValueChange);
 	}
