@@ -117,7 +117,8 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// The training room: the start button, the run (speed, distance, clock) and the result.
+	/// The training room: the start button, the run (speed, distance, clock, the button that speeds
+	/// up) and the result with its close button.
 	/// </summary>
 	static void TrainingRoom(GameObject canvas, Animator pet)
 	{

@@ -67,6 +67,9 @@ public static partial class Scenes
 
 	static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
 
+	/// <summary>
+	/// The prefab assets made: their buttons tell which handlers a button calls.
+	/// </summary>
 	public static IEnumerable<GameObject> Prefabs
 	{
 		get { return prefabs.Values.Where(go => go); }

@@ -429,6 +429,7 @@ public static partial class Scenes
 			var powerUp = Add<UIPowerUp>(go);
 			powerUp.itemType = type;
 			powerUp.toggle = Add<Toggle>(go);
+			// On until a tap chooses the booster (OnSelect false).
 			powerUp.toggle.isOn = true;
 			powerUp.toggle.onValueChanged.AddListener(powerUp.OnSelect);
 			powerUp.btnPlus = Click("Plus", go, powerUp.OnClickBtnPlus).gameObject;
