@@ -164,7 +164,9 @@ public static partial class Scenes
 		Awakened(Add<UICrystalPanel>("CrystalPanel", canvas));
 		Add<ConnectionManager>("ConnectionManager", null);
 		Add<UINoInternerMsg>("NoInternetMsg", canvas).panel = Awakened(Add<UINoInternetPanel>("NoInternetPanel", canvas));
-		map.noMoreLivesPanel = Add<UINoMoreLivesPanel>("NoMoreLivesPanel", canvas, false);
+		var noLives = Add<UINoMoreLivesPanel>("NoMoreLivesPanel", canvas, false);
+		noLives.adsButton = Click("Ads", noLives.gameObject, noLives.ShowAds).gameObject;
+		map.noMoreLivesPanel = noLives;
 		map.noMoreLevels = Add<UIBasePanel>("NoMoreLevelsPanel", canvas, false);
 		map.dailyBonusPanel = Add<UIDailyBonusPanel>("DailyBonusPanel", canvas, false);
 		MapQuest(canvas, map);
@@ -239,6 +241,8 @@ public static partial class Scenes
 		ui.SummaryPanel = Summary(canvas, text);
 		ui.OutStepsPanel = Add<UIOutStepsPanel>("OutStepsPanel", canvas, false);
 		ui.OutStepsPanel.match3text = text;
+		Click("BuySteps", ui.OutStepsPanel.gameObject, ui.OutStepsPanel.OnBuyStepsClick);
+		Click("Close", ui.OutStepsPanel.gameObject, ui.OutStepsPanel.OnClickClose);
 		ui.PausePanel = Add<UIPausePanel>("PausePanel", canvas, false);
 		ui.PausePanel.match3text = text;
 		ui.LosLifePanel = Add<UILoseLifePanel>("LoseLifePanel", canvas, false);
@@ -423,7 +427,7 @@ public static partial class Scenes
 		bonus.itemType = type;
 		bonus.textNum = Obj("Count", go);
 		Label("Text", bonus.textNum);
-		bonus.btnPlus = Obj("Plus", go);
+		bonus.btnPlus = Click("Plus", go, bonus.OnClickBtnPlus).gameObject;
 		bonus.priceCount = Label("Price", go);
 		toggle.onValueChanged.AddListener(bonus.OnValueChange);
 	}
@@ -443,6 +447,7 @@ public static partial class Scenes
 			// On, as a toggle starts in the editor: turned off it chooses the booster (UIPowerUp.OnSelect).
 			powerUp.toggle.isOn = true;
 			powerUp.toggle.onValueChanged.AddListener(powerUp.OnSelect);
+			powerUp.btnPlus = Click("Plus", go, powerUp.OnClickBtnPlus).gameObject;
 		}
 		return panel;
 	}
