@@ -202,7 +202,8 @@ namespace UnityEngine
 	{
 		static System.Random rng = new System.Random();
 
-		internal static void Reset() { rng = new System.Random(); }
+		// The same numbers after each StandIn.Reset, so that a test's refills repeat.
+		internal static void Reset() { rng = new System.Random(0); }
 
 		public static float value { get { return (float)rng.NextDouble(); } }
 		public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }

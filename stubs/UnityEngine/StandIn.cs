@@ -45,6 +45,7 @@ namespace UnityEngine
 		{
 			Engine.Clear();
 			Time.Reset();
+			Random.Reset();
 			SceneManagement.SceneManager.Reset();
 			PlayerPrefs.Reset();
 			MousePosition = Vector3.zero;

@@ -58,8 +58,7 @@ public class EditorTests : GameTest
 		Run("tap UIStartLevelPanel.OnPlayClick");
 		Assert.Equal(3, Board().jewels[0].type);
 		Run("tap UIEditGame.ToggleBot True");
-		// The bot plays at ten times the speed (its toggle is on): moves made, or the level already won.
-		Assert.True(global::Level.current.leftSteps < 15 || UIEditGame.current.botText.text.Contains("win: 1"));
+		Assert.True(global::Level.current.leftSteps < 15);
 
 		Run("tap UIEditGame.EditCurLevel");
 		Assert.Equal(3, Board().field.GetType(0));
