@@ -122,8 +122,8 @@ public static class Commands
 			.ToList();
 		if (buttons.Count > 0)
 		{
-			var owner = Instances(type).Where(c => buttons.Any(b => b.Item2 == c)).Skip(nth - 1).FirstOrDefault();
-			var button = buttons.Where(b => b.Item2 == owner).Select(b => b.Item1).FirstOrDefault(s => s.isActiveAndEnabled && s.interactable);
+			var owner = Instances(type).Where(c => buttons.Any(b => b.Item2 == (object)c)).Skip(nth - 1).FirstOrDefault();
+			var button = buttons.Where(b => b.Item2 == (object)owner).Select(b => b.Item1).FirstOrDefault(s => s.isActiveAndEnabled && s.interactable);
 			bool on = button is Toggle && (bool)Convert(args[0], typeof(bool));
 			if (button == null)
 				Console.WriteLine(handler + ": its button is not shown");
@@ -141,7 +141,7 @@ public static class Commands
 				}
 			return;
 		}
-		object target = Instance(handler);
+		object target = Instance(handler, name == "Show");
 		Func<MethodInfo> find = () => target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
 			.FirstOrDefault(m => m.Name == name && m.GetParameters().Length == args.Length);
 		var method = find();
@@ -222,10 +222,10 @@ public static class Commands
 	/// <summary>
 	/// The Class#n, active, or else a hidden panel: a button bound to a hidden panel's Show reaches it so.
 	/// </summary>
-	static Component Instance(string member)
+	static Component Instance(string member, bool hiddenPanel = true)
 	{
 		int nth;
-		var target = Instances(Class(member, out nth)).Where(c => c.gameObject.activeInHierarchy || c is UIBasePanel).Skip(nth - 1).FirstOrDefault();
+		var target = Instances(Class(member, out nth)).Where(c => c.gameObject.activeInHierarchy || hiddenPanel && c is UIBasePanel).Skip(nth - 1).FirstOrDefault();
 		if (target == null)
 			throw new ArgumentException("no active " + member.Substring(0, member.IndexOf('.')));
 		return target;

@@ -39,6 +39,7 @@ public static partial class Scenes
 		shop.editorTaps.isModal = false;
 		shop.buyPanel = Add<UIBuyPanel>("BuyPanel", shop.gameObject, false);
 		shop.buyPanel.isModal = false;
+		Add<UIShopBuyBtn>(Click("Buy", shop.buyPanel.gameObject, shop.OnBuyClick).gameObject);
 		// The pet's name field sits in a box of its own, shown for animals only.
 		shop.buyPanel.textNameAnimal = Add<InputField>("Name", Obj("AnimalName", shop.buyPanel.gameObject));
 		var item = Prefab("ShopItem", go => {

@@ -207,7 +207,7 @@ public class PetTests : GameTest
 	public void Voice_AfterRestart_RecordedPhraseLoadedBackAndPlayed()
 	{
 		UseMicrophone();
-		Run("tap UIRecordPanel.RecordClipForAnim Hello", "wait 2");
+		Run("tap UIRecordPanel.Show", "tap UIRecordPanel.RecordClipForAnim Hello", "wait 2");
 
 		Restart();
 

@@ -184,6 +184,12 @@ public class ShopTests : GameTest
 		Run("taps 2 UIDailyBonusItem#3.Claim", "tap UIDailyBonusItem#2.Claim");
 		Assert.Equal(money + 300, GameSave.inst.numMoney);
 
+		// A purchase closes the shop, and its buy button with it; a hidden panel takes only Show.
+		int gems = GameSave.inst.numPrem;
+		Run("tap UIMapShop.Show", "tap UIShopItem#1.OnClick", "taps 2 UIMapShop.OnBuyClick", "tap UIGetMoreLivesExtendPanel.BuyLifeClick");
+		Assert.Equal(20, BeautyController.inst.beautyPoints);
+		Assert.Equal(gems, GameSave.inst.numPrem);
+
 		// A start booster below its level: its toggle takes no tap.
 		Run("tap UIMap.StartLevel 0", "tap UIPowerUp#1.OnSelect False");
 		Assert.False(GameUI.current.PowerUpBuyPanel.visible);
