@@ -13,7 +13,8 @@ using UnityEngine.UI;
 ///   tap Class.Method [args]    a tap on the button (a toggle: set to the value) bound to the
 ///                              handler, if shown and interactable (Class#n: the n-th with one,
 ///                              as the screen lists them); a handler no button is bound to is
-///                              called on the active instance (or its object: tap Class.SetActive True)
+///                              called on the active instance; tap Class.SetActive True|False: a
+///                              button bound to the SetActive of the object that holds Class
 ///   taps n Class.Method [args] n taps a fifth of a second apart (a fast finger)
 ///   swap col row col row       a drag on the board from one cell to the next
 ///   touch ObjectName           a tap on a world object (OnMouseDown, a frame pressed at its point, OnMouseUpAsButton)
@@ -109,7 +110,7 @@ public static class Commands
 	/// <summary>
 	/// A tap on the button (a toggle: set to the value given) bound to the handler, of the Class#n
 	/// that has one: only an active, interactable one takes it. A public handler that no button of
-	/// the scenes is bound to is called on the instance (or its object: tap Class.SetActive True).
+	/// the scenes is bound to is called on the instance.
 	/// </summary>
 	static void Tap(string handler, string[] args)
 	{
@@ -118,7 +119,7 @@ public static class Commands
 		var type = Class(handler, out nth);
 		var buttons = StandIn.AllObjects.SelectMany(go => go.GetComponents<Selectable>())
 			.Concat(Scenes.Prefabs.SelectMany(go => go.GetComponentsInChildren<Selectable>(true)))
-			.SelectMany(s => Listeners(s).Where(d => type.IsInstanceOfType(d.Target) && Calls(d.Method, name, args.Length)).Select(d => Tuple.Create(s, d.Target)))
+			.SelectMany(s => Listeners(s).Select(d => Tuple.Create(s, Bound(d, type, name, args))).Where(b => b.Item2 != null))
 			.ToList();
 		if (buttons.Count > 0)
 		{
@@ -141,20 +142,25 @@ public static class Commands
 				}
 			return;
 		}
-		object target = Instance(handler, name == "Show");
-		Func<MethodInfo> find = () => target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
+		var target = Instance(handler, name == "Show");
+		var method = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
 			.FirstOrDefault(m => m.Name == name && m.GetParameters().Length == args.Length);
-		var method = find();
-		// Else a method of its object: a button bound to the object's SetActive.
-		if (method == null)
-		{
-			target = ((Component)target).gameObject;
-			method = find();
-		}
 		if (method == null)
 			throw new ArgumentException("no method " + handler + " taking " + args.Length + " arguments");
 		var ps = method.GetParameters();
 		method.Invoke(target, args.Select((a, i) => Convert(a, ps[i].ParameterType)).ToArray());
+	}
+
+	/// <summary>
+	/// The instance of the class whose handler the listener calls: its target, or for a call of
+	/// SetActive with the value given, the class's component on that object.
+	/// </summary>
+	static object Bound(Delegate listener, System.Type type, string name, string[] args)
+	{
+		var call = listener.Target as Scenes.SetActiveCall;
+		if (call != null)
+			return name == "SetActive" && args.Length == 1 && call.value == (bool)Convert(args[0], typeof(bool)) ? call.target.GetComponent(type) : null;
+		return type.IsInstanceOfType(listener.Target) && Calls(listener.Method, name, args.Length) ? listener.Target : null;
 	}
 
 	static readonly FieldInfo listeners = typeof(UnityEventBase).GetField("listeners", BindingFlags.Instance | BindingFlags.NonPublic);

@@ -46,10 +46,12 @@ public static partial class Scenes
 			go.AddComponent<RectTransform>();
 			var i = go.AddComponent<UIShopItem>();
 			i.icon = Obj("Icon", go).AddComponent<Image>();
-			i.costText = Obj("Cost", go).AddComponent<Text>();
-			i.levelText = Obj("Level", go).AddComponent<Text>();
+			// Unlocked: the cost and the button; below its level: the unlock label.
 			i.activeState = Obj("Active", go);
+			i.costText = Obj("Cost", i.activeState).AddComponent<Text>();
+			Click("Button", i.activeState, i.OnClick);
 			i.deactiveState = Obj("Locked", go);
+			i.levelText = Obj("Level", i.deactiveState).AddComponent<Text>();
 			i.notification = Obj("New", go);
 		}).GetComponent<UIShopItem>();
 		foreach (var type in new[] { ShopDataBase.ShopItemType.Decor, ShopDataBase.ShopItemType.Animal })

@@ -86,6 +86,29 @@ public static partial class Scenes
 	}
 
 	/// <summary>
+	/// A button bound to the object's SetActive with the value, as the scene held it (a call with
+	/// its argument).
+	/// </summary>
+	static Button Shows(string name, GameObject parent, GameObject panel, bool value)
+	{
+		return Click(name, parent, new SetActiveCall { target = panel, value = value }.SetActive);
+	}
+
+	/// <summary>
+	/// A button's call of an object's SetActive with its argument.
+	/// </summary>
+	public class SetActiveCall
+	{
+		public GameObject target;
+		public bool value;
+
+		public void SetActive()
+		{
+			target.SetActive(value);
+		}
+	}
+
+	/// <summary>
 	/// A plain effect or board piece prefab: a sprite that can also carry particles.
 	/// </summary>
 	static GameObject SpritePrefab(string name)

@@ -453,8 +453,8 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// The result: win (its total counts up by an effect sent to the text), lose and
-	/// no-more-levels panels.
+	/// The result: win (its total counts up by an effect sent to the text; next level or the map),
+	/// lose (replay or close) and no-more-levels panels.
 	/// </summary>
 	static UISammaryPanel Summary(GameObject canvas, Match3Text text)
 	{
@@ -464,7 +464,11 @@ public static partial class Scenes
 		var total = Label("TotalMoney", summary.winPanel.gameObject);
 		Add<Fx.EffectProc>(total.gameObject);
 		Set(summary.winPanel, "totalMoneyText", total);
+		Click("NextLevel", summary.winPanel.gameObject, summary.OnNextLevelClick);
+		Click("Map", summary.winPanel.gameObject, summary.OnNextClick);
 		summary.losePanel = Add<UIBasePanel>("LosePanel", canvas, false);
+		Click("Replay", summary.losePanel.gameObject, summary.OnReplayClick);
+		Click("Close", summary.losePanel.gameObject, summary.OnCloseClick);
 		summary.noMoreLevels = Add<UIBasePanel>("NoMoreLevelsPanel", canvas, false);
 		return summary;
 	}
@@ -510,7 +514,8 @@ public static partial class Scenes
 	/// <summary>
 	/// The level editor: the assets, the board with its EditorField, the level's settings
 	/// (inputs named by goal stat and reward item, a chance slider (0-100) a jewel type named by
-	/// the type, on while its toggle is), the step list, the level list and the mail form.
+	/// the type, on while its toggle is), the step list and the level list (each shown and hidden
+	/// by its buttons) and the mail form.
 	/// </summary>
 	static void EditorScene()
 	{
@@ -527,7 +532,11 @@ public static partial class Scenes
 		steps.gf = board;
 		steps.Contant = Obj("Content", steps.gameObject).transform;
 		Add<UIEditStepItem>("Step", steps.Contant.gameObject);
+		Shows("Steps", canvas, steps.gameObject, true);
+		Shows("Close", steps.gameObject, steps.gameObject, false);
 		var levels = Add<UILevelPanel>("LevelPanel", canvas, false);
+		Shows("Levels", canvas, levels.gameObject, true);
+		Shows("Close", levels.gameObject, levels.gameObject, false);
 		levels.container = Add<RectTransform>("Content", levels.gameObject);
 		Add<RectTransform>("Plus", levels.container.gameObject);
 		levels.ItemPrefab = Prefab("LevelItem", go => {

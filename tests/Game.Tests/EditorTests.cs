@@ -37,6 +37,10 @@ public class EditorTests : GameTest
 	public void Editor_EditsSavesAndTheBotPlaysTheLevel()
 	{
 		OpenEditor();
+		Run("tap UILevelPanel.SetActive True", "tap UILevelNumItem#2.OnClick");
+		Assert.Equal(1, LevelManager.inst.selectLevel);
+		Run("tap UILevelPanel.SetActive True", "tap UILevelNumItem#1.OnClick");
+		Run("tap UIEditStepsPanel.SetActive True", "tap UIEditStepsPanel.OnClickPlusBtn", "type UIEditStepItem#1.Step 3", "tap UIEditStepsPanel.SetActive False");
 		Run("tap EditorField.OnSelectJewel 3");
 		Run("touch GameField 0 0");
 		Run("touch GameField 12 3");
@@ -52,6 +56,7 @@ public class EditorTests : GameTest
 		Assert.Equal("32", level.field.flags.Split(' ')[9]);
 		Assert.Equal("2", level.field.bonuses.Split(' ')[40]);
 		Assert.Equal(15, level.requirements.First(r => r.stat == "t_steps").count);
+		Assert.Equal(3, level.steps.Single().step);
 		Assert.Contains("<requirement stat=\"t_steps\" count=\"15\" />", File.ReadAllText(Path.Combine(data, "levels.xml")));
 
 		Run("tap EditorField.PlayGame");
