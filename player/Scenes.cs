@@ -454,7 +454,7 @@ public static partial class Scenes
 
 	/// <summary>
 	/// The result: win (its total counts up by an effect sent to the text; next level or the map),
-	/// lose (replay or close) and no-more-levels panels.
+	/// lose (replay or close) and no-more-levels (close) panels.
 	/// </summary>
 	static UISammaryPanel Summary(GameObject canvas, Match3Text text)
 	{
@@ -470,6 +470,7 @@ public static partial class Scenes
 		Click("Replay", summary.losePanel.gameObject, summary.OnReplayClick);
 		Click("Close", summary.losePanel.gameObject, summary.OnCloseClick);
 		summary.noMoreLevels = Add<UIBasePanel>("NoMoreLevelsPanel", canvas, false);
+		Click("Close", summary.noMoreLevels.gameObject, summary.OnCloseClick);
 		return summary;
 	}
 
