@@ -141,13 +141,21 @@ public class ShopTests : GameTest
 		Assert.False(bowl.items[0].image.gameObject.activeSelf);
 	}
 
+	/// <summary>
+	/// The map loaded days after the last bonus, with that many days claimed.
+	/// </summary>
+	static void MapOnLaterDay(int days, int claimed)
+	{
+		PlayerPrefs.SetString("lastBonus", DateTime.Now.AddDays(-days).ToShortDateString());
+		GameSave.inst.dailyBonus = claimed;
+		SceneManager.LoadScene("Map");
+		StandIn.Run(1f);
+	}
+
 	[Fact]
 	public void DailyBonus_NewDayShowsTheDayAfterTheClaimedOnes_ClaimPaysOnce_WeekStartsAgain()
 	{
-		PlayerPrefs.SetString("lastBonus", DateTime.Now.AddDays(-1).ToShortDateString());
-		GameSave.inst.dailyBonus = 2;
-		SceneManager.LoadScene("Map");
-		StandIn.Run(1f);
+		MapOnLaterDay(1, 2);
 
 		var panel = Active<UIDailyBonusPanel>();
 		var day = panel.items[2];
@@ -166,20 +174,14 @@ public class ShopTests : GameTest
 		Assert.False(Panel<UIDailyBonusPanel>().visible);
 		Assert.Equal(GameData.inst.startMoney + 300 + 2 * gold, GameSave.inst.numMoney);
 
-		PlayerPrefs.SetString("lastBonus", DateTime.Now.AddDays(-1).ToShortDateString());
-		GameSave.inst.dailyBonus = panel.items.Count;
-		SceneManager.LoadScene("Map");
-		StandIn.Run(1f);
+		MapOnLaterDay(1, panel.items.Count);
 		Assert.True(Active<UIDailyBonusPanel>().items[0].btn.activeSelf);
 	}
 
 	[Fact]
 	public void Tap_HiddenOrLockedButton_DoesNothing()
 	{
-		PlayerPrefs.SetString("lastBonus", DateTime.Now.AddDays(-3).ToShortDateString());
-		GameSave.inst.dailyBonus = 2;
-		SceneManager.LoadScene("Map");
-		StandIn.Run(1f);
+		MapOnLaterDay(3, 2);
 		int money = GameSave.inst.numMoney;
 		Run("taps 2 UIDailyBonusItem#3.Claim", "tap UIDailyBonusItem#2.Claim");
 		Assert.Equal(money + 300, GameSave.inst.numMoney);
