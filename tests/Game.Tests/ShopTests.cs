@@ -199,7 +199,7 @@ public class ShopTests : GameTest
 	}
 
 	[Fact]
-	public void WithoutCoinsOrGems_NothingIsBought()
+	public void WithoutCoins_NothingIsBought()
 	{
 		GameSave.inst.numMoney = 100;
 		var shop = Show<UIMapShop>();
