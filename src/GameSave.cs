@@ -546,7 +546,9 @@ public class GameSave : MonoBehaviour
         var data = SafeGetResult(index);
         // Keeps the best score; replaying a level never lowers it.
         data.score = Math.Max(score, data.score);
-        counterLevel = Mathf.Min(counterLevel + 1, LevelManager.inst.GetLevelsCount(0));
+        // The counter advances only when a bar points at the finished level and takes the new one.
+        if (countbar1 == index || countbar2 == index || countbar3 == index)
+            counterLevel = Mathf.Min(counterLevel + 1, LevelManager.inst.GetLevelsCount(0));
 
         // Any bar pointing at the finished level moves on to the newly advanced counter.
         if (countbar1 == index)

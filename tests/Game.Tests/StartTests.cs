@@ -88,6 +88,16 @@ public class StartTests : GameTest
 	}
 
 	[Fact]
+	public void Missions_AReplayedLevelHandsNoLevelOn_TheNextBarTakesTheNextOne()
+	{
+		GameSave.inst.SetResultLevel(0, 1);
+		GameSave.inst.SetResultLevel(0, 1);
+		GameSave.inst.SetResultLevel(1, 1);
+		Restart();
+		Assert.Equal(new[] { "4", "5", "3" }, new[] { "Bar1", "Bar2", "Bar3" }.Select(bar => GameObject.Find(bar).GetComponentInChildren<MissionItem>().level.text));
+	}
+
+	[Fact]
 	public void StartLevel_LastLevelStartsFromMapAndWinPanel_OnceWonNoMoreLevelsPanel()
 	{
 		int last = LevelManager.inst.GetLevelsCount(0) - 1;
