@@ -12,8 +12,7 @@ public class QuestManager : MonoBehaviour
     public List<QuestData> complited;
     public List<QuestData> waited;
     /// <summary>
-    /// used is never created in Start and never cleared in Refrash, so it must be set in the
-    /// inspector and it grows on every refresh.
+    /// used is never created in Start, so it must be set in the inspector.
     /// </summary>
     public List<QuestData> used;
     public static QuestManager inst;
@@ -29,7 +28,6 @@ public class QuestManager : MonoBehaviour
     {
         noComplited = new List<QuestData>();
         complited = new List<QuestData>();
-        // waited is not cleared in Refrash, so quests can repeat in it across refreshes.
         waited = new List<QuestData>();
 
         Refrash();
@@ -39,6 +37,8 @@ public class QuestManager : MonoBehaviour
     {
         noComplited.Clear();
         complited.Clear();
+        waited.Clear();
+        used.Clear();
 
         foreach (var data in GameData.inst.listQuestData)
         {

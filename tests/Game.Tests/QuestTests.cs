@@ -52,6 +52,8 @@ public class QuestTests : GameTest
 		Tap("UIQuestPanelItem.ClickTake");
 		Assert.Equal(new[] { "Buy a bowl" }, Texts("QuestPanel/Content/QuestItem(Clone)/Name"));
 		Assert.Equal(gems + 3, GameSave.inst.numPrem);
+		// Each refresh lists the waiting quests anew.
+		Assert.Equal(new[] { "Mat" }, QuestManager.inst.waited.Select(q => q.name));
 
 		Assert.Equal(new[] { "1", "2", "3" }, Texts("Missions/").Take(3));
 		Tap("MissionItem#2.StartLevel");
