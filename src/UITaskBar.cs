@@ -29,8 +29,8 @@ public class UITaskBar : MonoBehaviour
 
     void Start()
     {
-        // The first child is the template; it is destroyed after building, so it must not be
-        // counted as a task.
+        // The first child is the template; it is hidden after building and kept for later
+        // rebuilds, so it must not be counted as a task.
         TaskPrefab = container.GetChild(0).GetComponent<UITaskItem>();
 
 
@@ -47,6 +47,7 @@ public class UITaskBar : MonoBehaviour
     {
         if (isStart)
         {
+            ClearContainer();
             Init();
         }
     }
@@ -62,13 +63,14 @@ public class UITaskBar : MonoBehaviour
                 continue;
             AddItem(st.stat, st.count, false);
         }
-        Destroy(TaskPrefab.gameObject);
+        TaskPrefab.gameObject.SetActive(false);
     }
 
     void AddItem(string statName, int need, bool isDone)
     {
         UITaskItem clone = Instantiate(TaskPrefab) as UITaskItem;
         clone.transform.SetParent(container, false);
+        clone.gameObject.SetActive(true);
 
         clone.icon.sprite = assets.GetSprite(statName);
 
@@ -79,7 +81,8 @@ public class UITaskBar : MonoBehaviour
 
     void ClearContainer()
     {
-        for (int i = 0; i < container.childCount; i++)
+        // The template, the first child, stays.
+        for (int i = 1; i < container.childCount; i++)
         {
             Destroy(container.GetChild(i).gameObject);
         }

@@ -74,6 +74,25 @@ public class LevelEndTests : GameTest
 	}
 
 	[Fact]
+	public void TaskBar_ShownAgain_RebuildsItsTasksFromTheTemplate()
+	{
+		Play(20, 60);
+		var bar = new GameObject("TaskBar");
+		var template = new GameObject("Task").AddComponent<UITaskItem>();
+		template.transform.SetParent(bar.transform, false);
+		template.icon = template.gameObject.AddComponent<Image>();
+		template.num = new GameObject("Num").AddComponent<Text>();
+		template.num.transform.SetParent(template.transform, false);
+		bar.AddComponent<UITaskBar>();
+		StandIn.Frame(0.05f);
+
+		bar.SetActive(false);
+		bar.SetActive(true);
+		StandIn.Frame(0.05f);
+		Assert.Equal(new[] { "60" }, bar.GetComponentsInChildren<UITaskItem>().Select(t => t.num.text));
+	}
+
+	[Fact]
 	public void OutOfSteps_TooFewGemsOpensGemShop_BuyingAddsStepsForGems()
 	{
 		Play(1, 100000);
