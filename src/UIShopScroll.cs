@@ -43,12 +43,15 @@ public class UIShopScroll : MonoBehaviour
 
     /// <summary>
     /// Rebuilds the list on every enable; old children are destroyed at the end of the frame, so
-    /// they still exist during this pass.
+    /// they still exist during this pass and are hidden to keep them out of the layout.
     /// </summary>
     void OnEnable()
     {
         foreach (Transform t in content)
+        {
+            t.gameObject.SetActive(false);
             Destroy(t.gameObject);
+        }
 
 
         var list = ShopDataBase.inst.GetItems(itemType);
@@ -77,6 +80,8 @@ public class UIShopScroll : MonoBehaviour
             scroll.horizontal = false;
 
 
+        // The new rows take their positions in the layout before they are read.
+        LayoutRebuilder.ForceRebuildLayoutImmediate(content as RectTransform);
         var list2 = ShopDataBase.inst.GetItems(itemType);
         foreach (var item in list2)
         {

@@ -236,6 +236,12 @@ namespace UnityEngine.UI
 		}
 	}
 
+	// Nothing is laid out here, so a rebuild leaves the positions as they are.
+	public static class LayoutRebuilder
+	{
+		public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot) { }
+	}
+
 	public class Dropdown : Selectable
 	{
 		[Serializable]
