@@ -8,7 +8,7 @@ public class SetAnimationState : MonoBehaviour
 	
 	private const int DEFAULT_STATE = 0;
 	// Use this for initialization
-	void Start ()
+	void Awake ()
 	{
 	    animator = GetComponent<Animator>();	    
 	}
