@@ -12,6 +12,7 @@ public class CloudsMenager : MonoBehaviour {
 	/// The hint text is refreshed before the clouds cover the screen.
 	/// </summary>
 	public void Close() {
+		CancelInvoke(nameof(Disable));
 		hint.RefreshText();
 		animator.gameObject.SetActive(true);
 		hint.gameObject.SetActive(true);
