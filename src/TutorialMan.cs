@@ -100,6 +100,7 @@ public class TutorialMan : MonoBehaviour {
 
 		panel.enabled = false;
 		
+		CloseCurStep();
 		showingStep = step;
 		showingStep.panel.Show();	
 	}

@@ -36,10 +36,10 @@ public class UITutorialGameStep : UITutorialStep {
 			points.AddRange(pss);
 		}
 
-		if (hintIters.Count > 0) gameField.GetComponent<Match3Hint>().ShowHint(canTouchDragIters);
+		if (hintIters.Count > 0) gameField.GetComponent<Match3Hint>().ShowHint(hintIters);
 
 		// Restricts touch and drag to these cells; OnHide clears the list again.
-		gameField.canUseIters = canTouchDragIters;
+		gameField.canUseIters = new List<int>(canTouchDragIters);
 
 		// The uncovered cells combine the explicit indexes with those matching the jewel type and
 		// the cell flag.

@@ -108,6 +108,33 @@ public class QuestTests : GameTest
 	}
 
 	[Fact]
+	public void Tutorial_StepStartedOverAShownOne_HidesIt()
+	{
+		Assert.True(Shown("Tutor_map_hello"));
+		Tap("UIQuestPanel.Show");
+		Tap("UIQuestPanelItem#2.ClickRun");
+		Assert.True(Shown("Tutor_shop_open"));
+		Assert.False(Shown("Tutor_map_hello"));
+	}
+
+	[Fact]
+	public void Tutorial_GameStep_HintsItsHintCells()
+	{
+		UIMap.current.StartLevel(1);
+		Commands.Settle();
+		var step = StandIn.AllObjects.First(go => go.name == "Tutor_game_color").GetComponent<UITutorialGameStep>();
+		step.hintIters = new System.Collections.Generic.List<int> { 40 };
+		step.canTouchDragIters = new System.Collections.Generic.List<int> { 0, 1 };
+		UnityEngine.Object.FindObjectOfType<UIStartLevelPanel>().OnPlayClick();
+		for (int i = 0; i < 40 && !Shown("Tutor_game_color"); i++)
+			StandIn.Frame(0.05f);
+		StandIn.Run(0.2f);
+
+		Assert.True(Shown("Tutor_game_color"));
+		Assert.True(UnityEngine.Object.FindObjectOfType<GameField>().GetJewel(40).transform.localScale.x > 1.05f);
+	}
+
+	[Fact]
 	public void Settings_SoundMusicNameAndLanguage_SetAndKept()
 	{
 		Tap("UIMap.OpenSettings");
