@@ -7,6 +7,7 @@ public class UIComics : MonoBehaviour
     public float[] sliders;
     private float nextTime;
     private float prevTime;
+    private float prog;
     public float speed = 5;
 
     void Start ()
@@ -25,7 +26,7 @@ public class UIComics : MonoBehaviour
     {
         if (nextTime > 0)
         {
-            float prog = 0;
+            prog += Time.deltaTime;
             if (nextTime <= prog)
             {
                 Time.timeScale = 1;
@@ -50,8 +51,8 @@ public class UIComics : MonoBehaviour
         if (Time.timeScale != 1) return;
 
         nextTime = 0;
-        prevTime = 0;
-        // Picks the first slider time that is greater than zero. If none is found, the comic ends
+        prevTime = prog;
+        // Picks the first slider time past the comic's progress. If none is found, the comic ends
         // and the Map scene loads.
         foreach (var t in sliders)
         {

@@ -45,6 +45,33 @@ public class StartTests : GameTest
 		Assert.Equal("5/5", TextOf("Lives"));
 	}
 
+	/// <summary>
+	/// A tap on the comic, then half a second of frames: the highest time scale seen.
+	/// </summary>
+	static float TapComic(UIComics comics)
+	{
+		comics.OnTap();
+		float top = Time.timeScale;
+		for (int i = 0; i < 10; i++, top = Mathf.Max(top, Time.timeScale))
+			StandIn.Frame(0.05f);
+		return top;
+	}
+
+	[Fact]
+	public void Comic_EachTapSpeedsOnToTheNextSlide()
+	{
+		Restart(false);
+		SceneManager.LoadScene("Preloader");
+		var menu = UnityEngine.Object.FindObjectOfType<UIMainMenu>();
+		menu.Comics.sliders = new[] { 0.5f, 1f };
+		menu.OnPlayClick();
+
+		Assert.True(TapComic(menu.Comics) > 1f);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.True(TapComic(menu.Comics) > 1f);
+		Assert.Equal(1f, Time.timeScale);
+	}
+
 	[Fact]
 	public void StartLevel_LoadsGameWithSelectedLevel()
 	{
