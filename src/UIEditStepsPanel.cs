@@ -30,8 +30,8 @@ public class UIEditStepsPanel : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Saves the rows into steps; a row whose step is negative is dropped, and any non-numeric
-	/// field throws from int.Parse.
+	/// Saves the rows into steps; a row whose step is negative, or with an empty or non-numeric
+	/// field, is dropped.
 	/// </summary>
 	void OnDisable()
 	{
@@ -39,11 +39,11 @@ public class UIEditStepsPanel : MonoBehaviour
 		steps.Clear();
 		for (int i = 1; i < Contant.childCount; i++) {
 			UIEditStepItem item = Contant.GetChild(i).GetComponent<UIEditStepItem>();
-			int step = int.Parse( item.Step.text );
-			if( step < 0 ) continue;
-			int start = int.Parse( item.Start.text );
-			int end = int.Parse( item.End.text );
-			int newItr = int.Parse( item.New.text );
+			int step, start, end, newItr;
+			if( !int.TryParse( item.Step.text, out step ) || step < 0 ) continue;
+			if( !int.TryParse( item.Start.text, out start ) ) continue;
+			if( !int.TryParse( item.End.text, out end ) ) continue;
+			if( !int.TryParse( item.New.text, out newItr ) ) continue;
 			steps.Add( new LevelManager.StepData(){ step = step, itrStart = start, itrEnd = end, itrNew = newItr } );
 		}
 	}
@@ -89,13 +89,13 @@ public class UIEditStepsPanel : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A negative cell number hides the marker, since it names no cell.
+	/// A negative or non-numeric cell number hides the marker, since it names no cell.
 	/// </summary>
 	public void SelectInputField( InputField input )
 	{
 		_selectField = input;
-		int itr = int.Parse( _selectField.text );
-		if( itr >= 0 ){
+		int itr;
+		if( int.TryParse( _selectField.text, out itr ) && itr >= 0 ){
 			select.gameObject.SetActive(true);
 			select.localPosition = gf.IndexToWorldPoint( gf.field.ItrToIndex( itr ) );
 		} else {

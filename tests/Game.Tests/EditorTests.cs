@@ -71,6 +71,17 @@ public class EditorTests : GameTest
 	}
 
 	[Fact]
+	public void Editor_StepsClosedWithAnEmptyFieldKeepTheOtherRows()
+	{
+		OpenEditor();
+		Run("tap UIEditStepsPanel.SetActive True", "tap UIEditStepsPanel.OnClickPlusBtn", "type UIEditStepItem#1.Step 3");
+		Run("tap UIEditStepsPanel.OnClickPlusBtn", "type UIEditStepItem#2.Step 5", "type UIEditStepItem#1.End", "tap UIEditStepsPanel.SetActive False");
+		Run("tap EditorField.Save");
+
+		Assert.Equal(5, LevelManager.inst.selectLevelData.steps.Single().step);
+	}
+
+	[Fact]
 	public void Friends_ListedWithLevelsLifeSentAndTakenInviteAndShare()
 	{
 		const string save = "data={\"data\":[{\"key\":\"currentLevel\",\"data\":3},{\"key\":\"beauty_points\",\"data\":0}]}";
