@@ -6,14 +6,17 @@ using UnityEngine.Events;
 public class FacebookOpenController : MonoBehaviour
 {
     bool simpleLogin;
+    IEnumerator waitInit;
 
     public UnityEvent loginAction;
     public UnityEvent onLoginAction;
 
     public void Click()
     {
-        this.StopCoroutine(WaitInit());
-        this.StartCoroutine(WaitInit());
+        if (waitInit != null)
+            this.StopCoroutine(waitInit);
+        waitInit = WaitInit();
+        this.StartCoroutine(waitInit);
     }
 
     public void SimpleLoginClick()

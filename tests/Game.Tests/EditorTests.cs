@@ -116,6 +116,22 @@ public class EditorTests : GameTest
 	}
 
 	[Fact]
+	public void Friends_SignInTappedTwiceFinishesOnce()
+	{
+		Scenes.Boot();
+		FB.TestSignIn("u1", "Ann", "Lee");
+		var login = new GameObject("Login").AddComponent<FacebookOpenController>();
+		int finished = 0;
+		login.onLoginAction.AddListener(() => finished++);
+
+		login.Click();
+		login.Click();
+		StandIn.Run(1f);
+
+		Assert.Equal(1, finished);
+	}
+
+	[Fact]
 	public void MapExtras_GiftOpensOnceAndGoldPaysTappedOrLeft()
 	{
 		Scenes.Boot();
