@@ -408,6 +408,7 @@ public class LevelManager : MonoBehaviour
             if (string.IsNullOrEmpty(www.text))
             {
                 Debug.LogError("LevelManager.LoadServer - fail, text == null");
+                loadError = www.error ?? "empty reply";
                 yield break;
             }
 

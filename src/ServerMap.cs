@@ -30,9 +30,8 @@ public class ServerMap : MonoBehaviour
 		
 		yield return www;
 
-		// A missing file is detected by the page text, not by an error code, and the callback is
-		// then skipped.
-		if (www.text.IndexOf("404 Not Found")>=0)
+		// A failed request, or a missing file detected by the page text, skips the callback.
+		if (www.error != null || www.text.IndexOf("404 Not Found")>=0)
 		{
 			Debug.LogWarning("Load Map fail this version not found");
 			yield break;

@@ -23,6 +23,7 @@ public class UINoInternerMsg : MonoBehaviour {
     }
 
     public UIBasePanel panel;
+    IEnumerator check;
 
     public void CheckInternet()
     {
@@ -34,8 +35,10 @@ public class UINoInternerMsg : MonoBehaviour {
     /// </summary>
     public void CheckInternet(UIBasePanel chcekPanel = null)
     {
-        StopCoroutine(_CheckInternet());
-        StartCoroutine(_CheckInternet(chcekPanel));
+        if (check != null)
+            StopCoroutine(check);
+        check = _CheckInternet(chcekPanel);
+        StartCoroutine(check);
     }
 
     IEnumerator _CheckInternet(UIBasePanel chcekPanel = null)
