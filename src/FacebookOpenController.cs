@@ -37,9 +37,10 @@ public class FacebookOpenController : MonoBehaviour
                 yield return 0;
             }
             Debug.Log("WaitInit - End init SocialManager");
-            // simpleLogin is never reset, so later Click calls also take this path.
+            // simpleLogin is used up here, so a later Click takes the loginAction path.
             if (simpleLogin == true)
             {
+                simpleLogin = false;
                 yield return new WaitForSeconds(1f);
                 SocialManager.inst.Login();
             }

@@ -336,7 +336,7 @@ public class SocialManager : MonoBehaviour
 	{
 		Friends = newFriends;
 		StartCoroutine (LoadData());
-		GameStatistic.SendVar(StatID.InviteFriend, dicFriend.Count);
+		GameStatistic.SendVar(StatID.InviteFriend, newFriends.Count);
 	}
 
 	IEnumerator LoadData ()
@@ -642,6 +642,7 @@ public class SocialManager : MonoBehaviour
 	{			
 		WWW www = new WWW (fi.photoURL);		
 		yield return www;		
+		if (www.error != null) yield break;
 		fi.photo = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), Vector2.one * 0.5f);				
 	}
 		

@@ -65,9 +65,12 @@ public class UIFacebookFriendsLives : UIBasePanel
                 var jFrom = (Dictionary<string, object>)live["from"];
                 var uid = (string)jFrom["id"];
                 var friend = SocialManager.inst.GetFriend(uid);
-                // The row has already been made, so an unknown sender leaves an empty row from the
-                // prefab.
-                if (friend == null) continue;
+                // The row has already been made, so an unknown sender's row is destroyed.
+                if (friend == null)
+                {
+                    Destroy(go.gameObject);
+                    continue;
+                }
                 var pic = (Dictionary<string, object>)friend["picture"];
                 var jPicUrl = (Dictionary<string, object>)pic["data"];
 

@@ -59,6 +59,7 @@ public class UIFriendsItem : MonoBehaviour
     {
         WWW www = new WWW(iconURL);
         yield return www;
+        if (www.error != null) yield break;
         // Builds a sprite covering the whole downloaded texture, with its pivot at the centre.
         icon.sprite = Sprite.Create(www.texture, new Rect(0f, 0f, www.texture.width, www.texture.height), Vector2.one * 0.5f);
     }

@@ -39,8 +39,8 @@ public class UIFriendsLive : MonoBehaviour {
 	{
 		WWW www = new WWW(iconURL);
 		yield return www;
-		// The sprite pivot is the texture centre; a failed download still reaches this line with
-		// whatever texture the request returned.
+		// A failed download keeps the icon; the sprite pivot is the texture centre.
+		if (www.error != null) yield break;
 		icon.sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), Vector2.one * 0.5f);
 	}
 }
