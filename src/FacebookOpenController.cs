@@ -6,14 +6,17 @@ using UnityEngine.Events;
 public class FacebookOpenController : MonoBehaviour
 {
     bool simpleLogin;
+    IEnumerator waitInit;
 
     public UnityEvent loginAction;
     public UnityEvent onLoginAction;
 
     public void Click()
     {
-        this.StopCoroutine(WaitInit());
-        this.StartCoroutine(WaitInit());
+        if (waitInit != null)
+            this.StopCoroutine(waitInit);
+        waitInit = WaitInit();
+        this.StartCoroutine(waitInit);
     }
 
     public void SimpleLoginClick()
@@ -34,9 +37,10 @@ public class FacebookOpenController : MonoBehaviour
                 yield return 0;
             }
             Debug.Log("WaitInit - End init SocialManager");
-            // simpleLogin is never reset, so later Click calls also take this path.
+            // simpleLogin is used up here, so a later Click takes the loginAction path.
             if (simpleLogin == true)
             {
+                simpleLogin = false;
                 yield return new WaitForSeconds(1f);
                 SocialManager.inst.Login();
             }
