@@ -382,6 +382,7 @@ public class GameField : MonoBehaviour {
 				topIdx.j = 0;
 				posOffset.x -= quadOffset.x;
 				blankCountIdx.i--;
+				continue;
 			}
 			topIdx.j++;
 		}
@@ -397,6 +398,7 @@ public class GameField : MonoBehaviour {
 				topIdx.j = 0;
 				posOffset.x += quadOffset.x;
 				blankCountIdx.i--;
+				continue;
 			}
 			topIdx.j++;
 		}
@@ -413,6 +415,7 @@ public class GameField : MonoBehaviour {
 				topIdx.i = 0;
 				posOffset.y -= quadOffset.y;
 				blankCountIdx.j--;
+				continue;
 			}
 			topIdx.i++;
 		}
@@ -428,6 +431,7 @@ public class GameField : MonoBehaviour {
 				topIdx.i = 0;
 				posOffset.y += quadOffset.y;
 				blankCountIdx.j--;
+				continue;
 			}
 			topIdx.i++;
 		}
@@ -486,7 +490,7 @@ public class GameField : MonoBehaviour {
         Index index = new Index();
 		for (int itr = field.numCells - 1; itr >= 0; itr--) {
 			index = field.ItrToIndex(itr, index);
-			if (field.IsEmpty(itr)) {
+			if (field.IsEmpty(itr) && !field.IsState(itr, CellFlag.NotFill)) {
 				// itr % 2 picks between the first two keys. This relies on the dictionary having
 				// exactly two entries.
 				field.SetType(itr, jewelTypes[itr % 2]);

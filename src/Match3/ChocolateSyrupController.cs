@@ -56,9 +56,8 @@ namespace Match3
                 list.RemoveAt(listIndex);
 
                 // The set holds both visited source cells and checked neighbours, so no cell is
-                // tested twice.
-                if (!hs.Add(itr))
-                    continue;
+                // tested twice; a source already checked as a neighbour still spreads.
+                hs.Add(itr);
 
                 // Neighbours come from a cross of size 3 around the source; iptr is reused to
                 // avoid allocations.

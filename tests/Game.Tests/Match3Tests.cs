@@ -22,7 +22,7 @@ public class Match3Tests : GameTest
 	/// Colour (i + 2j) % 5 has no match and no move. The changed cells plant the moves a test
 	/// makes; one more, in the corner, keeps the board from being mixed after them.
 	/// </summary>
-	static int[,] Board(Dictionary<Index, int> changes, bool spareMove = true)
+	internal static int[,] Board(Dictionary<Index, int> changes, bool spareMove = true)
 	{
 		var board = new int[9, 9];
 		for (int i = 0; i < 9; i++)
@@ -36,10 +36,11 @@ public class Match3Tests : GameTest
 	}
 
 	/// <summary>
-	/// Starts level 0 with these cells (i across, j down; flags by itr), as the map and the start
-	/// panel do, and waits until the board is idle.
+	/// Starts level 0 with these cells (i across, j down; -1 none; flags by itr) and jewel types, as
+	/// the map and the start panel do, and waits until the board is idle.
 	/// </summary>
-	static GameField Play(int[,] board, string requirements, Dictionary<int, int> flags = null)
+	internal static GameField Play(int[,] board, string requirements, Dictionary<int, int> flags = null,
+		string typesChance = "0:100;1:100;2:100;3:100;4:100")
 	{
 		var types = new StringBuilder();
 		var cellFlags = new StringBuilder();
@@ -54,7 +55,7 @@ public class Match3Tests : GameTest
 		}
 		LevelManager.inst.LoadFromString(
 			"<?xml version=\"1.0\" encoding=\"utf-8\"?><xml version=\"11.01\"><chapters><chapter><level_data>" +
-			"<level index=\"0\" typesChance=\"0:100;1:100;2:100;3:100;4:100\"><field rows=\"9\" cols=\"9\">" +
+			"<level index=\"0\" typesChance=\"" + typesChance + "\"><field rows=\"9\" cols=\"9\">" +
 			"<types>" + types + "</types><flags>" + cellFlags + "</flags><bonuses></bonuses></field>" +
 			"<requirements>" + requirements + "</requirements></level>" +
 			"<level index=\"1\"><field rows=\"9\" cols=\"9\"/><requirements><requirement stat=\"t_steps\" count=\"20\"/>" +
@@ -68,7 +69,7 @@ public class Match3Tests : GameTest
 		return gf;
 	}
 
-	const string Goals = "<requirement stat=\"t_steps\" count=\"20\"/><requirement stat=\"t_score\" count=\"100000\"/>";
+	internal const string Goals = "<requirement stat=\"t_steps\" count=\"20\"/><requirement stat=\"t_score\" count=\"100000\"/>";
 
 	static void Idle(GameField gf)
 	{
@@ -77,7 +78,7 @@ public class Match3Tests : GameTest
 		Assert.True(gf.m3Logic.isActiveField);
 	}
 
-	static void Swap(GameField gf, int col1, int row1, int col2, int row2)
+	internal static void Swap(GameField gf, int col1, int row1, int col2, int row2)
 	{
 		Run(string.Format("swap {0} {1} {2} {3}", col1, row1, col2, row2));
 		Idle(gf);
