@@ -568,13 +568,13 @@ public class GameField : MonoBehaviour {
 
 		// Weighted pick: rndVal is in [0, total) and each key's chance is subtracted in turn. With
 		// five types at 100 each, rndVal 250 skips types 0 and 1 (250 to 150 to 50) and picks type
-		// 2. The `>=` comparison means a roll equal to a chance stays on that key. If every chance
-		// is zero, or the dictionary is empty, type 0 is returned.
+		// 2. A roll equal to a chance moves on, so a key of chance zero is never picked. If every
+		// chance is zero, or the dictionary is empty, type 0 is returned.
 		int rndVal = UnityEngine.Random.Range(0, _chanceJewelAll);
 		var enumerator = _chanceTypesJewel.Keys;
 		foreach (int key in enumerator) {
 			int chance = _chanceTypesJewel[key];
-			if (chance >= rndVal) {
+			if (chance > rndVal) {
 				jType = key;
 				break;
 			}

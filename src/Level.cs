@@ -217,7 +217,7 @@ public class Level : MonoBehaviour
             SendGameMessage("ResumeGame");
             Analitics.SendEvent("ResourceEventSink", new Dictionary<string, object>()
             {
-                { "steps", price },
+                { "steps", Params.inst.stepsAddOfBuy },
                 { "gem", price }
             });
             return true;

@@ -22,11 +22,10 @@ namespace Match3
             
             int cSpec = 0;
 
-            // Indexes are split on single spaces, so a double space gives an empty token and
-            // int.Parse throws.
+            // Indexes are split on spaces; empty tokens from extra spaces are dropped.
             if (level.special.indexes != string.Empty)
             {
-                string[] indexes = level.special.indexes.Split(' ');
+                string[] indexes = level.special.indexes.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                 foreach (var sz in indexes)
                 {
                     int itr = int.Parse(sz);
