@@ -382,6 +382,7 @@ public class GameField : MonoBehaviour {
 				topIdx.j = 0;
 				posOffset.x -= quadOffset.x;
 				blankCountIdx.i--;
+				continue;
 			}
 			topIdx.j++;
 		}
@@ -397,6 +398,7 @@ public class GameField : MonoBehaviour {
 				topIdx.j = 0;
 				posOffset.x += quadOffset.x;
 				blankCountIdx.i--;
+				continue;
 			}
 			topIdx.j++;
 		}
@@ -413,6 +415,7 @@ public class GameField : MonoBehaviour {
 				topIdx.i = 0;
 				posOffset.y -= quadOffset.y;
 				blankCountIdx.j--;
+				continue;
 			}
 			topIdx.i++;
 		}
@@ -428,6 +431,7 @@ public class GameField : MonoBehaviour {
 				topIdx.i = 0;
 				posOffset.y += quadOffset.y;
 				blankCountIdx.j--;
+				continue;
 			}
 			topIdx.i++;
 		}
@@ -486,7 +490,7 @@ public class GameField : MonoBehaviour {
         Index index = new Index();
 		for (int itr = field.numCells - 1; itr >= 0; itr--) {
 			index = field.ItrToIndex(itr, index);
-			if (field.IsEmpty(itr)) {
+			if (field.IsEmpty(itr) && !field.IsState(itr, CellFlag.NotFill)) {
 				// itr % 2 picks between the first two keys. This relies on the dictionary having
 				// exactly two entries.
 				field.SetType(itr, jewelTypes[itr % 2]);
@@ -564,13 +568,13 @@ public class GameField : MonoBehaviour {
 
 		// Weighted pick: rndVal is in [0, total) and each key's chance is subtracted in turn. With
 		// five types at 100 each, rndVal 250 skips types 0 and 1 (250 to 150 to 50) and picks type
-		// 2. The `>=` comparison means a roll equal to a chance stays on that key. If every chance
-		// is zero, or the dictionary is empty, type 0 is returned.
+		// 2. A roll equal to a chance moves on, so a key of chance zero is never picked. If every
+		// chance is zero, or the dictionary is empty, type 0 is returned.
 		int rndVal = UnityEngine.Random.Range(0, _chanceJewelAll);
 		var enumerator = _chanceTypesJewel.Keys;
 		foreach (int key in enumerator) {
 			int chance = _chanceTypesJewel[key];
-			if (chance >= rndVal) {
+			if (chance > rndVal) {
 				jType = key;
 				break;
 			}
