@@ -204,16 +204,16 @@ namespace Fx
 		}
 
 		/// <summary>
-		/// dir is the local offset; sPos is taken before DoneEffects, so a move still running gives
-		/// its current spot as the rest position.
+		/// dir is the local offset; sPos is taken after DoneEffects, so a move still running ends
+		/// first and gives back the rest position.
 		/// </summary>
 		static void _HintMove(GameObject go, Vector2 dir)
 		{
-			Vector2 sPos = go.transform.localPosition;
-			
 			EffectProc ep = GetEffectProc(go);
 			
 			ep.DoneEffects();
+			
+			Vector2 sPos = go.transform.localPosition;
 			
 			ep.AddEffect(new FxMoveTo(go, .2f) 
 			             {to = sPos + dir, transitionFunction = Transitions.easeIn, isLocal = true});

@@ -257,6 +257,22 @@ public class Match3Tests : GameTest
 		Assert.True((at - gf.IndexToWorldPoint(new Index(2, 5))).magnitude > 0.01f);
 	}
 
+	[Fact]
+	public void Hint_ShownAgainMidMove_PairEndsOnItsCells()
+	{
+		var gf = Play(Board(new Dictionary<Index, int> { { new Index(0, 4), 2 }, { new Index(1, 4), 2 } }, false), Goals);
+		var hint = gf.GetComponent<Match3Hint>();
+		var pair = new List<int> { gf.field.IndexToItr(new Index(2, 5)), gf.field.IndexToItr(new Index(2, 4)) };
+
+		hint.ShowHint(pair);
+		StandIn.Run(0.1f);
+		hint.ShowHint(pair);
+		StandIn.Run(3f);
+
+		Vector2 at = At(gf, 2, 5).transform.localPosition;
+		Assert.True((at - gf.IndexToWorldPoint(new Index(2, 5))).magnitude < 0.001f);
+	}
+
 	class MixCounter : MonoBehaviour
 	{
 		public int count;
