@@ -23,8 +23,8 @@ public class UIBonus : MonoBehaviour
     {
 		toggle = GetComponent<Toggle>();
         _textCount = textNum.GetComponentInChildren<Text>();
-        // These subscriptions are undone in OnDisable, so enabling the object again does not
-        // re-add them.
+        // These subscriptions are undone in OnDestroy, so they last while the object is hidden
+        // and shown again.
         ItemManager.inst.OnUseBonus += OnUseBonus;
         Exp.PlayerData.Register(ItemManager.ItemTypeToStr(itemType), Refresh);
 
@@ -37,7 +37,7 @@ public class UIBonus : MonoBehaviour
         }
     }
 
-    void OnDisable()
+    void OnDestroy()
     {
         ItemManager.inst.OnUseBonus -= OnUseBonus;
         Exp.PlayerData.Unregister(ItemManager.ItemTypeToStr(itemType), Refresh);

@@ -213,6 +213,19 @@ public class Match3Tests : GameTest
 	}
 
 	[Fact]
+	public void Booster_HiddenAndShownAgain_StillShowsItsCount()
+	{
+		Play(Board(new Dictionary<Index, int> { { new Index(0, 4), 2 }, { new Index(1, 4), 2 } }), Goals);
+		var bonus = GameObject.Find("BonusCross");
+		bonus.SetActive(false);
+		bonus.SetActive(true);
+
+		ItemManager.inst.AddItem(ItemManager.ItemType.Cross, 2);
+
+		Assert.Equal("2", bonus.transform.Find("Count/Text").GetComponent<Text>().text);
+	}
+
+	[Fact]
 	public void Chain_CellUnderItRefillsObliquely()
 	{
 		// The chain at (2, 3) stands over the matched cell (2, 4).
