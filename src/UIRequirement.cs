@@ -39,10 +39,12 @@ public class UIRequirement : MonoBehaviour
     }
 
     /// <summary>
-    /// Start repeats OnEnable so the first bind happens after the requirement is assigned.
+    /// Start repeats OnEnable so the first bind happens after the requirement is assigned; a bind
+    /// OnEnable already made is undone first, so it is made once.
     /// </summary>
     void Start()
     {
+        OnDisable();
         OnEnable();
     }
 

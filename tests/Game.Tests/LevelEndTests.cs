@@ -74,6 +74,24 @@ public class LevelEndTests : GameTest
 	}
 
 	[Fact]
+	public void GoalBoundBeforeItShows_OnceHiddenNoLongerFollowsItsCount()
+	{
+		Play(20, 100000);
+		// Level 0 leaves the second slot free: it is bound while hidden, as a goal is while the
+		// HUD waits behind a panel that is still hiding.
+		var goal = Ui.MainPanel.transform.Find("Goals/Goal2").GetComponent<UIRequirement>();
+		goal.requirement = global::Level.current.mainReq;
+		goal.gameObject.SetActive(true);
+		StandIn.Frame(Commands.Dt);
+		goal.gameObject.SetActive(false);
+
+		Run("swap 4 4 4 5");
+
+		Assert.Equal("19", Hud("Moves"));
+		Assert.Equal("20", Hud("Goal2"));
+	}
+
+	[Fact]
 	public void OutOfSteps_TooFewGemsOpensGemShop_BuyingAddsStepsForGems()
 	{
 		Play(1, 100000);
