@@ -92,8 +92,9 @@ public class UIBonusReminder : MonoBehaviour
         animator.enabled = true;
         animator.Play(anim);
 
-        // The wait uses the length of the state on layer 0 right after Play. That state may still
-        // be the previous one until the next frame.
+        // The state on layer 0 changes to the played one only at the animator's next update, so
+        // its length is read a frame later.
+        yield return null;
         yield return new WaitForSeconds(animator.GetCurrentAnimatorStateInfo(0).length);
 
         int cnt = count - 1;
