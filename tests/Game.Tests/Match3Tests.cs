@@ -214,6 +214,19 @@ public class Match3Tests : GameTest
 	}
 
 	[Fact]
+	public void Booster_HiddenAndShownAgain_StillShowsItsCount()
+	{
+		Play(Board(new Dictionary<Index, int> { { new Index(0, 4), 2 }, { new Index(1, 4), 2 } }), Goals);
+		var bonus = GameObject.Find("BonusCross");
+		bonus.SetActive(false);
+		bonus.SetActive(true);
+
+		ItemManager.inst.AddItem(ItemManager.ItemType.Cross, 2);
+
+		Assert.Equal("2", bonus.transform.Find("Count/Text").GetComponent<Text>().text);
+	}
+
+	[Fact]
 	public void Chain_CellUnderItRefillsObliquely()
 	{
 		// The chain at (2, 3) stands over the matched cell (2, 4).
@@ -256,6 +269,22 @@ public class Match3Tests : GameTest
 
 		Vector2 at = pair.transform.localPosition;
 		Assert.True((at - gf.IndexToWorldPoint(new Index(2, 5))).magnitude > 0.01f);
+	}
+
+	[Fact]
+	public void Hint_ShownAgainMidMove_PairEndsOnItsCells()
+	{
+		var gf = Play(Board(new Dictionary<Index, int> { { new Index(0, 4), 2 }, { new Index(1, 4), 2 } }, false), Goals);
+		var hint = gf.GetComponent<Match3Hint>();
+		var pair = new List<int> { gf.field.IndexToItr(new Index(2, 5)), gf.field.IndexToItr(new Index(2, 4)) };
+
+		hint.ShowHint(pair);
+		StandIn.Run(0.1f);
+		hint.ShowHint(pair);
+		StandIn.Run(3f);
+
+		Vector2 at = At(gf, 2, 5).transform.localPosition;
+		Assert.True((at - gf.IndexToWorldPoint(new Index(2, 5))).magnitude < 0.001f);
 	}
 
 	class MixCounter : MonoBehaviour
