@@ -37,8 +37,9 @@ public class PanelIniter : MonoBehaviour {
 
     public void InitAndOpenBuilding(string itemName)
     {
-        // Toggles, so when the panel is already open this call closes it and no editor is found.
-        Init();
+        // Loads the panel only when it is not open yet; Init alone would close an open one.
+        if (!isInit)
+            Init();
         RoomEditor editor = transform.GetComponentInChildren<RoomEditor>();
         if (editor)
         {

@@ -81,12 +81,12 @@ public class RoomEditor : MonoBehaviour {
                 // included, are bought so far.
                 bought++;
             }
-            // The null check covers only the first branch; the else branch still uses editButtons.
+            // An item may have no edit buttons.
             if (item.editButtons && bought >= item.unlockCount)
             {
                 item.editButtons.SetActive(true);
             }
-            else
+            else if (item.editButtons)
             {
                 item.editButtons.SetActive(false);
             }
@@ -141,7 +141,8 @@ public class RoomEditor : MonoBehaviour {
         }
         foreach (var item in items)
         {
-            item.editButtons.SetActive(false);
+            if (item.editButtons)
+                item.editButtons.SetActive(false);
         }
     }
 

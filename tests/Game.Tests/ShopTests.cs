@@ -141,6 +141,33 @@ public class ShopTests : GameTest
 		Assert.False(bowl.items[0].image.gameObject.activeSelf);
 	}
 
+	[Fact]
+	public void RoomEditor_PieceWithoutEditButtons_ShownAndEdited()
+	{
+		var room = Panel<UIEatPanel>().GetComponent<RoomEditor>();
+		room.items[1].editButtons = null;
+
+		Run("tap UIEatPanel.Show");
+		room.StartEdit("Bowl");
+
+		Assert.True(UIMap.current.roomEditorPanel.visible);
+		Assert.False(room.items[0].editButtons.activeSelf);
+	}
+
+	// A building's panel loaded by its PanelIniter: opening the building again keeps it.
+	[Fact]
+	public void RoomEditor_BuildingOpenedTwice_StaysOpen()
+	{
+		var building = new GameObject("Building").AddComponent<PanelIniter>();
+		building.panelName = "BuildingPanel";
+
+		building.InitAndOpenBuilding("Bowl");
+		building.InitAndOpenBuilding("Bowl");
+		StandIn.Frame(0.05f);
+
+		Assert.Equal(1, building.transform.childCount);
+	}
+
 	/// <summary>
 	/// The map loaded days after the last bonus, with that many days claimed.
 	/// </summary>
