@@ -8,7 +8,7 @@ public class AnimationController : MonoBehaviour
 
 	private bool playingAnimation = false;
 
-	private float stopedListeningSpeed = 0;
+	private float stopedListeningSpeed = 1;
 
 	#region life cycle
 	/// <summary>
@@ -266,7 +266,7 @@ public class AnimationController : MonoBehaviour
 
     public void CleanState()
 	{
-		// Restores speed saved by the last freeze; 0 if no freeze happened.
+		// Restores speed saved by the last freeze; 1 if no freeze happened.
 		_animator.speed = stopedListeningSpeed;
 		StopTalkInRepeat();
 	}

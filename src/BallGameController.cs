@@ -76,7 +76,7 @@ public class BallGameController : MonoBehaviour {
 
     void PlayInBallStoped() {
         ball.transform.position = defaultPositionBall;
-        StopCoroutine(IEBalInTarget());
+        StopAllCoroutines();
         rawImage.SetActive(false);
         ball.SetActive(false);
         playInBall = false;
@@ -119,9 +119,9 @@ public class BallGameController : MonoBehaviour {
             } else {
                 animator.EndAnimationBallGame();
                 ballStartFly = true;
-                // Random.Range on two ints excludes the upper bound and Count - 1 is already an
-                // int, so the last return point is never picked; an empty list throws here.
-                returnedPointChose = returnedPositionPoints[Mathf.RoundToInt(Random.Range(0, returnedPositionPoints.Count - 1))];
+                // Random.Range on two ints excludes the upper bound, so any return point may be
+                // picked; an empty list throws here.
+                returnedPointChose = returnedPositionPoints[Mathf.RoundToInt(Random.Range(0, returnedPositionPoints.Count))];
             }
         }
     }

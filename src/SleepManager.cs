@@ -71,9 +71,8 @@ public class SleepManager : MonoBehaviour {
             // Sleep length scales with cheerfulness: 50 gives 4 hours after falling asleep, 100
             // gives 8.
             TimeLastWakeUp = TimeLastSleep.AddHours(Cheerfulness * 8f / 100f);
-            // Only true when Cheerfulness is negative, since the projection never ends before the
-            // sleep time; it cannot be below 0 after clamping.
-            if (TimeLastSleep > TimeLastWakeUp)
+            // Still asleep until the planned wake-up.
+            if (TimeLastWakeUp > DateTime.Now)
             {
                 isSleep = true;
                 UIMap.current.sleepPanel.Show();

@@ -18,6 +18,8 @@ public class UIEatPlate : MonoBehaviour
     public GameObject flyObject;
 
     private EatManager.EatData eatData;
+    // The food being eaten: the plate may be filled again before the animation completes.
+    private EatManager.EatData eaten;
 
 	private void Awake ()
 	{
@@ -89,6 +91,8 @@ public class UIEatPlate : MonoBehaviour
         // Checks the same limit of 80 as UIEatPanel. Without myAnimator nothing plays.
         if (TimeManager.inst.curPointEat < 80f && myAnimator != null)
         {
+            eaten = eatData ?? eaten;
+            eatData = null;
             myAnimator.Play("Eat");
             if (animator != null)
                 animator.Play("Eats");
@@ -113,13 +117,13 @@ public class UIEatPlate : MonoBehaviour
     }
 
     /// <summary>
-    /// Uses the eatData from the last AddEat, so a plate must have been filled before the animation
-    /// completes.
+    /// Credits the food that was on the plate when Eat started; food bought meanwhile stays shown.
     /// </summary>
     public void OnComplite()
     {
-        DeleteEat();
-        TimeManager.inst.AddEat(eatData.satiety, eatData.experience, DateTime.Now);
+        if (eatData == null)
+            DeleteEat();
+        TimeManager.inst.AddEat(eaten.satiety, eaten.experience, DateTime.Now);
         GameStatistic.SendVar(StatID.Lunch, 1);
     }
 }

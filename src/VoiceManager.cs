@@ -86,7 +86,7 @@ public class VoiceManager : MonoBehaviour
     {
         ChekMicrophoneDevices();
         // Repeat mode runs only while the main panel is active and a microphone exists. Record
-        // mode below runs without those checks.
+        // mode below needs only the microphone.
         if (repeatengOn == true && UIMap.current != null && UIMap.current.mainPanel != null && UIMap.current.mainPanel.isActiveAndEnabled && microDevices == true)
         {
             if (voiceListenerStarted == false)
@@ -96,7 +96,7 @@ public class VoiceManager : MonoBehaviour
             }
             AnalyzeRepeatClip();
         }
-        if (recordSavedCleap == true)
+        if (recordSavedCleap == true && microDevices == true)
         {
             if (voiceListenerStarted == false)
             {
@@ -352,6 +352,7 @@ public class VoiceManager : MonoBehaviour
                 // Restarts the microphone with a 15 s buffer, so savedClip holds 15 × 15000 =
                 // 225,000 samples.
                 microListener.clip = Microphone.Start(choisenMicrophone, true, 15, 15000);
+                microListener.Play();
                 recordOn = true;
                 repeatClip = null;
                 timeSemple = microListener.timeSamples;

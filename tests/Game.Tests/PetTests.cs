@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -69,6 +70,19 @@ public class PetTests : GameTest
 	}
 
 	[Fact]
+	public void Feed_FoodBoughtWhileThePlateIsEaten_StaysOnIt_TheEatenFoodCounts()
+	{
+		Run("tap UIEatPanel.Show");
+		UIEatPanel.inst.Plate1Eat();
+		UIEatPanel.inst.ShowShowcase();
+		Run("tap UIEatItem#4.BuyEat");
+
+		Assert.Equal("Cake", UIEatPanel.inst.eatName1);
+		Assert.True(UIEatPanel.inst.plate1.icon.gameObject.activeSelf);
+		Assert.InRange(TimeManager.inst.curPointEat, 14f, 15f);
+	}
+
+	[Fact]
 	public void Feed_AllPlatesFull_MoneyGivenBack()
 	{
 		Run("tap UIEatPanel.Show", "tap UIEatPanel.ShowShowcase", "tap UIEatItem.BuyEat");
@@ -98,6 +112,19 @@ public class PetTests : GameTest
 		Assert.True(UIMap.current.sleepPanel.sun.activeSelf);
 		Assert.Empty(Sheep("Lamb").Concat(Sheep("Wolf")));
 		Assert.Equal(money - 80, GameSave.inst.numMoney);
+	}
+
+	[Fact]
+	public void Sleep_GameStartedBeforeThePlannedWakeUp_PetSleeps()
+	{
+		GameSave.inst.SetDataStr("LastSleep", DateTime.Now.AddHours(-1).ToString());
+		GameSave.inst.SetDataStr("LastWakeUp", DateTime.Now.AddHours(-10).ToString());
+
+		var sleep = new GameObject("SleepManager").AddComponent<SleepManager>();
+		StandIn.Frame(0.05f);
+
+		Assert.True(sleep.isSleep);
+		Assert.True(UIMap.current.sleepPanel.visible);
 	}
 
 	[Fact]
@@ -150,11 +177,11 @@ public class PetTests : GameTest
 		Assert.InRange(Find<Slider>("Training").value, 0.62f, 0.64f);
 	}
 
-	// A microphone of a second: a loud half second, then silence.
-	void UseMicrophone()
+	// A microphone of loud samples (8000 a second; half a second unless told), then half a second of silence.
+	void UseMicrophone(int loud = 4000)
 	{
 		mic = Path.Combine(data, "mic.wav");
-		var samples = Enumerable.Range(0, 8000).Select(i => (short)(i < 4000 && i / 8 % 2 == 0 ? 12000 : i < 4000 ? -12000 : 0)).ToArray();
+		var samples = Enumerable.Range(0, loud + 4000).Select(i => (short)(i < loud && i / 8 % 2 == 0 ? 12000 : i < loud ? -12000 : 0)).ToArray();
 		using (var w = new BinaryWriter(File.Create(mic)))
 		{
 			w.Write("RIFF".ToCharArray());
@@ -204,6 +231,31 @@ public class PetTests : GameTest
 	}
 
 	[Fact]
+	public void Voice_RecordingLastsWhileTheUserSpeaks()
+	{
+		UseMicrophone(32000);
+		string saved = Path.Combine(data, "Hello.wav");
+
+		Run("tap UIRecordPanel.Show", "tap UIRecordPanel.RecordClipForAnim Hello", "wait 2");
+		Assert.False(File.Exists(saved));
+
+		Run("wait 4");
+		Assert.True(File.Exists(saved));
+	}
+
+	// With no microphone the record waits (the frame goes on) and starts once one is plugged in.
+	[Fact]
+	public void Voice_RecordWithNoMicrophone_StartsWhenOneIsPluggedIn()
+	{
+		var tap = Task.Run(() => Run("tap UIMainPanel.OnClickRec Hello"));
+		Assert.True(tap.Wait(TimeSpan.FromSeconds(30)), "the frame never ends");
+
+		UseMicrophone();
+		Run("wait 3");
+		Assert.True(File.Exists(Path.Combine(data, "Hello.wav")));
+	}
+
+	[Fact]
 	public void Voice_AfterRestart_RecordedPhraseLoadedBackAndPlayed()
 	{
 		UseMicrophone();
@@ -233,5 +285,13 @@ public class PetTests : GameTest
 		Assert.True(caught);
 		Assert.False(game.ballFly || game.ballReturn);
 		Assert.Equal(start, game.ball.transform.position);
+	}
+
+	[Fact]
+	public void BallGame_StoppedBeforeAnyThrow_PetMovesAgain()
+	{
+		Run("tap UIMainPanel.OnKlckBallGame", "tap UIMainPanel.OnKlckBallGame");
+
+		Assert.Equal(1f, AnimationController.inst.GetComponent<Animator>().speed);
 	}
 }
