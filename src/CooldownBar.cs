@@ -39,13 +39,12 @@ public class CooldownBar : MonoBehaviour
         fill.gameObject.SetActive(true);
         slider.value = 0f;
         slider.maxValue = time;
-        time = 0;
-        Vector2 v2 = Input.mousePosition;
-        RectTransform transP = transform.parent as RectTransform;
-        Vector3 wordPos;
-        if (RectTransformUtility.ScreenPointToWorldPointInRectangle(transP, v2, camera, out wordPos))
+        Vector2 mousePos = Input.mousePosition;
+        RectTransform parentRect = transform.parent as RectTransform;
+        Vector3 worldPos;
+        if (RectTransformUtility.ScreenPointToWorldPointInRectangle(parentRect, mousePos, camera, out worldPos))
         {
-            transform.position = wordPos;
+            transform.position = worldPos;
         }
 
     }

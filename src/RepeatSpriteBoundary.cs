@@ -20,10 +20,10 @@ public class RepeatSpriteBoundary : MonoBehaviour {
 		//Keep adding a new sprite renderer to cover the combined size of the provided sprite
 		for(int y = 0;y*spriteSize.y<Mathf.Round(sprite.bounds.size.y);y++) {
 			for(int x = 0;x*spriteSize.x<Mathf.Round(sprite.bounds.size.x);x++) {
-				GameObject aux = GameObject.Instantiate(spriteSpawn) as GameObject;
-				aux.transform.position = transform.position - new Vector3(spriteSize.x*x,spriteSize.y*y,0);
+				GameObject tile = GameObject.Instantiate(spriteSpawn);
+				tile.transform.position = transform.position - new Vector3(spriteSize.x*x,spriteSize.y*y,0);
 				// Tiles are parented after positioning, so they keep their world positions.
-				aux.transform.parent = transform;
+				tile.transform.parent = transform;
 			}
 		}
 		//Remove the cache object
