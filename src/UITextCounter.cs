@@ -89,8 +89,6 @@ public class UITextCounter : MonoBehaviour
 
     }
 
-    static TransitionFunction hh;
-
 	void RefreshLabel(float value)
 	{
         // Fractional stat values are truncated here.
