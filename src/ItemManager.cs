@@ -204,7 +204,6 @@ public class ItemManager : MonoBehaviour
     public static ItemType StrToItemType(string str)
     {
         // Throws on an unknown name; the parse is case-sensitive.
-        ItemType type = (ItemType)System.Enum.Parse(typeof(ItemType), str);
-        return type;
+        return (ItemType)System.Enum.Parse(typeof(ItemType), str);
     }
 }

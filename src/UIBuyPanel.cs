@@ -97,7 +97,7 @@ public class UIBuyPanel : UIBasePanel
         else
         {
 			icon.enabled = false;
-            GameObject go = Instantiate(itemData.Icon as GameObject) as GameObject;
+            GameObject go = Instantiate(itemData.Icon as GameObject);
             go.transform.SetParent(icon.transform, false);
             go.transform.localScale = Vector3.one * 1.3f;
         }

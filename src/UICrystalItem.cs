@@ -48,8 +48,7 @@ public class UICrystalItem : MonoBehaviour
         // old price text stays.
         try
         {
-            string price = StoreKitDecorator.instance.GetLocalPrice(id);
-            textPriceCrystal.text = price;
+            textPriceCrystal.text = StoreKitDecorator.instance.GetLocalPrice(id);
         }
         catch
         {

@@ -48,10 +48,9 @@ public class UICrystalPanel : UIBasePanel
     {
         base.OnShow();
 
-        string eventName = "OpenShop";
         var dict = new System.Collections.Generic.Dictionary<string, object>();
         dict.Add("lvl", GameSave.inst.currentLevel);
-        Analitics.SendEvent(eventName, dict);
+        Analitics.SendEvent("OpenShop", dict);
 
         try
         {
