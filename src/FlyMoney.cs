@@ -36,11 +36,11 @@ public class FlyMoney : MonoBehaviour
         // the UI plane of cam; this overwrites pos.position on the caller's transform.
         Vector2 transformedPos = RectTransformUtility.WorldToScreenPoint(Camera.main, pos.position);
         RectTransform transP = transform.parent as RectTransform;
-        Vector3 wordPos;
+        Vector3 worldPos;
 
-        if (RectTransformUtility.ScreenPointToWorldPointInRectangle(transP, transformedPos, cam, out wordPos))
+        if (RectTransformUtility.ScreenPointToWorldPointInRectangle(transP, transformedPos, cam, out worldPos))
         {
-            pos.position = wordPos;
+            pos.position = worldPos;
         }
         
         FxManager.MoneyFlyTo(clone, icon.gameObject, pos);

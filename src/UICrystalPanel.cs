@@ -56,8 +56,8 @@ public class UICrystalPanel : UIBasePanel
         {
             // Prices are refreshed on every open because the store may have loaded them after
             // Start.
-            var items = contant.GetComponentsInChildren<UICrystalItem>();
-            foreach (var item in items)
+            var crystalItems = contant.GetComponentsInChildren<UICrystalItem>();
+            foreach (var item in crystalItems)
             {
                 item.RefreshLoc();
             }
@@ -85,9 +85,9 @@ public class UICrystalPanel : UIBasePanel
 
         foreach (var item in items)
         {
-            var go = Instantiate(prefab);
-            go.Init(item.count, item.pic, item.paymentId, item.priceDollar, item.id);
-            go.transform.SetParent(contant, false);
+            var crystalItem = Instantiate(prefab);
+            crystalItem.Init(item.count, item.pic, item.paymentId, item.priceDollar, item.id);
+            crystalItem.transform.SetParent(contant, false);
         }
         Destroy(prefab.gameObject);
     }

@@ -82,8 +82,8 @@ public class UIShopScroll : MonoBehaviour
 
         // The new rows take their positions in the layout before they are read.
         LayoutRebuilder.ForceRebuildLayoutImmediate(content as RectTransform);
-        var list2 = ShopDataBase.inst.GetItems(itemType);
-        foreach (var item in list2)
+        var shownItems = ShopDataBase.inst.GetItems(itemType);
+        foreach (var item in shownItems)
         {
             if (item.isNew)
             {
@@ -108,6 +108,6 @@ public class UIShopScroll : MonoBehaviour
 
 
 
-    public static UIShopScroll curent { set; get; }
+    public static UIShopScroll current { set; get; }
 
 }
