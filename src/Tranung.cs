@@ -45,12 +45,12 @@ public class Tranung : MonoBehaviour {
 		if (timerGame > 0 && isTraning)
 		{
 			timerGame -= Time.deltaTime;
-            string a = string.Empty;
-            if (!LocalizationManager.TryGetTermTranslation("trainingTimeText", out a)) {
-                a = "{0} sec";
+            string timeFormat = string.Empty;
+            if (!LocalizationManager.TryGetTermTranslation("trainingTimeText", out timeFormat)) {
+                timeFormat = "{0} sec";
             }
 
-			textTimerGame.text = string.Format(a, timerGame.ToString("#.#"));
+			textTimerGame.text = string.Format(timeFormat, timerGame.ToString("#.#"));
 		}
                 else if (timerGame < 0 && isTraning)
                 {
@@ -67,12 +67,12 @@ public class Tranung : MonoBehaviour {
             AnimatorAddSpeed(1 + mySpeed);
             mySlider.value = mySpeed;
             distance -= ((mySpeed + 0.21f) * Time.deltaTime);
-            string a = string.Empty;
-            if (!LocalizationManager.TryGetTermTranslation("trainingDistanceText", out a)) {
-                a = "{0} m";
+            string distanceFormat = string.Empty;
+            if (!LocalizationManager.TryGetTermTranslation("trainingDistanceText", out distanceFormat)) {
+                distanceFormat = "{0} m";
             }
 
-            textDistance.text = string.Format(a, distance.ToString("#.##"));
+            textDistance.text = string.Format(distanceFormat, distance.ToString("#.##"));
 		} else if (mySpeed < 0 && isTraning) {
             AnimatorStandartSpeed();
         }
@@ -94,8 +94,8 @@ public class Tranung : MonoBehaviour {
 
 	}
 	
-	public void AnimatorAddSpeed(float curent) {
-		myAnimator.speed = curent;
+	public void AnimatorAddSpeed(float speed) {
+		myAnimator.speed = speed;
 	}
 	
 	public void AnimatorStandartSpeed() {
@@ -128,12 +128,12 @@ public class Tranung : MonoBehaviour {
 				isShowWindow = false;
 				isTraning = true;
 				mySlider.value = mySpeed;
-                string a = string.Empty;
-                if (!LocalizationManager.TryGetTermTranslation("trainingDistanceText", out a)) {
-                    a = "{0} m";
+                string distanceFormat = string.Empty;
+                if (!LocalizationManager.TryGetTermTranslation("trainingDistanceText", out distanceFormat)) {
+                    distanceFormat = "{0} m";
                 }
 
-                textDistance.text = string.Format(a, distance.ToString("#.##"));
+                textDistance.text = string.Format(distanceFormat, distance.ToString("#.##"));
 			} else {
 				UIMap.current.noMoneyPanel.Show();
 			}
@@ -154,18 +154,18 @@ public class Tranung : MonoBehaviour {
         TraningWindow.SetActive(false);
         isTraning = false;
         WinTraningPanel.SetActive(true);
-        string a = string.Empty;
-        if (!LocalizationManager.TryGetTermTranslation("trainingDistanceText", out a)) {
-            a = "{0} m";
+        string distanceFormat = string.Empty;
+        if (!LocalizationManager.TryGetTermTranslation("trainingDistanceText", out distanceFormat)) {
+            distanceFormat = "{0} m";
         }
 
-        textDistance.text = string.Format(a, distance.ToString("#.##"));
-        string b = string.Empty;
-        if (!LocalizationManager.TryGetTermTranslation("trainingSpeedText", out b)) {
-            b = "{0} m/s";
+        textDistance.text = string.Format(distanceFormat, distance.ToString("#.##"));
+        string speedFormat = string.Empty;
+        if (!LocalizationManager.TryGetTermTranslation("trainingSpeedText", out speedFormat)) {
+            speedFormat = "{0} m/s";
         }
 
-        speedText.text = string.Format(b, valSpeed.ToString("0"));
+        speedText.text = string.Format(speedFormat, valSpeed.ToString("0"));
 
         // A run that timed out shows the game-over view and gets no reward.
         if (timerGame <= 0)
@@ -182,35 +182,35 @@ public class Tranung : MonoBehaviour {
             GameOwer.SetActive(false);
             timeText.gameObject.SetActive(true);
             timeText.gameObject.transform.parent.gameObject.SetActive(true);
-            string c = string.Empty;
-            if (!LocalizationManager.TryGetTermTranslation("trainingTimeText", out c)) {
-                c = "{0} sec";
+            string timeFormat = string.Empty;
+            if (!LocalizationManager.TryGetTermTranslation("trainingTimeText", out timeFormat)) {
+                timeFormat = "{0} sec";
             }
 
-            timeText.text = string.Format(c, timer.ToString("#.#"));
+            timeText.text = string.Format(timeFormat, timer.ToString("#.#"));
         }
         // The record is the best elapsed time, stored as a string with a default of 20 s.
         string record = GameSave.inst.GetDataStr("TraningRecord", "20");
         // Lower is better, so a timed-out run of 20 s never beats the default.
         if (timer < float.Parse(record))
         {
-            string d = string.Empty;
-            if (!LocalizationManager.TryGetTermTranslation("trainingTimeText", out d)) {
-                d = "{0} sec";
+            string timeFormat = string.Empty;
+            if (!LocalizationManager.TryGetTermTranslation("trainingTimeText", out timeFormat)) {
+                timeFormat = "{0} sec";
             }
 
-            recordText.text = string.Format(d, timer.ToString("#.#"));
+            recordText.text = string.Format(timeFormat, timer.ToString("#.#"));
             GameSave.inst.SetDataStr("TraningRecord", timer.ToString("#.#"));
             NewLabel.SetActive(true);
         }
         else
         {
-            string d = string.Empty;
-            if (!LocalizationManager.TryGetTermTranslation("trainingTimeText", out d)) {
-                d = "{0} sec";
+            string timeFormat = string.Empty;
+            if (!LocalizationManager.TryGetTermTranslation("trainingTimeText", out timeFormat)) {
+                timeFormat = "{0} sec";
             }
 
-            recordText.text = string.Format(d, record);
+            recordText.text = string.Format(timeFormat, record);
             NewLabel.SetActive(false);
         }
     }
