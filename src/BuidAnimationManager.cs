@@ -24,24 +24,24 @@ public class BuidAnimationManager : MonoBehaviour {
 
     private IEnumerator GetRandomVisibleBuild() {
         while (true) {
-            // With an empty list this waits a second and then still builds an empty lgo, which
+            // With an empty list this waits a second and then still builds an empty visibleBuilds list, which
             // then waits a second more.
             if (buildList.Count==0) {
                 yield return new WaitForSeconds(1);
             }
-            List<LoadAssets> lgo = new List<LoadAssets>();
+            List<LoadAssets> visibleBuilds = new List<LoadAssets>();
             foreach (var item in buildList) {
                 if(item.gameObject.CheckBounds())
-                    lgo.Add(item);
+                    visibleBuilds.Add(item);
             }
 
-            if (lgo.Count == 0) {
+            if (visibleBuilds.Count == 0) {
                 yield return new WaitForSeconds(1);
                 continue;
             }
-            int rand = Random.Range(0, lgo.Count);
+            int rand = Random.Range(0, visibleBuilds.Count);
             // Yielding on the building's own coroutine keeps two animations from overlapping.
-            yield return lgo[rand].StartCoroutine(lgo[rand].StartAnimation());
+            yield return visibleBuilds[rand].StartCoroutine(visibleBuilds[rand].StartAnimation());
         }
     }
 }

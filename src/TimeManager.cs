@@ -100,7 +100,7 @@ public class TimeManager : MonoBehaviour {
         }
     }
 
-	void SceneLoad(Scene arg0, LoadSceneMode arg1) {
+	void SceneLoad(Scene scene, LoadSceneMode mode) {
 		Init ();
 		CalculateEatPoint ();
 		CalculateSleepPoint ();

@@ -20,10 +20,10 @@ public class UIMindDialog: MonoBehaviour {
 			icon.sprite = itemData.Icon as Sprite;
 		} else {
 			icon.enabled = false;
-			var obj = Instantiate(itemData.Icon as GameObject);
-			obj.transform.SetParent(icon.transform, false);
-			obj.GetComponentInChildren<Animator>().enabled = open;
-			var renders = obj.GetComponentsInChildren<Renderer>(true);
+			var iconInstance = Instantiate(itemData.Icon as GameObject);
+			iconInstance.transform.SetParent(icon.transform, false);
+			iconInstance.GetComponentInChildren<Animator>().enabled = open;
+			var renders = iconInstance.GetComponentsInChildren<Renderer>(true);
 			foreach (var item in renders) {
 				item.gameObject.AddComponent<ClippableObject>().Content = GetComponentInParent<Content>();
 				// Renderers start hidden and appear one frame later, after clipping is attached.

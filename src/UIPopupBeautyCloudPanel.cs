@@ -28,7 +28,7 @@ public class UIPopupBeautyCloudPanel : UIBasePanel
         _inst = this;
     }
 
-    public void ShowPart(int area, int beuty, int level)
+    public void ShowPart(int area, int beauty, int level)
     {
         // Does nothing while another panel is current or this one is already current.
         if(UIBasePanel.HaveCurrent() || UIBasePanel._current == this)
@@ -38,14 +38,14 @@ public class UIPopupBeautyCloudPanel : UIBasePanel
         var result = string.Empty;
         if(I2.Loc.LocalizationManager.TryGetTermTranslation("PopUpBeautyClaud", out result))
         {
-            result = string.Format(result, area, beuty, level);
+            result = string.Format(result, area, beauty, level);
             
         }
         else
         {
             // English fallback when the localization term is missing; arguments fill area, beauty,
             // level in that order.
-            result = string.Format("Area {0} will open when the city reaches {1} and beauty you get to the {2} level.", area, beuty, level);
+            result = string.Format("Area {0} will open when the city reaches {1} and beauty you get to the {2} level.", area, beauty, level);
         }
         text.text = result;
         Show();

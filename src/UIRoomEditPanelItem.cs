@@ -23,19 +23,19 @@ public class UIRoomEditPanelItem : MonoBehaviour
 
         // Scales the native-sized sprite so its longer side fits the original rect, e.g. 200 wide
         // into 100 gives 0.5.
-        float result = 1;
+        float scale = 1;
         if (image.sprite.rect.height < image.sprite.rect.width)
         {
-            result = width / image.sprite.rect.width;
+            scale = width / image.sprite.rect.width;
         }
         else
         {
-            result = height / image.sprite.rect.height;
+            scale = height / image.sprite.rect.height;
         }
 
-        Debug.Log("SCALE" + result);
+        Debug.Log("SCALE" + scale);
 
-        image.rectTransform.localScale = new Vector3(result, result, result);
+        image.rectTransform.localScale = new Vector3(scale, scale, scale);
 
         item = _item;
     }

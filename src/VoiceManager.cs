@@ -58,7 +58,7 @@ public class VoiceManager : MonoBehaviour
     float lengthL;
     float samplesL;
     float samplesPerSec;
-    float[] samples1;
+    float[] listenerSamples;
 
     public float volumeVoice;
 
@@ -76,7 +76,7 @@ public class VoiceManager : MonoBehaviour
             sourceAudio = transform.GetComponent<AudioSource>();
         }
         ChoiseDefaultMicrophone();
-        StartCoroutine(GetRepeatedSlips());
+        StartCoroutine(GetRepeatedClips());
         // This writes to inst, not this, so a second instance's Start turns off repeat mode on the
         // first.
         inst.repeatengOn = false;
@@ -430,16 +430,16 @@ public class VoiceManager : MonoBehaviour
 
         // Sized for 100 seconds at the clip's rate: 15000 Hz gives 1,500,000 floats.
         samplesPerSec = samplesL / lengthL;
-        samples1 = new float[(int)(samplesPerSec * 100)];
-        microListener.clip.GetData(samples1, 0);
+        listenerSamples = new float[(int)(samplesPerSec * 100)];
+        microListener.clip.GetData(listenerSamples, 0);
         // The whole buffer is copied from offset 0 into the target clip each frame.
         if (recordRepeatClip == true)
         {
-            repeatClip.SetData(samples1, 0);
+            repeatClip.SetData(listenerSamples, 0);
         }
         if (recordSavedCleap == true)
         {
-            savedClip.SetData(samples1, 0);
+            savedClip.SetData(listenerSamples, 0);
         }
     }
 
@@ -472,7 +472,7 @@ public class VoiceManager : MonoBehaviour
     {
     }
 
-    IEnumerator GetRepeatedSlips()
+    IEnumerator GetRepeatedClips()
     {
         foreach (AudioClip clip in defaultClips)
         {
