@@ -81,8 +81,7 @@ public class BeautyController : MonoBehaviour
     public int GetBeautyLevel(int points)
     {
         // The level starts at 1 even below levelsPoint[1]; entry 0 is never compared.
-        int curLevel = 0;
-        curLevel = 1;
+        int curLevel = 1;
         // Example with points 0, 100, 300: 150 points gives level 2 and 300 points gives level 3,
         // the maximum.
         for (; curLevel < maxLevel; curLevel++)

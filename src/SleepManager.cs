@@ -60,7 +60,7 @@ public class SleepManager : MonoBehaviour {
 	void Start () {
         // With no saved values the defaults put the last sleep eight hours before the last
         // wake-up, so a fresh start is treated as awake.
-        TimeLastSleep = DateTime.Parse(GameSave.inst.GetDataStr("LastSleep", DateTime.Now.AddHours(-8).ToString()));
+        TimeLastSleep = DateTime.Parse(GameSave.inst.GetDataStr("LastSleep", DateTime.Now.AddHours(-sleepTime).ToString()));
         TimeLastWakeUp = DateTime.Parse(GameSave.inst.GetDataStr("LastWakeUp", DateTime.Now.ToString()));
         Cheerfulness = float.Parse(GameSave.inst.GetDataStr("CheerfulnessPoint", "100"));
 
@@ -70,7 +70,7 @@ public class SleepManager : MonoBehaviour {
         {
             // Sleep length scales with cheerfulness: 50 gives 4 hours after falling asleep, 100
             // gives 8.
-            TimeLastWakeUp = TimeLastSleep.AddHours(Cheerfulness * 8f / 100f);
+            TimeLastWakeUp = TimeLastSleep.AddHours(Cheerfulness * sleepTime / 100f);
             // Still asleep until the planned wake-up.
             if (TimeLastWakeUp > DateTime.Now)
             {
@@ -85,7 +85,7 @@ public class SleepManager : MonoBehaviour {
         else
         {
             isSleep = false;
-            TimeLastWakeUp = TimeLastSleep.AddHours(8);
+            TimeLastWakeUp = TimeLastSleep.AddHours(sleepTime);
         }
     }
 	
