@@ -302,9 +302,9 @@ public class SocialManager : MonoBehaviour
 	{		
 		foreach(Dictionary<string, object> item in SocialManager.inst.Friends)
 		{						
-			string iteId = (string)item ["id"];
+			string itemId = (string)item ["id"];
 			
-			if (iteId == id)			
+			if (itemId == id)			
 			{				
 				return item;
 			}
@@ -328,11 +328,11 @@ public class SocialManager : MonoBehaviour
 		if (result.ResultDictionary.TryGetValue("data", out data))
 		{		
 			List<object> newFriends = (List<object>)data;			
-			CasheFriends(newFriends);			
+			CacheFriends(newFriends);			
 		}
 	}
 	
-	void CasheFriends(List<object> newFriends)
+	void CacheFriends(List<object> newFriends)
 	{
 		Friends = newFriends;
 		StartCoroutine (LoadData());
@@ -418,8 +418,8 @@ public class SocialManager : MonoBehaviour
 	public void SucsessSendGift(string ok)
 	{	
 		System.DateTime date = System.DateTime.Now;
-		DateTime dateTemp = date.AddHours(24);
-		GameSave.inst.SetDataStr("Time1" + UIMap.current.uIFacebookFriendsPanel.currentFriendSendLive, dateTemp.ToString());			 			
+		DateTime nextSendTime = date.AddHours(24);
+		GameSave.inst.SetDataStr("Time1" + UIMap.current.uIFacebookFriendsPanel.currentFriendSendLive, nextSendTime.ToString());			 			
 	}
 	
 	//GetLives
@@ -442,8 +442,8 @@ public class SocialManager : MonoBehaviour
 		object data;
 		if (result.ResultDictionary.TryGetValue("data", out data))
 		{			
-			List<object> newFriends = (List<object>)data;			
-			Lives = newFriends;			
+			List<object> requests = (List<object>)data;			
+			Lives = requests;			
 			
 			if (UIMap.current == null)
 				return;

@@ -27,25 +27,25 @@ public class UIFacebookFriendsLives : UIBasePanel
         {
             if (SocialManager.inst.VkLives.Count > 0)
             {
-                foreach (string a in SocialManager.inst.VkLives.Keys)
+                foreach (string giftId in SocialManager.inst.VkLives.Keys)
                 {
                     RectTransform go = Instantiate(friendPref);
                     go.SetParent(content, false);
                     UIFriendsLive live = go.GetComponent<UIFriendsLive>();
-                    live.username.text = SocialManager.inst.VkLives[a];
-                    live.id = a;
+                    live.username.text = SocialManager.inst.VkLives[giftId];
+                    live.id = giftId;
                     // A friend is matched by the key "vk" plus the value in VkLives. If none
                     // matches, the row keeps the plain value and has no icon.
-                    foreach (string b in SocialManager.inst.dicFriend.Keys)
+                    foreach (string friendId in SocialManager.inst.dicFriend.Keys)
                     {
-                        if (b == "vk" + SocialManager.inst.VkLives[a])
+                        if (friendId == "vk" + SocialManager.inst.VkLives[giftId])
                         {
-                            live.iconURL = SocialManager.inst.dicFriend[b].photoURL;
+                            live.iconURL = SocialManager.inst.dicFriend[friendId].photoURL;
 							
 		
 							live.LoadIcon();
 
-                            live.username.text = string.Format(I2.Loc.LocalizationManager.GetTermTranslation("SMSName"), SocialManager.inst.dicFriend[b].name);
+                            live.username.text = string.Format(I2.Loc.LocalizationManager.GetTermTranslation("SMSName"), SocialManager.inst.dicFriend[friendId].name);
                             break;
                         }
                     }
@@ -72,13 +72,13 @@ public class UIFacebookFriendsLives : UIBasePanel
                     continue;
                 }
                 var pic = (Dictionary<string, object>)friend["picture"];
-                var jPicUrl = (Dictionary<string, object>)pic["data"];
+                var picData = (Dictionary<string, object>)pic["data"];
 
                 UIFriendsLive fr = go.GetComponent<UIFriendsLive>();
                 fr.username.text = (string)friend["first_name"] + " " + (string)friend["last_name"];
                 // Stores the request id here, not the sender id.
                 fr.id = (string)live["id"];
-                fr.iconURL = (string)jPicUrl["url"];
+                fr.iconURL = (string)picData["url"];
                 fr.LoadIcon();
             }
         }
