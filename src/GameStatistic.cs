@@ -42,21 +42,21 @@ public class GameStatistic : MonoBehaviour
             inst.AddStat(sd.id.ToString(),new Exp.Info.Stat(sd.name, GetFun(sd.incType), sd.temporary, sd.defaultVal));
         }
 
-        foreach (ItemManager.ItemType i in Enum.GetValues(typeof(ItemManager.ItemType)))
+        foreach (ItemManager.ItemType itemType in Enum.GetValues(typeof(ItemManager.ItemType)))
         {
             // Item stats use the item_ key that ItemManager.IncBonus also sends.
-            if(i != ItemManager.ItemType.None)
-                inst.AddStat(ItemManager.ItemTypeToStr(i), new Exp.Info.Stat("t_i" + i, Exp.Info.Stat.Summ, true));
+            if(itemType != ItemManager.ItemType.None)
+                inst.AddStat(ItemManager.ItemTypeToStr(itemType), new Exp.Info.Stat("t_i" + itemType, Exp.Info.Stat.Summ, true));
         }
 
-        foreach (Jewel.BonusType jt in Enum.GetValues(typeof(Jewel.BonusType)))
+        foreach (Jewel.BonusType bonusType in Enum.GetValues(typeof(Jewel.BonusType)))
         {
-            if (jt != Jewel.BonusType.None)
-                inst.AddStat("bonus_" + jt, new Exp.Info.Stat("t_b" + jt, Exp.Info.Stat.Summ, true));
+            if (bonusType != Jewel.BonusType.None)
+                inst.AddStat("bonus_" + bonusType, new Exp.Info.Stat("t_b" + bonusType, Exp.Info.Stat.Summ, true));
         }
 
         inst.AddStat(kLastBuyAnimal, new Exp.Info.Stat(kLastBuyAnimal, Exp.Info.Stat.Replace,false));
-        inst.AddStat(kСrystal, new Exp.Info.Stat("t_Сrystal", Exp.Info.Stat.Summ, true));
+        inst.AddStat(kCrystal, new Exp.Info.Stat("t_Сrystal", Exp.Info.Stat.Summ, true));
 
 
         inst.AddStat("MyTask", new Exp.Info.Stat("MyTask", Exp.Info.Stat.Summ, true));
@@ -141,5 +141,5 @@ public class GameStatistic : MonoBehaviour
     }
 
     public const string kLastBuyAnimal = "LastBuyAnimal";
-    public const string kСrystal = "Сrystal";
+    public const string kCrystal = "Сrystal";
 }

@@ -5,7 +5,7 @@ namespace Exp
 	public class DataCallback
 	{
 		public string key;
-        public Action<float> onChannge;
+        public Action<float> onChange;
 
         float _data = 0;
 
@@ -17,7 +17,7 @@ namespace Exp
                 // Equal values do not fire the callback, so listeners see only real changes.
                 if (_data == value) return;
 			    _data = value; 
-                if (onChannge != null) onChannge(_data);
+                if (onChange != null) onChange(_data);
 		    }
 	    }	
 	}

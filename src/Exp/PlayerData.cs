@@ -21,11 +21,11 @@ namespace Exp {
 		}
 
 		public static void Register (string key, Action<float> callback) {
-			GetData(key).onChannge += callback;
+			GetData(key).onChange += callback;
 		}
 
 		public static void Unregister (string key, Action<float> callback) {
-			GetData(key).onChannge -= callback;
+			GetData(key).onChange -= callback;
 		}
 
 		public static DataCallback GetData (string key) {
