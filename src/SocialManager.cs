@@ -51,8 +51,8 @@ public class SocialManager : MonoBehaviour
 
 	string lifeText = "Now your life set is full again! Time to have some Sweet fun!";
 	
-	string days2Text = string.Empty;
-	string days5Text = string.Empty;
+	string hungryText = string.Empty;
+	string longAbsenceText = string.Empty;
 	
 	public void OnApplicationFocus(bool status)
 	{
@@ -82,8 +82,8 @@ public class SocialManager : MonoBehaviour
 	
 	void SetupNotificationsIOS()
 	{
-		days2Text = Localization.GetText("NotificationHangry");
-        days5Text = Localization.GetText("NotificationLong");		
+		hungryText = Localization.GetText("NotificationHangry");
+        longAbsenceText = Localization.GetText("NotificationLong");		
 		if (GameSave.inst.numLife < GameSave.inst.maxNumLife)
 		{			
 			DateTime date = DateTime.Now;
@@ -91,13 +91,13 @@ public class SocialManager : MonoBehaviour
 			LocalNotificationDecorator.instance.scheduleNotification (Localization.GetText("NotificationLives"), date, 1);			
 		}
 		
-		DateTime date1 = DateTime.Now;
-		date1 = date1.AddDays (1);
-		LocalNotificationDecorator.instance.scheduleNotification (days2Text, date1, 1);
+		DateTime tomorrow = DateTime.Now;
+		tomorrow = tomorrow.AddDays (1);
+		LocalNotificationDecorator.instance.scheduleNotification (hungryText, tomorrow, 1);
 		
-		DateTime date2 = DateTime.Now;
-		date2 = date2.AddDays (3);
-		LocalNotificationDecorator.instance.scheduleNotification (days5Text, date2, 1);		
+		DateTime inThreeDays = DateTime.Now;
+		inThreeDays = inThreeDays.AddDays (3);
+		LocalNotificationDecorator.instance.scheduleNotification (longAbsenceText, inThreeDays, 1);		
 	}
 
 	void SetupNotificationsAndroid()
