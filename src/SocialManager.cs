@@ -51,8 +51,8 @@ public class SocialManager : MonoBehaviour
 
 	string lifeText = "Now your life set is full again! Time to have some Sweet fun!";
 	
-	string days2Text = string.Empty;
-	string days5Text = string.Empty;
+	string hungryText = string.Empty;
+	string longAbsenceText = string.Empty;
 	
 	public void OnApplicationFocus(bool status)
 	{
@@ -82,8 +82,8 @@ public class SocialManager : MonoBehaviour
 	
 	void SetupNotificationsIOS()
 	{
-		days2Text = Localization.GetText("NotificationHangry");
-        days5Text = Localization.GetText("NotificationLong");		
+		hungryText = Localization.GetText("NotificationHangry");
+        longAbsenceText = Localization.GetText("NotificationLong");		
 		if (GameSave.inst.numLife < GameSave.inst.maxNumLife)
 		{			
 			DateTime date = DateTime.Now;
@@ -91,13 +91,13 @@ public class SocialManager : MonoBehaviour
 			LocalNotificationDecorator.instance.scheduleNotification (Localization.GetText("NotificationLives"), date, 1);			
 		}
 		
-		DateTime date1 = DateTime.Now;
-		date1 = date1.AddDays (1);
-		LocalNotificationDecorator.instance.scheduleNotification (days2Text, date1, 1);
+		DateTime tomorrow = DateTime.Now;
+		tomorrow = tomorrow.AddDays (1);
+		LocalNotificationDecorator.instance.scheduleNotification (hungryText, tomorrow, 1);
 		
-		DateTime date2 = DateTime.Now;
-		date2 = date2.AddDays (3);
-		LocalNotificationDecorator.instance.scheduleNotification (days5Text, date2, 1);		
+		DateTime inThreeDays = DateTime.Now;
+		inThreeDays = inThreeDays.AddDays (3);
+		LocalNotificationDecorator.instance.scheduleNotification (longAbsenceText, inThreeDays, 1);		
 	}
 
 	void SetupNotificationsAndroid()
@@ -302,9 +302,9 @@ public class SocialManager : MonoBehaviour
 	{		
 		foreach(Dictionary<string, object> item in SocialManager.inst.Friends)
 		{						
-			string iteId = (string)item ["id"];
+			string itemId = (string)item ["id"];
 			
-			if (iteId == id)			
+			if (itemId == id)			
 			{				
 				return item;
 			}
@@ -328,11 +328,11 @@ public class SocialManager : MonoBehaviour
 		if (result.ResultDictionary.TryGetValue("data", out data))
 		{		
 			List<object> newFriends = (List<object>)data;			
-			CasheFriends(newFriends);			
+			CacheFriends(newFriends);			
 		}
 	}
 	
-	void CasheFriends(List<object> newFriends)
+	void CacheFriends(List<object> newFriends)
 	{
 		Friends = newFriends;
 		StartCoroutine (LoadData());
@@ -418,8 +418,8 @@ public class SocialManager : MonoBehaviour
 	public void SucsessSendGift(string ok)
 	{	
 		System.DateTime date = System.DateTime.Now;
-		DateTime dateTemp = date.AddHours(24);
-		GameSave.inst.SetDataStr("Time1" + UIMap.current.uIFacebookFriendsPanel.currentFriendSendLive, dateTemp.ToString());			 			
+		DateTime nextSendTime = date.AddHours(24);
+		GameSave.inst.SetDataStr("Time1" + UIMap.current.uIFacebookFriendsPanel.currentFriendSendLive, nextSendTime.ToString());			 			
 	}
 	
 	//GetLives
@@ -442,8 +442,8 @@ public class SocialManager : MonoBehaviour
 		object data;
 		if (result.ResultDictionary.TryGetValue("data", out data))
 		{			
-			List<object> newFriends = (List<object>)data;			
-			Lives = newFriends;			
+			List<object> requests = (List<object>)data;			
+			Lives = requests;			
 			
 			if (UIMap.current == null)
 				return;
