@@ -57,25 +57,25 @@ public class AchievementsManager : MonoBehaviour
 	
 	public void Reset()
 	{
-		foreach(var a in _items)
+		foreach(var item in _items)
 		{
-			a.Reset();
+			item.Reset();
 		}
 	}
 	
 	public void Load()
 	{
-		foreach(var a in _items)
+		foreach(var item in _items)
 		{
-			a.Load();
+			item.Load();
 		}
 	}
 	
 	public void Save()
 	{
-		foreach(var a in _items)
+		foreach(var item in _items)
 		{
-			a.Save();
+			item.Save();
 		}
 	}
 	

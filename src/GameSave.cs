@@ -156,7 +156,7 @@ public class GameSave : MonoBehaviour
                         {"quit_count",quitCount},
                         {"total_goals",totalGoals },
                         {"replay",replay },
-                    }); ;
+                    });
             }
         }
 
@@ -277,8 +277,8 @@ public class GameSave : MonoBehaviour
         {
             if (string.IsNullOrEmpty(root.playerName))
                 return string.Empty;
-            byte[] b = Convert.FromBase64String(root.playerName);
-            return System.Text.Encoding.UTF8.GetString(b);
+            byte[] bytes = Convert.FromBase64String(root.playerName);
+            return System.Text.Encoding.UTF8.GetString(bytes);
         }
         set
         {
@@ -489,8 +489,7 @@ public class GameSave : MonoBehaviour
     {
         var now = DateTime.Now;
         var t = now.Ticks;
-        long ret = t / TimeSpan.TicksPerMillisecond;
-        return ret;
+        return t / TimeSpan.TicksPerMillisecond;
     }
 
     public static float GetSaveData(List<SaveData> list, string key)

@@ -74,9 +74,9 @@ public class UIMainPanel : UIBasePanel {
 	public void AchievmentNotificationCalc()
 	{
 		int count = 0;
-		foreach(AchievementsManager.Achievement a in AchievementsManager.inst.GetItems())
+		foreach(AchievementsManager.Achievement achievement in AchievementsManager.inst.GetItems())
 		{ 
-			if (a.isCompleteCur)
+			if (achievement.isCompleteCur)
 				count++;
 		}
 		if (count == 0)
