@@ -81,9 +81,9 @@ public class TutorialMan : MonoBehaviour {
 		if (showingStep != null && showingStep.closeEvent == ev) CompleteShowingStep();
 		
 		// The level index is used inside a level; otherwise the saved current level is used.
-		int l = (Level.current && Level.current.index >= 0) ? Level.current.index : GameSave.inst.currentLevel;
+		int level = (Level.current && Level.current.index >= 0) ? Level.current.index : GameSave.inst.currentLevel;
 		foreach (var step in steps) {
-			if (!step.CanShow(l)) continue;
+			if (!step.CanShow(level)) continue;
 			if (ev == step.showEvent) {
 				StartCoroutine(ShowStep(step));
 				// Only the first matching step in list order starts.
@@ -128,25 +128,24 @@ public class TutorialMan : MonoBehaviour {
 		if (QuestManager.inst) QuestManager.inst.Refrash();
 
 		if (showingStep != null) {
-			string e = "TutorStep";
-            var p = new Dictionary<string, object>{
+            var parameters = new Dictionary<string, object>{
                 { "step", showingStep.id},
             };
-			Analitics.SendEvent(e, p);
+			Analitics.SendEvent("TutorStep", parameters);
 
 
 			// The step is captured first because CloseCurStep clears showingStep.
-			var sh = showingStep;
+			var step = showingStep;
             CloseCurStep();
 
 
             // A step with canSave false stays incomplete and can show again.
-            if (sh.canSave) sh.isComplete = true;
-            foreach (var s in sh.closeIds) {
-            	CloseStepById(s);
+            if (step.canSave) step.isComplete = true;
+            foreach (var id in step.closeIds) {
+            	CloseStepById(id);
             }
-            if (sh.nextId != string.Empty)
-            	ShowStepById(sh.nextId);
+            if (step.nextId != string.Empty)
+            	ShowStepById(step.nextId);
 
             GameSave.inst.DirtSave();
 		}

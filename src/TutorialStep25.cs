@@ -2,12 +2,12 @@ using UnityEngine;
 
 public class TutorialStep25 : MonoBehaviour {
 	private void Start () {
-		var t = transform as RectTransform;
+		var rect = transform as RectTransform;
 		var scale = Object.FindObjectOfType<GameField>().transform.localScale.x;
 
 		// Scales relative to a field scale of 1.41; for example, a field scale of 1.2 gives 0.79.
-		t.localScale = Vector3.one * (1 + scale - 1.41f);
+		rect.localScale = Vector3.one * (1 + scale - 1.41f);
 		// The offset is scaled too, so the element stays aligned with the scaled field.
-		t.anchoredPosition *= t.localScale.x;
+		rect.anchoredPosition *= rect.localScale.x;
 	}
 }

@@ -14,8 +14,8 @@ public class UITutorialGameStep : UITutorialStep {
 	{
 		var gameField = GameObject.Find("GameField").GetComponent<GameField>();
 		// No step is shown once the end-game component is active.
-		var m3EG = gameField.GetComponent<Match3EndGame>();
-		if (m3EG && m3EG.enabled) return;
+		var endGame = gameField.GetComponent<Match3EndGame>();
+		if (endGame && endGame.enabled) return;
 
 		base.OnShow();
 
@@ -27,13 +27,13 @@ public class UITutorialGameStep : UITutorialStep {
 		points.AddRange(enIters);
 
 		if (typeJewel >= 0) {
-			var pss = gameField.field.GetIndexesByType(typeJewel);
-			points.AddRange(pss);
+			var indexes = gameField.field.GetIndexesByType(typeJewel);
+			points.AddRange(indexes);
 		}
 
 		if (flag != CellFlag.None) {
-			var pss = gameField.field.GetIndexesByFlag(flag);
-			points.AddRange(pss);
+			var indexes = gameField.field.GetIndexesByFlag(flag);
+			points.AddRange(indexes);
 		}
 
 		if (hintIters.Count > 0) gameField.GetComponent<Match3Hint>().ShowHint(hintIters);

@@ -16,10 +16,10 @@ public class UITutorialStep : UIBasePanel {
 			Invoke("CanClose", lifeTime);
 		}
 
-		Text[] txts = GetComponentsInChildren<Text>();
-		foreach (var t in txts) {
+		Text[] texts = GetComponentsInChildren<Text>();
+		foreach (var text in texts) {
 			// This formats the live text, so a second show finds no {0} left to replace.
-			t.text = string.Format(t.text, GameSave.inst.playerName);
+			text.text = string.Format(text.text, GameSave.inst.playerName);
 		}
 
 		Invoke("CanClose", 1f);
