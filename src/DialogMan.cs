@@ -34,15 +34,15 @@ public class DialogMan : MonoBehaviour {
 		}
 	}
 
-	public List<string> GetTextList(DialogEvent de) {
+	public List<string> GetTextList(DialogEvent dialogEvent) {
 		List<string> list;
-		if (_dicEvents.TryGetValue(de, out list)) return list;
+		if (_dicEvents.TryGetValue(dialogEvent, out list)) return list;
 		// A shared empty list is returned for unmapped events; callers must not add to it.
 		return _listHelper;
 	}
 
-	public string GetText(DialogEvent de) {
-		var list = GetTextList(de);
+	public string GetText(DialogEvent dialogEvent) {
+		var list = GetTextList(dialogEvent);
 		if (list.Count > 0) {
 			string res = string.Empty;
 			string id = list[UnityEngine.Random.Range(0, list.Count)];
@@ -51,10 +51,9 @@ public class DialogMan : MonoBehaviour {
 				res = id;
 			}
 			// {0} in the text is replaced with the player name.
-			res = string.Format(res, GameSave.inst.playerName);
-			return res;
+			return string.Format(res, GameSave.inst.playerName);
 		}
 		// With no texts, the event name is shown so the gap is visible.
-		return de.ToString();
+		return dialogEvent.ToString();
 	}
 }

@@ -28,10 +28,10 @@ public class MissionsManager : MonoBehaviour
         AddMissions(bar3, GameSave.inst.countbar3);
     }
 
-    public void AddMissions(GameObject bar, int Level)
+    public void AddMissions(GameObject bar, int level)
     {
         MissionItem item = Instantiate(prefab, bar.transform, false);
-        item.Init(Level);
+        item.Init(level);
     }
 
     public void EndedMissions()

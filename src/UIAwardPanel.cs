@@ -36,22 +36,22 @@ public class UIAwardPanel : MonoBehaviour {
 
 	}
 
-    public void OnDrag(BaseEventData ed)
+    public void OnDrag(BaseEventData eventData)
     {
         isDrag = true;
         
 
-        var e = ed as PointerEventData;
+        var pointerData = eventData as PointerEventData;
 
         Vector2 pos = panelTransform.anchoredPosition;
-        pos.y += e.delta.y / canvasScale;
+        pos.y += pointerData.delta.y / canvasScale;
         // The clamp works only because endPos.y is below startPos.y.
         pos.y = Mathf.Clamp(pos.y, endPos.y, startPos.y);
         panelTransform.anchoredPosition = pos;
 
 
     }
-    public void OnDrop(BaseEventData ed)
+    public void OnDrop(BaseEventData eventData)
     {
         Vector2 pos = panelTransform.anchoredPosition;
         if(!isOpen)

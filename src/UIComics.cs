@@ -19,7 +19,7 @@ public class UIComics : MonoBehaviour
         gameObject.SetActive(true);
     }
 	/// <summary>
-	/// Eases Time.timeScale from 1 up to speed and back along a half sine. With t2 at 0.5, the sine
+	/// Eases Time.timeScale from 1 up to speed and back along a half sine. With phase at 0.5, the sine
 	/// is 1, so the scale reaches the full speed.
 	/// </summary>
 	void Update ()
@@ -34,13 +34,13 @@ public class UIComics : MonoBehaviour
             }
             else
             {
-                float t1 = nextTime - prevTime;
-                float t2 = nextTime - prog;
-                t2 = 1 - t2 / t1;
+                float duration = nextTime - prevTime;
+                float phase = nextTime - prog;
+                phase = 1 - phase / duration;
 
-                t2 = Mathf.Sin(t2 * Mathf.PI);
+                phase = Mathf.Sin(phase * Mathf.PI);
 
-                Time.timeScale = Mathf.Lerp(1, speed, t2);
+                Time.timeScale = Mathf.Lerp(1, speed, phase);
             }
         }
     }

@@ -50,13 +50,13 @@ public class UIDialogPanel : UIBasePanel
     {
         // The bubble sits 1.5 units above the target in world space. That point is projected
         // through the main camera and then onto the parent rect using camera.
-        var s = RectTransformUtility.WorldToScreenPoint(Camera.main, target.position + Vector3.up * 1.5f);
-        var rt = base.transform.parent as RectTransform;
-        Vector3 w;
+        var screenPoint = RectTransformUtility.WorldToScreenPoint(Camera.main, target.position + Vector3.up * 1.5f);
+        var parentRect = transform.parent as RectTransform;
+        Vector3 worldPoint;
 
-        if (RectTransformUtility.ScreenPointToWorldPointInRectangle(rt, s, camera, out w))
+        if (RectTransformUtility.ScreenPointToWorldPointInRectangle(parentRect, screenPoint, camera, out worldPoint))
         {
-            transform.position = w;
+            transform.position = worldPoint;
         }
     }
 }

@@ -15,13 +15,13 @@ public class UIGotRewardPanel: UIBasePanel {
 		Debug.Log("--------------------------UIGotRewardPanel SHOW----------------------");
 		// Range excludes the upper bound: 10 to 40 coins, but with 70% chance rerolled to 10 or
 		// 20.
-		int shCount = UnityEngine.Random.Range(1, 5) * 10;
+		int coins = UnityEngine.Random.Range(1, 5) * 10;
 		if (UnityEngine.Random.value > 0.3f)
-			shCount = UnityEngine.Random.Range(1, 3) * 10;
-		if (shCount > 0)
-			GameSave.inst.numMoney += shCount;
+			coins = UnityEngine.Random.Range(1, 3) * 10;
+		if (coins > 0)
+			GameSave.inst.numMoney += coins;
 
-		countText.text = shCount.ToString();
+		countText.text = coins.ToString();
 
 		Sounds.inst.Play("coins_goin");
 

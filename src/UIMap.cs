@@ -86,10 +86,8 @@ public class UIMap: MonoBehaviour {
 
 	private void ShowDailyBonus() {
         // The first run keeps its day, so the days count from it.
-        DateTime lastTime = new DateTime();
         GameSave.inst.lastBonus = GameSave.inst.lastBonus;
-        string str = GameSave.inst.lastBonus;
-        lastTime = DateTime.Parse(str);
+        DateTime lastTime = DateTime.Parse(GameSave.inst.lastBonus);
        
         DateTime today = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day);
 

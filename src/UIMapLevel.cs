@@ -19,8 +19,8 @@ public class UIMapLevel: MonoBehaviour {
 		string name = gameObject.name;
 		// Names must look like "Level (12)"; the part between the brackets is the index, and a
 		// name without it throws.
-		var part = name.Split(new char[] {'(',')'});
-		indexLevel = int.Parse(part[1]);
+		var parts = name.Split(new char[] {'(',')'});
+		indexLevel = int.Parse(parts[1]);
 		disabled.SetActive(true);
 		current.SetActive(false);
 		star1.SetActive(false);
@@ -34,13 +34,13 @@ public class UIMapLevel: MonoBehaviour {
 			numLabel.text = (indexLevel + 1).ToString();
 
 			// Only the current level is playable; finished levels stay disabled here.
-			var enabled = GameSave.inst.currentLevel == indexLevel;
-			if (enabled) {
+			var isCurrent = GameSave.inst.currentLevel == indexLevel;
+			if (isCurrent) {
 				disabled.SetActive(false);
 				shane.SetActive(true);
 				current.SetActive(true);
 			}
-			enabledLevel = enabled;
+			enabledLevel = isCurrent;
 		}
 	}
 

@@ -11,14 +11,12 @@ public class UIQuestPanel : UIBasePanel
     /// </summary>
     private void OnEnable()
     {
-        var questManager = QuestManager.inst;
-        questManager.OnRefrashed += OnShow;  
+        QuestManager.inst.OnRefrashed += OnShow;  
     }
 
     private void OnDisable()
     {
-        var questManager = QuestManager.inst;
-        questManager.OnRefrashed -= OnShow;
+        QuestManager.inst.OnRefrashed -= OnShow;
     }
 
     /// <summary>
@@ -27,9 +25,9 @@ public class UIQuestPanel : UIBasePanel
     protected override void OnShow()
     {
         base.OnShow();
-        foreach(Transform ch in contant.transform) 
+        foreach(Transform child in contant.transform) 
         {
-            Destroy(ch.gameObject);
+            Destroy(child.gameObject);
         }
         foreach(var data in QuestManager.inst.complited)
         {

@@ -54,21 +54,21 @@ public class UITaskBar : MonoBehaviour
 
     void Init()
     {
-        LevelManager.LevelData ld = LevelManager.inst.selectLevelData;
+        LevelManager.LevelData levelData = LevelManager.inst.selectLevelData;
 
-        foreach (var st in ld.requirements)
+        foreach (var requirement in levelData.requirements)
         {
             // Steps and time limits are left out of the task list.
-            if (st.stat == "t_steps" || st.stat == "t_time")
+            if (requirement.stat == "t_steps" || requirement.stat == "t_time")
                 continue;
-            AddItem(st.stat, st.count, false);
+            AddItem(requirement.stat, requirement.count, false);
         }
         TaskPrefab.gameObject.SetActive(false);
     }
 
     void AddItem(string statName, int need, bool isDone)
     {
-        UITaskItem clone = Instantiate(TaskPrefab) as UITaskItem;
+        UITaskItem clone = Instantiate(TaskPrefab);
         clone.transform.SetParent(container, false);
         clone.gameObject.SetActive(true);
 
