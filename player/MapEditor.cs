@@ -2,8 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The level editor's overlay in a level (job 22), the friends panels (job 24) and the map's gift,
-/// gold, buildings and clouds (job 25).
+/// The level editor's overlay in a level, the friends panels and the map's gift, gold, buildings
+/// and clouds.
 /// </summary>
 public static partial class Scenes
 {
@@ -23,7 +23,7 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// The map's part of jobs 24 and 25.
+	/// The map's part: the friends panels and the world objects.
 	/// </summary>
 	static void MapEditor(GameObject canvas, UIMap map)
 	{

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The map's pet (jobs 13 to 18): the pet and its animator, its needs and level, the eat room with
+/// The map's pet: the pet and its animator, its needs and level, the eat room with
 /// its plates and showcase, the sleep panel with its lambs and wolves, the training room, the voice
 /// recorder and the ball game. Pictures that only show a state (the plus on a free plate, day and
 /// night, a lamb, a wolf, the new-record and game-over marks) are labels naming them.

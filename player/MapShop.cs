@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The map's lives, shops, room editor and daily bonus panels (jobs 7, 8, 9 and 12).
+/// The map's lives, shops, room editor and daily bonus panels.
 /// </summary>
 public static partial class Scenes
 {

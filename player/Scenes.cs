@@ -107,7 +107,7 @@ public static partial class Scenes
 		var preloader = Add<global::Preloader>(canvas);
 		preloader.version = Label("Version", canvas);
 		preloader.progressBar = Add<Slider>("ProgressBar", Obj("Loading", canvas));
-		// The GameData above is the bundled data, or with SyncSheets the one synced from the sheets (job 23).
+		// The GameData above is the bundled data, or with SyncSheets the one synced from the sheets.
 		preloader.loadGameData = SyncSheets;
 		preloader.gameDataBundle = SyncSheets ? null : data;
 		preloader.gameData = SyncSheets ? data : Obj("GameDataSheets", null, false);

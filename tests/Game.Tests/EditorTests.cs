@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// Jobs 22 (level editor), 24 (friends) and 25 (map gift and gold), through the player's scene
+/// The level editor, friends and the map's gift and gold, through the player's scene
 /// builders and typed commands.
 /// </summary>
 public class EditorTests : GameTest

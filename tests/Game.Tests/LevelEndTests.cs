@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Job 5: the goals of a level count down, and the level ends won, out of steps or quit. The
+/// The goals of a level count down, and the level ends won, out of steps or quit. The
 /// shipped level 0 (fixed board) is played with its goals set by the test; "swap 4 4 4 5" is
 /// its first move.
 /// </summary>

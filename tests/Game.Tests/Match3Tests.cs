@@ -8,7 +8,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Jobs 3, 4 and 6 and the board rules: a level of known cells is started from the map through
+/// Moves, boosters and the board rules: a level of known cells is started from the map through
 /// the player's scene builders, and moves are made as the player's "swap" command drags them.
 /// </summary>
 public class Match3Tests : GameTest

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Jobs 13 to 18, the pet on the map: feeding, sleep, training, needs over time, voice and the ball
+/// The pet on the map: feeding, sleep, training, needs over time, voice and the ball
 /// game, through the player's scene builders and typed commands.
 /// </summary>
 public class PetTests : GameTest

@@ -4,7 +4,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// Jobs 10, 11, 19 and 20 on the map: quests and missions, achievements, the tutorial and dialog
+/// On the map: quests and missions, achievements, the tutorial and dialog
 /// texts, the settings with the language and the player's name; each kept over a restart.
 /// </summary>
 public class QuestTests : GameTest

@@ -6,8 +6,8 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// Jobs 21, 22 (upload and download), 23 and 26: the server save, the levels file, the sheet sync
-/// and the connection check through the server stand-in (a folder), and their error paths.
+/// The server save, the levels file (upload and download), the sheet sync and the connection
+/// check through the server stand-in (a folder), and their error paths.
 /// </summary>
 public class ServerTests : GameTest
 {
@@ -67,7 +67,7 @@ public class ServerTests : GameTest
 		return string.Format(I2.Loc.LocalizationManager.GetTermTranslation(term), args);
 	}
 
-	// ---- 21: save and load with the server copy ----
+	// ---- Save and load with the server copy ----
 
 	[Fact]
 	public void Server_SaveCopyDifferingIsOfferedLoadedAndSentBack()
@@ -148,7 +148,7 @@ public class ServerTests : GameTest
 		Assert.Equal(900, GameSave.inst.numMoney);
 	}
 
-	// ---- 23: game data from the sheets ----
+	// ---- Game data from the sheets ----
 
 	// The Preloader with loadGameData on, as the player's --sync setting.
 	static void SheetsPreloader()
@@ -268,7 +268,7 @@ public class ServerTests : GameTest
 		Assert.Equal(Inspector().startMoney, GameData.inst.startMoney);
 	}
 
-	// ---- 26: connection check ----
+	// ---- Connection check ----
 
 	[Fact]
 	public void Server_OfflineShowsNoInternetAndConnectReloadsTheScene()
@@ -294,7 +294,7 @@ public class ServerTests : GameTest
 		Assert.Empty(StandIn.Exceptions);
 	}
 
-	// ---- 22: levels upload and download ----
+	// ---- Levels upload and download ----
 
 	const string LevelsFile = "levels.example/game/11.01level.txt";
 	const string MailFile = "game-server.example/app/mail.php";

@@ -8,8 +8,8 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Jobs 7 (lives), 8 (shops), 9 (room editor) and 12 (daily bonus) on the map, through the
-/// player's scene builders.
+/// Lives, shops, the room editor and the daily bonus on the map, through the player's scene
+/// builders.
 /// </summary>
 public class ShopTests : GameTest
 {

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Jobs 1 and 2: the game starts from Preloader to the map, and a level is chosen and started,
+/// The game starts from Preloader to the map, and a level is chosen and started,
 /// through the player's scene builders.
 /// </summary>
 public class StartTests : GameTest
