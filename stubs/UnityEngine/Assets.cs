@@ -48,11 +48,6 @@ namespace UnityEngine
 		{
 			get { return Encoding.UTF8.GetString(m_Bytes); }
 		}
-
-		public byte[] bytes
-		{
-			get { return m_Bytes; }
-		}
 	}
 
 	public class TextMesh : Component

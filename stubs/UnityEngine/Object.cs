@@ -58,14 +58,10 @@ namespace UnityEngine
 				.Where(o => !o.destroyed).ToArray();
 		}
 
-		public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Instantiate(original, null, false, null); }
+		public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Instantiate(original, null, false); }
 		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
 		{
-			return (T)Cloner.Instantiate(original, parent, worldPositionStays, null);
-		}
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-		{
-			return (T)Cloner.Instantiate(original, null, false, Tuple.Create(position, rotation));
+			return (T)Cloner.Instantiate(original, parent, worldPositionStays);
 		}
 	}
 

@@ -195,7 +195,7 @@ namespace UnityEngine
 
 	static class Cloner
 	{
-		internal static Object Instantiate(Object original, Transform parent, bool worldPositionStays, Tuple<Vector3, Quaternion> place)
+		internal static Object Instantiate(Object original, Transform parent, bool worldPositionStays)
 		{
 			if (original == null)
 				throw new ArgumentException("The Object you want to instantiate is null.");
@@ -221,11 +221,6 @@ namespace UnityEngine
 				}
 				if (parent != null)
 					t.SetParent(parent, worldPositionStays);
-				if (place != null)
-				{
-					clone.transform.position = place.Item1;
-					clone.transform.rotation = place.Item2;
-				}
 			}
 			finally
 			{
