@@ -42,8 +42,8 @@ public class LevelEndTests : GameTest
 		var gf = UnityEngine.Object.FindObjectOfType<GameField>();
 		Until(() => gf.m3Logic.isActiveField);
 		var move = gf.m3Logic.SearchMatch();
-		Match3.Index a = gf.field.ItrToIndex(move.checkItr), b = gf.field.ItrToIndex(move.pairItr);
-		Run(string.Format("swap {0} {1} {2} {3}", a.i, a.j, b.i, b.j));
+		Match3.Index from = gf.field.ItrToIndex(move.checkItr), to = gf.field.ItrToIndex(move.pairItr);
+		Run(string.Format("swap {0} {1} {2} {3}", from.i, from.j, to.i, to.j));
 	}
 
 	[Fact]
@@ -84,11 +84,11 @@ public class LevelEndTests : GameTest
 		template.num = new GameObject("Num").AddComponent<Text>();
 		template.num.transform.SetParent(template.transform, false);
 		bar.AddComponent<UITaskBar>();
-		StandIn.Frame(0.05f);
+		StandIn.Frame(Commands.Dt);
 
 		bar.SetActive(false);
 		bar.SetActive(true);
-		StandIn.Frame(0.05f);
+		StandIn.Frame(Commands.Dt);
 		Assert.Equal(new[] { "60" }, bar.GetComponentsInChildren<UITaskItem>().Select(t => t.num.text));
 	}
 

@@ -74,7 +74,7 @@ public class Match3Tests : GameTest
 	static void Idle(GameField gf)
 	{
 		for (int n = 0; n < 400 && !gf.m3Logic.isActiveField; n++)
-			StandIn.Frame(0.05f);
+			StandIn.Frame(Commands.Dt);
 		Assert.True(gf.m3Logic.isActiveField);
 	}
 
@@ -133,13 +133,13 @@ public class Match3Tests : GameTest
 	public void SwapWithoutMatch_GoesBackAndIsNoStep()
 	{
 		var gf = Play(Board(new Dictionary<Index, int> { { new Index(0, 4), 2 }, { new Index(1, 4), 2 } }), Goals);
-		var a = At(gf, 5, 5);
-		var b = At(gf, 6, 5);
+		var left = At(gf, 5, 5);
+		var right = At(gf, 6, 5);
 
 		Swap(gf, 5, 5, 6, 5);
 
-		Assert.Same(a, At(gf, 5, 5));
-		Assert.Same(b, At(gf, 6, 5));
+		Assert.Same(left, At(gf, 5, 5));
+		Assert.Same(right, At(gf, 6, 5));
 		Assert.Equal(0, gf.field.GetType(gf.field.IndexToItr(new Index(5, 5))));
 		Assert.Equal(0, Stat("t_steps"));
 		Assert.Equal(0, Stat("t_score"));
@@ -333,7 +333,7 @@ public class Match3Tests : GameTest
 
 		gf.GetComponent<Match3Bot>().enabled = true;
 		for (int n = 0; n < 1200 && !edit.botText.text.Contains("Game count: 1"); n++)
-			StandIn.Frame(0.05f);
+			StandIn.Frame(Commands.Dt);
 
 		Assert.Equal(3, steps);
 		Assert.Contains("lose: 1", edit.botText.text);

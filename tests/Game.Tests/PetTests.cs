@@ -25,7 +25,7 @@ public class PetTests : GameTest
 	{
 		base.Start(boot);
 		while (UnityEngine.Object.FindObjectOfType<MapGold>() != null)
-			StandIn.Frame(0.05f);
+			StandIn.Frame(Commands.Dt);
 		money = GameSave.inst.numMoney;
 	}
 
@@ -98,12 +98,12 @@ public class PetTests : GameTest
 		Assert.Equal(money - 80, GameSave.inst.numMoney);
 		Assert.True(UIMap.current.sleepPanel.night.activeSelf);
 		while (Sheep("Lamb").Length < 2 || Sheep("Wolf").Length < 1)
-			StandIn.Frame(0.05f);
+			StandIn.Frame(Commands.Dt);
 
 		foreach (var tap in new Action[] { Sheep("Lamb")[0].LambClick, Sheep("Lamb")[1].LambClick, Sheep("Wolf")[0].WolfClick })
 		{
 			tap();
-			StandIn.Frame(0.05f);
+			StandIn.Frame(Commands.Dt);
 		}
 		Assert.InRange(TimeManager.inst.curPointSleep, 9f, 10f);
 		Assert.Equal(2f, GameStatistic.inst.GetStatValue("good_dream"));
@@ -121,7 +121,7 @@ public class PetTests : GameTest
 		GameSave.inst.SetDataStr("LastWakeUp", DateTime.Now.AddHours(-10).ToString());
 
 		var sleep = new GameObject("SleepManager").AddComponent<SleepManager>();
-		StandIn.Frame(0.05f);
+		StandIn.Frame(Commands.Dt);
 
 		Assert.True(sleep.isSleep);
 		Assert.True(UIMap.current.sleepPanel.visible);
@@ -220,7 +220,7 @@ public class PetTests : GameTest
 		Assert.Equal("Готово!", UIMap.current.messagePanel.message.text);
 		Assert.True(File.Exists(Path.Combine(data, "Hello.wav")));
 		VoiceManager.inst.PlayClip("Hello");
-		StandIn.Frame(0.05f);
+		StandIn.Frame(Commands.Dt);
 		Assert.True(Heard() > 0.3f);
 
 		Run("tap UIMainPanel.OnClickRepeat");
@@ -265,7 +265,7 @@ public class PetTests : GameTest
 
 		Assert.True(VoiceManager.inst.repeatedClips.ContainsKey("Hello"));
 		VoiceManager.inst.PlayClip("Hello");
-		StandIn.Frame(0.05f);
+		StandIn.Frame(Commands.Dt);
 		Assert.True(Heard() > 0.3f);
 	}
 

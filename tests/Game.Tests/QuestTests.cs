@@ -105,7 +105,7 @@ public class QuestTests : GameTest
 
 		// The clouds that cover a scene load carry a dialog line.
 		UIMap.current.StartLevel(0);
-		StandIn.Frame(0.05f);
+		StandIn.Frame(Commands.Dt);
 		Assert.Contains(Texts("Clouds/Hint")[0], new[] { "Hello, !", "Let's play, !" });
 	}
 
@@ -129,7 +129,7 @@ public class QuestTests : GameTest
 		step.canTouchDragIters = new System.Collections.Generic.List<int> { 0, 1 };
 		UnityEngine.Object.FindObjectOfType<UIStartLevelPanel>().OnPlayClick();
 		for (int i = 0; i < 40 && !Shown("Tutor_game_color"); i++)
-			StandIn.Frame(0.05f);
+			StandIn.Frame(Commands.Dt);
 		StandIn.Run(0.2f);
 
 		Assert.True(Shown("Tutor_game_color"));

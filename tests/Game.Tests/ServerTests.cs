@@ -27,8 +27,8 @@ public class ServerTests : GameTest
 
 	static bool RunUntil(Func<bool> done, float seconds = 60)
 	{
-		for (float t = 0; t < seconds && !done(); t += 0.05f)
-			StandIn.Frame(0.05f);
+		for (float t = 0; t < seconds && !done(); t += Commands.Dt)
+			StandIn.Frame(Commands.Dt);
 		return done();
 	}
 

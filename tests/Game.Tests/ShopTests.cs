@@ -59,7 +59,7 @@ public class ShopTests : GameTest
 		GameSave.inst.RobLife();
 		GameSave.inst.RobLife();
 		GameSave.inst.timeNextLife = DateTime.Now.AddMinutes(-25);
-		StandIn.Frame(0.05f);
+		StandIn.Frame(Commands.Dt);
 		Assert.Equal(4, GameSave.inst.numLife);
 
 		LoadingMenager.inst.Load("Map");
@@ -129,7 +129,7 @@ public class ShopTests : GameTest
 		room.StartEdit("Bowl");
 		UIMap.current.roomEditorPanel.Select(2);
 		UIMap.current.roomEditorPanel.Apply();
-		StandIn.Frame(0.05f);
+		StandIn.Frame(Commands.Dt);
 
 		Assert.Equal(GameData.inst.startMoney - bowl.price, GameSave.inst.numMoney);
 		Assert.True(bowl.items[2].image.gameObject.activeSelf);
@@ -163,7 +163,7 @@ public class ShopTests : GameTest
 
 		building.InitAndOpenBuilding("Bowl");
 		building.InitAndOpenBuilding("Bowl");
-		StandIn.Frame(0.05f);
+		StandIn.Frame(Commands.Dt);
 
 		Assert.Equal(1, building.transform.childCount);
 	}

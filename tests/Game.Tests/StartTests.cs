@@ -53,7 +53,7 @@ public class StartTests : GameTest
 		comics.OnTap();
 		float top = Time.timeScale;
 		for (int i = 0; i < 10; i++, top = Mathf.Max(top, Time.timeScale))
-			StandIn.Frame(0.05f);
+			StandIn.Frame(Commands.Dt);
 		return top;
 	}
 
