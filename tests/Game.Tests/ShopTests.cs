@@ -8,8 +8,8 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Jobs 7 (lives), 8 (shops), 9 (room editor) and 12 (daily bonus) on the map, through the
-/// player's scene builders.
+/// Lives, shops, the room editor and the daily bonus on the map, through the player's scene
+/// builders.
 /// </summary>
 public class ShopTests : GameTest
 {
@@ -59,7 +59,7 @@ public class ShopTests : GameTest
 		GameSave.inst.RobLife();
 		GameSave.inst.RobLife();
 		GameSave.inst.timeNextLife = DateTime.Now.AddMinutes(-25);
-		StandIn.Frame(0.05f);
+		StandIn.Frame(Commands.Dt);
 		Assert.Equal(4, GameSave.inst.numLife);
 
 		LoadingMenager.inst.Load("Map");
@@ -129,7 +129,7 @@ public class ShopTests : GameTest
 		room.StartEdit("Bowl");
 		UIMap.current.roomEditorPanel.Select(2);
 		UIMap.current.roomEditorPanel.Apply();
-		StandIn.Frame(0.05f);
+		StandIn.Frame(Commands.Dt);
 
 		Assert.Equal(GameData.inst.startMoney - bowl.price, GameSave.inst.numMoney);
 		Assert.True(bowl.items[2].image.gameObject.activeSelf);
@@ -163,7 +163,7 @@ public class ShopTests : GameTest
 
 		building.InitAndOpenBuilding("Bowl");
 		building.InitAndOpenBuilding("Bowl");
-		StandIn.Frame(0.05f);
+		StandIn.Frame(Commands.Dt);
 
 		Assert.Equal(1, building.transform.childCount);
 	}

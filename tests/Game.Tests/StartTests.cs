@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Jobs 1 and 2: the game starts from Preloader to the map, and a level is chosen and started,
+/// The game starts from Preloader to the map, and a level is chosen and started,
 /// through the player's scene builders.
 /// </summary>
 public class StartTests : GameTest
@@ -53,7 +53,7 @@ public class StartTests : GameTest
 		comics.OnTap();
 		float top = Time.timeScale;
 		for (int i = 0; i < 10; i++, top = Mathf.Max(top, Time.timeScale))
-			StandIn.Frame(0.05f);
+			StandIn.Frame(Commands.Dt);
 		return top;
 	}
 
