@@ -21,7 +21,7 @@ public class ConnectionManager : MonoBehaviour
 
     public int manifestVersion = 0;
 
-    public IEnumerator CheckMnifestVersion()
+    public IEnumerator CheckManifestVersion()
     {
         if (!isOnline)
         {

@@ -70,26 +70,26 @@ public class GameDataConnecter : MonoBehaviour
 		GameData.inst.beautyLevelsPoint.Clear();
 		int pts = 0;
 		GameData.inst.beautyLevelsPoint.Add(0);
-		JsonData[] obj = JsonMapper.ToObject<JsonData[]>(response);
+		JsonData[] rows = JsonMapper.ToObject<JsonData[]>(response);
 
-		for(int i=0, cnt=obj.Length; i<cnt; i++){
-			pts += int.Parse(obj[i]["points"].ToString());
+		for(int i=0, cnt=rows.Length; i<cnt; i++){
+			pts += int.Parse(rows[i]["points"].ToString());
 			GameData.inst.beautyLevelsPoint.Add(pts);
 		}
 	}
 	
 	void ItemsDataRead(string response){
-		GameData.inst.listItems = JsonMapper.ToObject<List<ItemManager.ItemData>>(response);;
+		GameData.inst.listItems = JsonMapper.ToObject<List<ItemManager.ItemData>>(response);
 	}
 	
 	void ConfigDataRead(string response){
 		Dictionary<string,int> dict = new Dictionary<string, int>();
-		JsonData[] obj = JsonMapper.ToObject<JsonData[]>(response);
+		JsonData[] rows = JsonMapper.ToObject<JsonData[]>(response);
 		
-		for(int i=0, cnt=obj.Length; i<cnt; i++){
+		for(int i=0, cnt=rows.Length; i<cnt; i++){
 			
 			// A duplicate key throws from Add, and GetData reports it as a parse error.
-			dict.Add(obj[i]["key"].ToString(), int.Parse(obj[i]["value"].ToString()));
+			dict.Add(rows[i]["key"].ToString(), int.Parse(rows[i]["value"].ToString()));
 		}
 		
 		// Every key must be present. A missing one throws after earlier fields were already
@@ -117,14 +117,14 @@ public class GameDataConnecter : MonoBehaviour
 	void CrystalDataRead(string response){
 		// Cleared first, so a parse failure mid-way leaves only the rows read so far.
 		GameData.inst.listCrystalData.Clear();
-		JsonData[] obj = JsonMapper.ToObject<JsonData[]>(response);
+		JsonData[] rows = JsonMapper.ToObject<JsonData[]>(response);
 
-		for(int i=0, cnt=obj.Length; i<cnt; i++){
+		for(int i=0, cnt=rows.Length; i<cnt; i++){
 			GameData.inst.listCrystalData.Add(new UICrystalPanel.CrystalData() { 
-				                        count = int.Parse(obj[i]["count"].ToString()), 
-				                        price = obj[i]["price"].ToString(),
-				                        paymentId = obj[i]["paymentId"].ToString(),
-				                        priceDollar = obj[i]["priceDollar"].ToString()
+				                        count = int.Parse(rows[i]["count"].ToString()), 
+				                        price = rows[i]["price"].ToString(),
+				                        paymentId = rows[i]["paymentId"].ToString(),
+				                        priceDollar = rows[i]["priceDollar"].ToString()
 			                        });
 		}
 	}

@@ -73,12 +73,7 @@ public class LevelManager : MonoBehaviour
 	{
 		get
 		{
-			var data = GetLevelData(selectChapter, selectLevel);
-			if (data != null)
-			{
-				return data;
-			}
-			return null;
+			return GetLevelData(selectChapter, selectLevel);
 		}
 	}
 	
@@ -379,8 +374,8 @@ public class LevelManager : MonoBehaviour
 	public void LoadFromString(string str)
 	{
 		var serializer = new XmlSerializer(typeof(LevelManager.RootData));
-		var r = new StringReader(str);
-		data = serializer.Deserialize(r) as LevelManager.RootData;
+		var reader = new StringReader(str);
+		data = serializer.Deserialize(reader) as LevelManager.RootData;
 	}
 
     string loadError;
@@ -413,8 +408,8 @@ public class LevelManager : MonoBehaviour
             }
 
             // A null XmlResolver stops the parser fetching external entities or DTDs.
-            var tr = XmlReader.Create(new StringReader(www.text), new XmlReaderSettings() { XmlResolver = null });
-            data = serializer.Deserialize(tr) as LevelManager.RootData;
+            var reader = XmlReader.Create(new StringReader(www.text), new XmlReaderSettings() { XmlResolver = null });
+            data = serializer.Deserialize(reader) as LevelManager.RootData;
         }
 
 		if (chaptersCount == 0)

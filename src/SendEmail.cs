@@ -28,18 +28,18 @@ public class SendEmail : MonoBehaviour
 	{   
         PlayerPrefs.SetString("email", tex.text);
         
-        string tt = LevelManager.inst.GetLevelsStr();
+        string levels = LevelManager.inst.GetLevelsStr();
         // Double quotes become single quotes before Base64 encoding.
-        tt = tt.Replace('"','\'');
+        levels = levels.Replace('"','\'');
 
-        byte[] plainTextBytes = Encoding.UTF8.GetBytes(tt);
-        string my_data = System.Convert.ToBase64String(plainTextBytes);
+        byte[] plainTextBytes = Encoding.UTF8.GetBytes(levels);
+        string encoded = System.Convert.ToBase64String(plainTextBytes);
 
         WWWForm form = new WWWForm();
         form.AddField("ver", LevelManager.inst.version);
         form.AddField("mail", tex.text);
 
-        form.AddField("data", my_data);
+        form.AddField("data", encoded);
 
         WWW www = new WWW("https://game-server.example/app/mail.php", form);
         yield return www;

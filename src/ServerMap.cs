@@ -9,10 +9,10 @@ public class ServerMap : MonoBehaviour
 	public static IEnumerator Send(string json, string script = "map", string id = "" )
 	{
 		byte[] plainTextBytes = System.Text.Encoding.UTF8.GetBytes(json);
-        string my_data = System.Convert.ToBase64String(plainTextBytes);
+        string encoded = System.Convert.ToBase64String(plainTextBytes);
 
 		WWWForm form = new WWWForm();
-        form.AddField("data", my_data);
+        form.AddField("data", encoded);
 		form.AddField("id", id);
 
 		WWW www = new WWW(string.Format("https://game-server.example/app/{0}.php", script), form);

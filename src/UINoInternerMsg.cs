@@ -33,15 +33,15 @@ public class UINoInternerMsg : MonoBehaviour {
     /// <summary>
     /// Restarts the check so only the latest request decides what gets shown.
     /// </summary>
-    public void CheckInternet(UIBasePanel chcekPanel = null)
+    public void CheckInternet(UIBasePanel checkPanel = null)
     {
         if (check != null)
             StopCoroutine(check);
-        check = _CheckInternet(chcekPanel);
+        check = _CheckInternet(checkPanel);
         StartCoroutine(check);
     }
 
-    IEnumerator _CheckInternet(UIBasePanel chcekPanel = null)
+    IEnumerator _CheckInternet(UIBasePanel checkPanel = null)
     {
         yield return StartCoroutine(ConnectionManager.inst.CheckInternetConnection());
         // When offline, the configured panel is queued; the passed panel is shown only when
@@ -50,9 +50,9 @@ public class UINoInternerMsg : MonoBehaviour {
         {
             panel.ShowNext();
         }
-        else if(chcekPanel != null)
+        else if(checkPanel != null)
         {
-            chcekPanel.Show();
+            checkPanel.Show();
         }
     }
 }
