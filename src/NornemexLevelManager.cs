@@ -14,14 +14,14 @@ public class NornemexLevelManager : MonoBehaviour
     
     //save params
     
-    private int _myCurrLevel;
+    private int _curLevel;
     public int curLevel
     {
-        get { return _myCurrLevel; }
-        private set { _myCurrLevel = value; }
+        get { return _curLevel; }
+        private set { _curLevel = value; }
     }
     private int lastLevel;
-    public int cerReward { get; private set; }
+    public int crystalReward { get; private set; }
     
     private int _curNornemexExp;
     public int curNornemexExp
@@ -73,7 +73,7 @@ public class NornemexLevelManager : MonoBehaviour
         SceneManager.sceneLoaded += SceneLoader;
     }
 
-    void SceneLoader(Scene arg0, LoadSceneMode arg1)
+    void SceneLoader(Scene scene, LoadSceneMode mode)
     {
         curNornemexExp = int.Parse(GameSave.inst.GetDataStr("NornemexExp", "0"));
         CalculateCurrentLevel(false);
@@ -95,26 +95,26 @@ public class NornemexLevelManager : MonoBehaviour
     /// </summary>
     private void CalculateCurrentLevel(bool reward)
     {
-        var exCurLevel = 0;
-        var maxLiv = NornemexLevelExp.Count;
+        var level = 0;
+        var levelCount = NornemexLevelExp.Count;
 
         // Reaching the top threshold exactly means max level, which is the list count with no
         // reward.
-        if (curNornemexExp == NornemexLevelExp[maxLiv - 1].Exp)
+        if (curNornemexExp == NornemexLevelExp[levelCount - 1].Exp)
         {
-            curLevel = maxLiv;
-            cerReward = 0;
+            curLevel = levelCount;
+            crystalReward = 0;
         }
         else
         {
             // The level is the index of the first threshold above the experience; with thresholds
             // 0, 100, 250, an experience of 120 gives level 2 and crystall[2].
-            for (exCurLevel = 0; exCurLevel < maxLiv; exCurLevel++)
+            for (level = 0; level < levelCount; level++)
             {
-                if (curNornemexExp < NornemexLevelExp[exCurLevel].Exp)
+                if (curNornemexExp < NornemexLevelExp[level].Exp)
                 {
-                    curLevel = exCurLevel;
-                    cerReward = NornemexLevelExp[exCurLevel].crystall;
+                    curLevel = level;
+                    crystalReward = NornemexLevelExp[level].crystall;
                     break;
                 }
             }
@@ -127,8 +127,8 @@ public class NornemexLevelManager : MonoBehaviour
             lastLevel = curLevel;
             if (reward)
             {
-                UIMap.current.levelRewardPanel.Init(cerReward.ToString());
-                GameSave.inst.numPrem += cerReward;
+                UIMap.current.levelRewardPanel.Init(crystalReward.ToString());
+                GameSave.inst.numPrem += crystalReward;
             }
             GameStatistic.SendVar(StatID.CharacterLevel,curLevel);
         }

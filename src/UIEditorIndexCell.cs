@@ -8,13 +8,13 @@ public class UIEditorIndexCell : MonoBehaviour
 		// Child 0 is the template label; labels are only ever added, and ones beyond numCells are
 		// hidden rather than destroyed.
 		var gf = FindObjectOfType<GameField>();
-		var obj = transform.GetChild(0).GetComponent<Text>();
+		var template = transform.GetChild(0).GetComponent<Text>();
 		int cells = gf.field.numCells;
 		var len = Mathf.Max( gf.field.numCells, transform.childCount );
 		for (int i = 1; i < len; i++) {
 			if( i >= transform.childCount ){
-				var textObj = Instantiate( obj, transform, false );
-				textObj.text = i.ToString();
+				var label = Instantiate( template, transform, false );
+				label.text = i.ToString();
 			} else {
 				transform.GetChild(i).gameObject.SetActive( i < cells );
 			}

@@ -26,7 +26,7 @@ public class UILevel: MonoBehaviour {
 		
 		if (NornemexLevelManager.inst && level) {
 			level.text = NornemexLevelManager.inst.curLevel.ToString();
-			levelReward.text = NornemexLevelManager.inst.cerReward.ToString();
+			levelReward.text = NornemexLevelManager.inst.crystalReward.ToString();
 		}
 
         minimum = maximum;
@@ -44,13 +44,13 @@ public class UILevel: MonoBehaviour {
 
 			if (NornemexLevelManager.inst && level) {
 				level.text = NornemexLevelManager.inst.curLevel.ToString();
-				levelReward.text = NornemexLevelManager.inst.cerReward.ToString();
+				levelReward.text = NornemexLevelManager.inst.crystalReward.ToString();
 			}
         }
 
 		if (NornemexLevelManager.inst.curNornemexExp == NornemexLevelManager.inst.maxCurExp) {
 			level.text = NornemexLevelManager.inst.curLevel.ToString ();
-			levelReward.text = NornemexLevelManager.inst.cerReward.ToString();
+			levelReward.text = NornemexLevelManager.inst.crystalReward.ToString();
 		}
 
 		// t grows by seconds, so each fill animation lasts about one second.

@@ -8,7 +8,7 @@ public class UILevelNumItem : MonoBehaviour
 {
 	public void OnClick()
 	{
-		int num = int.Parse(name);
-		UILevelPanel.inst.OnSelectLevel( num );
+		int level = int.Parse(name);
+		UILevelPanel.inst.OnSelectLevel( level );
 	}
 }

@@ -66,11 +66,11 @@ public class UILevelPanel : MonoBehaviour
 
 	void AddItem(int index)
 	{
-		var obj = (GameObject)Instantiate(ItemPrefab, container, false);
+		var item = Instantiate(ItemPrefab, container, false);
 		// The item name is the zero-based level index that UILevelNumItem parses; the label shows
 		// it plus one.
-		obj.name = index.ToString();
-		obj.GetComponentInChildren<Text>().text = (index + 1).ToString();
-		obj.transform.localScale = Vector3.one;
+		item.name = index.ToString();
+		item.GetComponentInChildren<Text>().text = (index + 1).ToString();
+		item.transform.localScale = Vector3.one;
 	}
 }

@@ -79,9 +79,9 @@ public class UISettingLevelPanel : MonoBehaviour
 		}
 		foreach (var input in rewardInputs) {
 			input.text = "0";
-			foreach (var req in data.rewards) {
-				if( input.name == req.stat ){
-					input.text = req.count.ToString();
+			foreach (var reward in data.rewards) {
+				if( input.name == reward.stat ){
+					input.text = reward.count.ToString();
 					break;
 				}
 			}
@@ -99,15 +99,15 @@ public class UISettingLevelPanel : MonoBehaviour
 		// Format is "type:chance" pairs joined by ';', e.g. "0:100;3:50"; a duplicate type makes
 		// Add throw.
 		if( data.typesChance != string.Empty ){
-			var dic = new Dictionary<string, float>();
-			string[] tc = data.typesChance.Split(';');
-			for (int i = 0; i < tc.Length; i++) {
-				string[] pair = tc[i].Split(':');
-				dic.Add(pair[0], float.Parse(pair[1]));
+			var chances = new Dictionary<string, float>();
+			string[] typeChances = data.typesChance.Split(';');
+			for (int i = 0; i < typeChances.Length; i++) {
+				string[] pair = typeChances[i].Split(':');
+				chances.Add(pair[0], float.Parse(pair[1]));
 			}
 			foreach (var slider in sliders) {
 				float curChance = 0;
-				bool isInLevel = dic.TryGetValue(slider.name, out curChance);
+				bool isInLevel = chances.TryGetValue(slider.name, out curChance);
 				slider.value = curChance;
 				slider.transform.parent.GetComponentInChildren<Toggle>().isOn = isInLevel;
 			}
