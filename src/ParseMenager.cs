@@ -133,7 +133,7 @@ public class ParseMenager : MonoBehaviour
 	/// <summary>
 	/// Marks a received life as taken; onDone runs when the server has it.
 	/// </summary>
-	public IEnumerator SetResived(string giftId, Action onDone)
+	public IEnumerator SetReceived(string giftId, Action onDone)
 	{
 		WWWForm form = new WWWForm();
 		form.AddField("gift", giftId);

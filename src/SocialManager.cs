@@ -455,7 +455,7 @@ public class SocialManager : MonoBehaviour
 	{			
 		if(social == SocialType.vk)
 		{
-			ParseMenager.inst.StartCoroutine(ParseMenager.inst.SetResived(giftId,AdLive));
+			ParseMenager.inst.StartCoroutine(ParseMenager.inst.SetReceived(giftId,AdLive));
 		}
 		else
 		{	
