@@ -37,14 +37,14 @@ namespace Fx
 		{
 			var bonusType = jewel.bonusType;
 		
-			GameObject _prefab = current.assets.GetPrefab(bonusType.ToString());
-			if (_prefab == null)
+			GameObject prefab = current.assets.GetPrefab(bonusType.ToString());
+			if (prefab == null)
 			{
 				Debug.LogWarning("Bonus not found: " + bonusType.ToString());
 				return;
 			}
 			
-			GameObject go = Instantiate(_prefab) as GameObject;
+			GameObject go = Instantiate(prefab);
 			go.transform.SetParent(jewel.transform, false);
 			go.transform.localPosition = Vector3.zero;
 			
@@ -66,8 +66,8 @@ namespace Fx
 			if (jewel.type == 15)
 			{
 				jewel.transform.localScale = Vector3.zero;
-				GameObject perfab = current.assets.GetPrefab("GarbageFx");
-				GameObject go = Instantiate(perfab, current.transform, false) as GameObject;
+				GameObject prefab = current.assets.GetPrefab("GarbageFx");
+				GameObject go = Instantiate(prefab, current.transform, false);
 				go.transform.position = jewel.transform.position;
 			}
 			else
@@ -82,12 +82,12 @@ namespace Fx
 			            {to = Vector3.zero});
 				
 				GameObject prefab = current.assets.GetPrefab("JewelExplos");
-				GameObject go = Instantiate(prefab) as GameObject;
+				GameObject go = Instantiate(prefab);
 				go.transform.SetParent(current.transform);
 				go.transform.position = jewel.transform.position;
 				
 				prefab = current.assets.GetPrefab("JewelExplosPS");
-				go = Instantiate(prefab) as GameObject;
+				go = Instantiate(prefab);
 				go.transform.SetParent(current.transform);
 				go.transform.position = jewel.transform.position;
 			}
@@ -100,9 +100,9 @@ namespace Fx
 		
 		public static void AddSpatial(Jewel jewel)
 		{
-			GameObject _prefab = current.assets.GetPrefab("special");
+			GameObject prefab = current.assets.GetPrefab("special");
 		
-			GameObject go = Instantiate(_prefab) as GameObject;
+			GameObject go = Instantiate(prefab);
 			go.transform.localPosition = Vector3.zero;
 			go.transform.SetParent(jewel.transform, false);
 		}
@@ -114,9 +114,9 @@ namespace Fx
 		/// </summary>
 		public static void Damage()
 		{
-			GameObject _prefab = current.assets.GetPrefab("damage");
+			GameObject prefab = current.assets.GetPrefab("damage");
 
-			GameObject go = Instantiate(_prefab) as GameObject;
+			GameObject go = Instantiate(prefab);
 			go.transform.SetParent(current.transform);
 
 			go.transform.position = lastDestroyPos;
@@ -350,9 +350,9 @@ namespace Fx
 		
 		public static void StepToBonus(Jewel jewel)
 		{
-			GameObject _prefab = current.assets.GetPrefab("stepToBonus");
+			GameObject prefab = current.assets.GetPrefab("stepToBonus");
 			
-			GameObject go = Instantiate(_prefab) as GameObject;
+			GameObject go = Instantiate(prefab);
 			EffectProc ep = GetEffectProc(go);
 			
 			// Fixed world start point for the particle that flies to the jewel.
@@ -387,11 +387,11 @@ namespace Fx
 					return;
 			}
 
-			GameObject _prefab = null;
+			GameObject prefab = null;
 			
-			_prefab = current.assets.GetPrefab("linePS");
+			prefab = current.assets.GetPrefab("linePS");
 			
-			if (_prefab == null)
+			if (prefab == null)
 			{
 				Debug.LogWarning("Bonus not found: " + bonusType.ToString());
 				return;
@@ -402,35 +402,35 @@ namespace Fx
 			switch (bonusType)
 			{
 				case Jewel.BonusType.HLine:
-					CreatePartBonus(_prefab, gf.transform, point, gf.IndexToWorldPoint(gf.GetExtLeftIndex(index)));
+					CreatePartBonus(prefab, gf.transform, point, gf.IndexToWorldPoint(gf.GetExtLeftIndex(index)));
 							
-					CreatePartBonus(_prefab, gf.transform, point, gf.IndexToWorldPoint(gf.GetExtRightIndex(index)));
+					CreatePartBonus(prefab, gf.transform, point, gf.IndexToWorldPoint(gf.GetExtRightIndex(index)));
 
 					AddLineFx(gf, index, bonusType);
 				
 					break;
 					
 				case Jewel.BonusType.VLine:
-					CreatePartBonus(_prefab, gf.transform, point, gf.IndexToWorldPoint(gf.GetExtDownIndex(index)));
+					CreatePartBonus(prefab, gf.transform, point, gf.IndexToWorldPoint(gf.GetExtDownIndex(index)));
 							
-					CreatePartBonus(_prefab, gf.transform, point, gf.IndexToWorldPoint(gf.GetExtUpIndex(index)));
+					CreatePartBonus(prefab, gf.transform, point, gf.IndexToWorldPoint(gf.GetExtUpIndex(index)));
 
 					AddLineFx(gf, index, bonusType);
 							
 					break;
 					
 				case Jewel.BonusType.Cross:
-					CreatePartBonus(_prefab, gf.transform, point, gf.IndexToWorldPoint(gf.GetExtLeftIndex(index)));
+					CreatePartBonus(prefab, gf.transform, point, gf.IndexToWorldPoint(gf.GetExtLeftIndex(index)));
 							
-					CreatePartBonus(_prefab, gf.transform, point, gf.IndexToWorldPoint(gf.GetExtRightIndex(index)));
+					CreatePartBonus(prefab, gf.transform, point, gf.IndexToWorldPoint(gf.GetExtRightIndex(index)));
 
 					// Horizontal sparks pair with the VLine ripple and vertical with HLine,
 					// matching how the HLine branch moves rows.
 					AddLineFx(gf, index, Jewel.BonusType.VLine);
 					
-					CreatePartBonus(_prefab, gf.transform, point, gf.IndexToWorldPoint(gf.GetExtDownIndex(index)));
+					CreatePartBonus(prefab, gf.transform, point, gf.IndexToWorldPoint(gf.GetExtDownIndex(index)));
 							
-					CreatePartBonus(_prefab, gf.transform, point, gf.IndexToWorldPoint(gf.GetExtUpIndex(index)));
+					CreatePartBonus(prefab, gf.transform, point, gf.IndexToWorldPoint(gf.GetExtUpIndex(index)));
 
 					AddLineFx(gf, index, Jewel.BonusType.HLine);
 							
@@ -452,7 +452,7 @@ namespace Fx
 			
 			if (bonusType == Jewel.BonusType.HLine)
 			{
-				force = (float)maxForce;
+				force = maxForce;
 				i.j = index.j - 1;
 				// Stops at the field edge or after maxForce lines, whichever comes first.
 				while (i.j >= 0 && i.j >= index.j - maxForce)
@@ -464,13 +464,13 @@ namespace Fx
 							continue;
 						}
 						int itr = gf.field.IndexToItr(i);
-						AddWaveFx(gf.jewels[itr].gameObject, Vector2.up * waveForce * (force / (float)maxForce));
+						AddWaveFx(gf.jewels[itr].gameObject, Vector2.up * waveForce * (force / maxForce));
 					}
 					--i.j;
 					--force;
 				}
 				
-				force = (float)maxForce;
+				force = maxForce;
 				i.j = index.j + 1;
 				while (i.j < gf.field.cols && i.j <= index.j + maxForce)
 				{
@@ -481,7 +481,7 @@ namespace Fx
 							continue;
 						}
 						int itr = gf.field.IndexToItr(i);
-						AddWaveFx(gf.jewels[itr].gameObject, Vector2.down * waveForce * (force / (float)maxForce));
+						AddWaveFx(gf.jewels[itr].gameObject, Vector2.down * waveForce * (force / maxForce));
 					}
 					++i.j;
 					--force;
@@ -489,7 +489,7 @@ namespace Fx
 			}
 			else
 			{
-				force = (float)maxForce;
+				force = maxForce;
 				i.i = index.i - 1;
 				while (i.i >= 0 && i.i >= index.i - maxForce)
 				{
@@ -500,13 +500,13 @@ namespace Fx
 							continue;
 						}
 						int itr = gf.field.IndexToItr(i);
-						AddWaveFx(gf.jewels[itr].gameObject, Vector2.left * waveForce * (force / (float)maxForce));
+						AddWaveFx(gf.jewels[itr].gameObject, Vector2.left * waveForce * (force / maxForce));
 					}
 					--i.i;
 					--force;
 				}
 				
-				force = (float)maxForce;
+				force = maxForce;
 				i.i = index.i + 1;
 				while (i.i < gf.field.rows && i.i <= index.i + maxForce)
 				{
@@ -517,7 +517,7 @@ namespace Fx
 							continue;
 						}
 						int itr = gf.field.IndexToItr(i);
-						AddWaveFx(gf.jewels[itr].gameObject, Vector2.right * waveForce * (force / (float)maxForce));
+						AddWaveFx(gf.jewels[itr].gameObject, Vector2.right * waveForce * (force / maxForce));
 					}
 					++i.i;
 					--force;
@@ -530,7 +530,7 @@ namespace Fx
 			float waveForce = .5f;
 			
 			// Reach of the bomb ripple: a cell this far away or more gets no push.
-			float r2 = Mathf.Sqrt(20.8f);
+			float reach = Mathf.Sqrt(20.8f);
 
 			int itr = gf.field.IndexToItr(index);
 			Vector2 point = gf.IndexToWorldPoint(index);
@@ -540,7 +540,7 @@ namespace Fx
 			GameObject go = current.assets.GetPrefab(prefabNameFx);
 			if (go)
 			{
-				GameObject effect = (GameObject)Instantiate(go, current.transform, false);
+				GameObject effect = Instantiate(go, current.transform, false);
 				effect.transform.position = jewel.transform.position;
 			}
 			
@@ -565,7 +565,7 @@ namespace Fx
 
 				// Push falls off linearly; at distance 2 of about 4.56, r is about 0.56, giving
 				// 0.28 units.
-				float r = 1f - Mathf.Clamp01(dir.magnitude / r2);
+				float r = 1f - Mathf.Clamp01(dir.magnitude / reach);
 				AddWaveFx(jewel.gameObject, dir.normalized * r * waveForce);
 			}
 		}
@@ -588,9 +588,9 @@ namespace Fx
 			             {to = sPos, transitionFunction = Transitions.easeIn});
 		}
 
-		static GameObject CreatePartBonus(GameObject Prefab, Transform parent, Vector2 pos, Vector2 end)
+		static GameObject CreatePartBonus(GameObject prefab, Transform parent, Vector2 pos, Vector2 end)
 		{
-			GameObject particle = Instantiate(Prefab) as GameObject;
+			GameObject particle = Instantiate(prefab);
 			particle.transform.SetParent(parent, false);
 
 			particle.transform.localPosition = pos;
@@ -610,19 +610,19 @@ namespace Fx
 		public static void DestroyTile(Transform tile, Match3.CellFlag flag)
 		{
 			// Prefab is looked up as the flag name plus "Fx"; flags without one get no effect.
-			GameObject _prefab = Spawner.Instantiate(flag.ToString() + "Fx", null);
-			if (_prefab == null)
+			GameObject fx = Spawner.Instantiate(flag.ToString() + "Fx", null);
+			if (fx == null)
 			{
 				return;
 			}
 			
-			_prefab.transform.position = tile.transform.position;
-			_prefab.transform.localScale = tile.transform.lossyScale;
+			fx.transform.position = tile.transform.position;
+			fx.transform.localScale = tile.transform.lossyScale;
 			
-			EffectProc ep = GetEffectProc(_prefab);			
-			ep.AddEffect(new Effect(_prefab, 3f));
+			EffectProc ep = GetEffectProc(fx);			
+			ep.AddEffect(new Effect(fx, 3f));
 			// Removed through the spawner after 3 s rather than plain Destroy.
-			ep.AddEffect(new FxDestroySpawner(_prefab, 0f));
+			ep.AddEffect(new FxDestroySpawner(fx, 0f));
 		}
 
 		public static void ReqFlyTo(GameObject go, GameObject icon)
@@ -718,13 +718,13 @@ namespace Fx
 				return ;
 			}
 		
-			GameObject _prefab = current.assets.GetPrefab("ScoreFlyFx");
-			if (_prefab == null)
+			GameObject prefab = current.assets.GetPrefab("ScoreFlyFx");
+			if (prefab == null)
 			{
 				return ;
 			}
 			
-			GameObject go = Instantiate(_prefab, GameUI.current.fxContainer, false) as GameObject;
+			GameObject go = Instantiate(prefab, GameUI.current.fxContainer, false);
 			go.transform.position = pos;
 			
 			UnityEngine.UI.Text text = go.GetComponentInChildren<UnityEngine.UI.Text>();
