@@ -450,8 +450,8 @@ public class GameField : MonoBehaviour {
 	public float CalcFieldScale(int rows, int cols) {
 		// Boards up to 9x9 keep scale 1. A 12-row board gives 9/12 = 0.75, so larger boards shrink
 		// to fit the same footprint.
-		float proportion = Mathf.Max(new int[] { rows, cols, 9 });
-		return 9 / proportion;
+		float largestSide = Mathf.Max(new int[] { rows, cols, 9 });
+		return 9 / largestSide;
 	}
 
     public void FillEmptyCells() {
@@ -482,8 +482,7 @@ public class GameField : MonoBehaviour {
 
 	private void FillEmptyCellChess() {
 		List<int> jewelTypes = new List<int>();
-		var enumerator = _chanceTypesJewel.Keys;
-		foreach (int key in enumerator) {
+		foreach (int key in _chanceTypesJewel.Keys) {
 			jewelTypes.Add(key);
 		}
 
@@ -571,8 +570,7 @@ public class GameField : MonoBehaviour {
 		// 2. A roll equal to a chance moves on, so a key of chance zero is never picked. If every
 		// chance is zero, or the dictionary is empty, type 0 is returned.
 		int rndVal = UnityEngine.Random.Range(0, _chanceJewelAll);
-		var enumerator = _chanceTypesJewel.Keys;
-		foreach (int key in enumerator) {
+		foreach (int key in _chanceTypesJewel.Keys) {
 			int chance = _chanceTypesJewel[key];
 			if (chance > rndVal) {
 				jType = key;
@@ -940,7 +938,7 @@ public class GameField : MonoBehaviour {
 		dist -= mouseDownPoint;
 		// A drag counts once it goes past half a cell. The target is one cell from the press point
 		// in the drag direction, and it must be adjacent to the selection.
-		if (dist.magnitude > 0.65f * 0.5f) {
+		if (dist.magnitude > quadSize * 0.5f) {
 			Index dragIndex = WorldPointToIndex(mouseDownPoint + dist.normalized * GameField.quadSize);
 			if (field.IsValidIndex(dragIndex)
 			&& field.IsNext(dragIndex, m3Logic.indexSelect)) {
@@ -1211,7 +1209,7 @@ public class GameField : MonoBehaviour {
 	/// Swaps only type data and jewel references. Tiles and backgrounds stay with the cell, unlike
 	/// SwapAllObjects.
 	/// </summary>
-	public void SwapJawels(int itr1, int itr2)
+	public void SwapJewels(int itr1, int itr2)
 	{
 		field.Swap(itr1, itr2);
         Jewel jewel1 = this.GetJewel(itr1);

@@ -73,11 +73,11 @@ public class Jewel : MonoBehaviour
 	/// </summary>
 	public void Release()
 	{
-		Transform GO = transform.GetChild(0);
-		GO.gameObject.SetActive(true);
-		Destroy(GO.GetComponent<Fx.EffectProc>());
-		GO.localRotation = Quaternion.identity;
-		GO.localPosition = Vector3.zero;
+		Transform graphics = transform.GetChild(0);
+		graphics.gameObject.SetActive(true);
+		Destroy(graphics.GetComponent<Fx.EffectProc>());
+		graphics.localRotation = Quaternion.identity;
+		graphics.localPosition = Vector3.zero;
 		for (int i = 1; i < transform.childCount; i++)
 			Destroy(transform.GetChild(i).gameObject);
 	}

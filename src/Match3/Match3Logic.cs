@@ -240,7 +240,7 @@ namespace Match3
 			// The action reads the jewels where they are, so it is built before the data swap.
 			AddAction(new SwapJewelsAction(SWAP_TIME, false, gf, itrSelect, itr));
 			OnAddSwapActionEvent(itrSelect, itr);
-			gf.SwapJawels(itrSelect, itr);
+			gf.SwapJewels(itrSelect, itr);
 			GameSounds.SwapJewel(false);
 		}
 
@@ -361,7 +361,7 @@ namespace Match3
 			else
 			{
 				AddAction(new SwapJewelsAction(SWAP_TIME, true, gf, itr1, itr2));
-				gf.SwapJawels(itr1, itr2);
+				gf.SwapJewels(itr1, itr2);
 				GameSounds.SwapJewel(true);
 				return;
 			}
