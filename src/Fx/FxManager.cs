@@ -98,7 +98,7 @@ namespace Fx
 			jewel.Release();
 		}
 		
-		public static void AddSpatial(Jewel jewel)
+		public static void AddSpecial(Jewel jewel)
 		{
 			GameObject prefab = current.assets.GetPrefab("special");
 		

@@ -46,7 +46,7 @@ namespace Match3
                 return -1;
 
             var iptr = new Index();
-            var hs = new HashSet<int>();
+            var visited = new HashSet<int>();
 
             do
             {
@@ -57,20 +57,20 @@ namespace Match3
 
                 // The set holds both visited source cells and checked neighbours, so no cell is
                 // tested twice; a source already checked as a neighbour still spreads.
-                hs.Add(itr);
+                visited.Add(itr);
 
                 // Neighbours come from a cross of size 3 around the source; iptr is reused to
                 // avoid allocations.
-                var l = gf.field.GetNextCross(gf.field.ItrToIndex(itr, iptr), 3);
+                var neighbours = gf.field.GetNextCross(gf.field.ItrToIndex(itr, iptr), 3);
                 bool trySet = false;
 
-                while (l.Count > 0)
+                while (neighbours.Count > 0)
                 {
-                    listIndex = UnityEngine.Random.Range(0, l.Count);
-                    itr = l[listIndex];
-                    l.RemoveAt(listIndex);
+                    listIndex = UnityEngine.Random.Range(0, neighbours.Count);
+                    itr = neighbours[listIndex];
+                    neighbours.RemoveAt(listIndex);
 
-                    if (!hs.Add(itr))
+                    if (!visited.Add(itr))
                         continue;
 
                     if (CanUseCell(itr))

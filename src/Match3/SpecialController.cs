@@ -20,7 +20,7 @@ namespace Match3
         {
             this.gf = gf;
             
-            int cSpec = 0;
+            int placedCount = 0;
 
             // Indexes are split on spaces; empty tokens from extra spaces are dropped.
             if (level.special.indexes != string.Empty)
@@ -31,13 +31,13 @@ namespace Match3
                     int itr = int.Parse(sz);
                     SetSpecial(itr);
                 }
-                cSpec = indexes.Length;
+                placedCount = indexes.Length;
             }
 
             var need = level.GetRequirementNeed("t_special");
             // Specials already placed count toward the requirement; if there are more of them, the
             // count goes negative and none spawn.
-            numSpawnSpecial = need - cSpec;
+            numSpawnSpecial = need - placedCount;
             chance = level.special.chance;
 
 
@@ -49,7 +49,7 @@ namespace Match3
             if (j != null && !j.isSpecial)
             {
                 j.isSpecial = true;
-                Fx.FxManager.AddSpatial(j);
+                Fx.FxManager.AddSpecial(j);
             }
         }
 
@@ -70,7 +70,7 @@ namespace Match3
                     nextNewSpecial = 0;
                     numSpawnSpecial--;
                     jewel.isSpecial = true;
-                    Fx.FxManager.AddSpatial(jewel);
+                    Fx.FxManager.AddSpecial(jewel);
                 }
             }
         }
