@@ -69,20 +69,20 @@ public class UIBonusReminder : MonoBehaviour
         switch (random)
         {
             case 0:
-                string animationName = "ResizeBroomBonus";
+                string broomAnimation = "ResizeBroomBonus";
                 // A clip is played only if the main panel's controller has it.
-                if (CheckAnimation(animationName))
-                    StartCoroutine(Resize(countResize, animationName));
+                if (CheckAnimation(broomAnimation))
+                    StartCoroutine(Resize(countResize, broomAnimation));
                 break;
             case 1:
-                string animationName1 = "ResizeCrossBonus";
-                if (CheckAnimation(animationName1))
-                    StartCoroutine(Resize(countResize, animationName1));
+                string crossAnimation = "ResizeCrossBonus";
+                if (CheckAnimation(crossAnimation))
+                    StartCoroutine(Resize(countResize, crossAnimation));
                 break;
             case 2:
-                string animationName2 = "ResizeDelBonus";
-                if (CheckAnimation(animationName2))
-                    StartCoroutine(Resize(countResize, animationName2));
+                string delAnimation = "ResizeDelBonus";
+                if (CheckAnimation(delAnimation))
+                    StartCoroutine(Resize(countResize, delAnimation));
                 break;
         }
     }

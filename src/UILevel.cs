@@ -15,7 +15,7 @@ public class UILevel: MonoBehaviour {
 	public Text levelReward;
 	private float minimum;
 	private float maximum = 1;
-    private float temp = 1;
+    private float leftoverFill = 1;
 
 	void Start(){
 
@@ -35,10 +35,10 @@ public class UILevel: MonoBehaviour {
 	void Update(){
 
 		// A full bar while experience is not at the level cap means a level-up: restart from empty
-		// toward the leftover fraction kept in temp.
+		// toward the leftover fraction kept in leftoverFill.
 		if (lineLevel.fillAmount == 1 && NornemexLevelManager.inst.curNornemexExp != NornemexLevelManager.inst.maxCurExp) {
 			minimum = 0;
-			maximum = temp;
+			maximum = leftoverFill;
 
             t = 0;
 
@@ -79,10 +79,10 @@ public class UILevel: MonoBehaviour {
 
 				t = 0;
                 // A lower target means the level rolled over: fill to 1 first, then continue to
-                // temp.
+                // leftoverFill.
                 if (maximum < minimum)
                 {
-                    temp = maximum;
+                    leftoverFill = maximum;
                     maximum = 1f;
                 }
         }

@@ -23,18 +23,18 @@ public class UIPowerUpBuyPanel : UIBasePanel
         itemData = ItemManager.inst.selectItemData;
         if(itemData != null)
         {
-            string mess;
-            if(LocalizationManager.TryGetTermTranslation(itemData.name, out mess))
+            string translation;
+            if(LocalizationManager.TryGetTermTranslation(itemData.name, out translation))
             {
-                textName.text = mess;
+                textName.text = translation;
             }
             else
             {
                 textName.text = itemData.name;
             }
-            if(LocalizationManager.TryGetTermTranslation(itemData.desc, out mess))
+            if(LocalizationManager.TryGetTermTranslation(itemData.desc, out translation))
             {
-                textDesc.text = mess;
+                textDesc.text = translation;
             }
             else
             {

@@ -85,9 +85,9 @@ public class UIRequirementBar : MonoBehaviour
         item.destroyOnComplete = Level.current.isBattle;
     }
 
-    void AddRequirementItem(Requirement req, GameObject Prefab)
+    void AddRequirementItem(Requirement req, GameObject prefab)
     {
-        var item = Instantiate(Prefab.GetComponent<UIRequirement>());
+        var item = Instantiate(prefab.GetComponent<UIRequirement>());
         item.isOld = true;
         item.gameObject.SetActive(true);
         item.requirement = req;

@@ -54,12 +54,12 @@ public class UISammaryPanel : MonoBehaviour
             winPanel.ShowQueue();
 
 			// add rewards
-			foreach (var sd in LevelManager.inst.selectLevelData.rewards)
+			foreach (var reward in LevelManager.inst.selectLevelData.rewards)
 			{
 				// Each reward's stat string is mapped to an item type; a count of zero still calls
 				// AddItem.
-				var it = ItemManager.StrToItemType(sd.stat);
-                ItemManager.inst.AddItem(it, sd.count);
+				var itemType = ItemManager.StrToItemType(reward.stat);
+                ItemManager.inst.AddItem(itemType, reward.count);
 			}
 
 
