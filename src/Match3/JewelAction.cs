@@ -237,7 +237,7 @@ namespace Match3
 		{
 			logic.SendScore(1000, itr);
 			GameSounds.ApplySuperBonus();
-			var PrefabFx = Spawner.inst.GetComponent<Assets>().GetPrefab("SuperBonusFx");
+			var prefabFx = Spawner.inst.GetComponent<Assets>().GetPrefab("SuperBonusFx");
 			var bonusJewel = logic.gf.jewels[itr];
 			var startPos = bonusJewel.transform.position;
 			List<int> indexes = logic.gf.field.GetValidMatchIndexes();
@@ -256,7 +256,7 @@ namespace Match3
 				var sunlightSprite = GameController.assets.GetSprite("t_matchElem" + typeJ);
 				if (sunlightSprite == null)
 					sunlightSprite = GameController.assets.GetSprite("super_bomb");
-				MovePart(PrefabFx, sunlightSprite, startPos, jObject.transform.position, 0.8f);
+				MovePart(prefabFx, sunlightSprite, startPos, jObject.transform.position, 0.8f);
 			}
 
 			// Waits 0.9 s, a little longer than the 0.8 s flight, so the particles land before the
@@ -267,9 +267,9 @@ namespace Match3
 			isComplete = true;
 		}
 
-		void MovePart(GameObject Prefab, Sprite sprite, Vector3 startPos, Vector3 endPos, float timeFx)
+		void MovePart(GameObject prefab, Sprite sprite, Vector3 startPos, Vector3 endPos, float timeFx)
 		{
-			var go = GameObject.Instantiate(Prefab);
+			var go = GameObject.Instantiate(prefab);
 			var proc = Fx.FxManager.GetEffectProc(go);
 			var sr = go.GetComponent<SpriteRenderer> ();
 			if (sr && sprite)
@@ -297,7 +297,7 @@ namespace Match3
 		{
 			logic.SendScore(1000, itr);
 			GameSounds.ApplySuperBonus();
-			var PrefabFx = Spawner.inst.GetComponent<Assets>().GetPrefab("SuperBonusFx");
+			var prefabFx = Spawner.inst.GetComponent<Assets>().GetPrefab("SuperBonusFx");
 			var sunlightSprite = GameController.assets.GetSprite("t_matchElem" + typeJewel);
 			var bonusJewel = logic.gf.jewels[itr];
 			var startPos = bonusJewel.transform.position;
@@ -305,7 +305,7 @@ namespace Match3
 			foreach (var itrJ in indexes)
 			{
 				Jewel jObject = logic.gf.jewels[itrJ];
-				MovePart(PrefabFx, sunlightSprite, startPos, jObject.transform.position, 0.8f);
+				MovePart(prefabFx, sunlightSprite, startPos, jObject.transform.position, 0.8f);
 			}
 			
 			yield return new WaitForSeconds(0.9f);
@@ -314,10 +314,10 @@ namespace Match3
 			{
 				foreach (var itrJ in indexes)
 				{
-					Jewel bonusJewel2 = logic.gf.jewels[itrJ];
+					Jewel jewel = logic.gf.jewels[itrJ];
 					// Jewels that already have a bonus keep it; only plain jewels of the matched
 					// type get bonusType.
-					if (bonusJewel2.bonusType != Jewel.BonusType.None)
+					if (jewel.bonusType != Jewel.BonusType.None)
 						continue;
 
 					logic.AddBonus(itrJ, bonusType);
@@ -333,9 +333,9 @@ namespace Match3
 			isComplete = true;
 		}
 
-		void MovePart(GameObject Prefab, Sprite sprite, Vector3 startPos, Vector3 endPos, float timeFx)
+		void MovePart(GameObject prefab, Sprite sprite, Vector3 startPos, Vector3 endPos, float timeFx)
 		{
-			var go = GameObject.Instantiate(Prefab);
+			var go = GameObject.Instantiate(prefab);
 			var proc = Fx.FxManager.GetEffectProc(go);
 			var sr = go.GetComponent<SpriteRenderer> ();
 			if (sr && sprite)

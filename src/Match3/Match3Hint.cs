@@ -21,7 +21,7 @@ namespace Match3
             logic.OnAddJewelActionEvent += OnAddJewelAction;
         }
 
-        void OnAddJewelAction(JewelAction obj)
+        void OnAddJewelAction(JewelAction action)
         {
             StopHint();
         }

@@ -31,17 +31,17 @@ namespace Match3
                 _isStep = false;
 
                 // Step events are matched against the current count of t_steps.
-                int carretStep = (int)GameStatistic.inst.GetStatValue("t_steps");
-                foreach (LevelManager.StepData sed in _listSteps)
+                int currentStep = (int)GameStatistic.inst.GetStatValue("t_steps");
+                foreach (LevelManager.StepData step in _listSteps)
                 {
-                    if (sed.step == carretStep)
+                    if (step.step == currentStep)
                     {
                         // A non-negative itrNew reveals a cell; otherwise the start and end cells
                         // swap places.
-                        if (sed.itrNew >= 0)
+                        if (step.itrNew >= 0)
                         {
-                            gf.ShowCellObjects(sed.itrNew);
-                            gf.m3Logic.checkMatchList.Add(sed.itrNew);//new
+                            gf.ShowCellObjects(step.itrNew);
+                            gf.m3Logic.checkMatchList.Add(step.itrNew);//new
                             // A zero-time action still makes the logic run a pass and check the
                             // added cell.
                             gf.m3Logic.AddAction(new TimeJewelAction(null, 0));
@@ -51,21 +51,21 @@ namespace Match3
                             float time = 0.5f;
                             gf.m3Logic.AddAction(new TimeJewelAction(null, time));
 
-                            List<GameObject> listStart = gf.GetCellObjects(sed.itrStart);
-                            List<GameObject> listEnd = gf.GetCellObjects(sed.itrEnd);
+                            List<GameObject> listStart = gf.GetCellObjects(step.itrStart);
+                            List<GameObject> listEnd = gf.GetCellObjects(step.itrEnd);
 
-                            Vector3 posStart = gf.IndexToWorldPoint(gf.field.ItrToIndex(sed.itrStart));
-                            Vector3 posEnd = gf.IndexToWorldPoint(gf.field.ItrToIndex(sed.itrEnd));
+                            Vector3 posStart = gf.IndexToWorldPoint(gf.field.ItrToIndex(step.itrStart));
+                            Vector3 posEnd = gf.IndexToWorldPoint(gf.field.ItrToIndex(step.itrEnd));
 
                             MoveToObjects(listStart, posEnd, time);
                             MoveToObjects(listEnd, posStart, time);
 
                             // Objects are swapped in data at once while the visual move runs; the
                             // timed action holds input meanwhile.
-                            gf.SwapAllObjects(sed.itrStart, sed.itrEnd);
+                            gf.SwapAllObjects(step.itrStart, step.itrEnd);
 
-                            gf.m3Logic.checkMatchList.Add(sed.itrStart);
-                            gf.m3Logic.checkMatchList.Add(sed.itrEnd);
+                            gf.m3Logic.checkMatchList.Add(step.itrStart);
+                            gf.m3Logic.checkMatchList.Add(step.itrEnd);
                         }
                     }
                 }
