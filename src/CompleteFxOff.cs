@@ -12,10 +12,10 @@ public class CompleteFxOff : MonoBehaviour
  
     private void OffAnimator()
     {
-        Animator component = GetComponent<Animator>();
-        if(component != null)
+        Animator animator = GetComponent<Animator>();
+        if(animator != null)
         {
-            component.enabled = false;
+            animator.enabled = false;
         }
     }
 }

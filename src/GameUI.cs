@@ -12,7 +12,7 @@ public class GameUI : MonoBehaviour {
 	public UISettingPanelVK settingsPanelVk;
 	public RectTransform fxContainer;
 	
-	private int isOfferSteps = 0;
+	private int offerStepsCount = 0;
 
 	public UIBasePanel MainPanel;
 
@@ -45,7 +45,7 @@ public class GameUI : MonoBehaviour {
 		// Extra moves are offered only on levels without a time goal, when moves ran out with
 		// requirements still unmet; otherwise the summary is shown.
 		if (!Level.current.isTimeMainReq && Level.current.isOutSteps && !Level.current.isCompleteAllReq) {
-			isOfferSteps++;
+			offerStepsCount++;
 			OutStepsPanel.Show();
 		} else {
 			SummaryPanel.ShowPanel();

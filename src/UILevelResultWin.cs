@@ -72,21 +72,21 @@ public class UILevelResultWin : UIBasePanel {
 				LabelBeautyMoney.SetActive(false);
 			}
 
-			var tcoins = moves + coins + beautyMoney;
+			var totalCoins = moves + coins + beautyMoney;
 			if (totalMoneyText != null) {
 				totalMoneyText.text = "0";
 				// The total text counts up from zero through an effect sent by message.
-				totalMoneyText.SendMessage("AddEffect", new UICounterFx(totalMoneyText, 1f, tcoins), SendMessageOptions.DontRequireReceiver);
+				totalMoneyText.SendMessage("AddEffect", new UICounterFx(totalMoneyText, 1f, totalCoins), SendMessageOptions.DontRequireReceiver);
 			}
 			// Coins are credited on every OnShow, so reshowing the panel credits again.
-			GameSave.inst.numMoney += tcoins;
+			GameSave.inst.numMoney += totalCoins;
 
-            GameStatistic.SendVar(StatID.CollectGolden, tcoins);
+            GameStatistic.SendVar(StatID.CollectGolden, totalCoins);
 
 
 			var parameters = new Dictionary<string, object>();
-			parameters.Add("LevelWin", tcoins);
-			parameters.Add("coins", tcoins);
+			parameters.Add("LevelWin", totalCoins);
+			parameters.Add("coins", totalCoins);
 			Analitics.SendEvent("ResourceEventSource", parameters);
 		}
 	}

@@ -21,8 +21,8 @@ public class UITutorField : UIBasePanel {
 			child.GetComponent<Image>().enabled = true;
 		}
 
-		var newField = GameObject.Find("GameField");
-		transform.position = newField.transform.position;
+		var gameField = GameObject.Find("GameField");
+		transform.position = gameField.transform.position;
 
 		foreach (int iter in iters) {
 			// Each index must be below the number of children in field, or GetChild throws.
