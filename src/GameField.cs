@@ -1244,9 +1244,8 @@ public class GameField : MonoBehaviour {
 		Vector2 point = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 
 		point -= fieldOffset;
-		float scale = fieldScale;
 
-		return point / scale;
+		return point / fieldScale;
 	}
 
 	public Vector2 IndexToWorldPoint(Index index) {
@@ -1421,7 +1420,7 @@ public class GameField : MonoBehaviour {
 			}
 		}
 
-		GameObject step_fieldCell = Spawner.inst.assets.GetPrefab("fieldCellMove");
+		GameObject fieldCellMove = Spawner.inst.assets.GetPrefab("fieldCellMove");
 
 		GameObject fieldCell1 = Spawner.inst.assets.GetPrefab("fieldCell1");
 		GameObject fieldCell2 = Spawner.inst.assets.GetPrefab("fieldCell2");
@@ -1440,7 +1439,7 @@ public class GameField : MonoBehaviour {
 				if (!field.IsState(itr, CellFlag.Stone)) {
 					GameObject bgTile;
 					if (listMoveField.Contains(itr)) {
-						bgTile = Instantiate(step_fieldCell, fieldBG, false);
+						bgTile = Instantiate(fieldCellMove, fieldBG, false);
 					}
 					else
 					if (itr % 2 == 0) {

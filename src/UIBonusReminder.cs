@@ -14,7 +14,7 @@ public class UIBonusReminder : MonoBehaviour
     public int countResize;
 
     public float waitTime;
-    float tempWaitTime;
+    float waitPeriod;
 
     Animator animator;
 
@@ -24,7 +24,7 @@ public class UIBonusReminder : MonoBehaviour
     {
         if (GameUI.current.MainPanel)
             animator = GameUI.current.MainPanel.GetComponent<Animator>();
-        tempWaitTime = waitTime;
+        waitPeriod = waitTime;
     }
 
 
@@ -57,7 +57,7 @@ public class UIBonusReminder : MonoBehaviour
 
             CoroutineStarter();
 
-            waitTime = tempWaitTime;
+            waitTime = waitPeriod;
         }
     }
 
