@@ -64,7 +64,7 @@ public class UIBonusReminder : MonoBehaviour
     void CoroutineStarter()
     {
         // The integer Random.Range excludes its upper bound, so the result is 0, 1 or 2.
-        int random = Mathf.RoundToInt(Random.Range(0, 3));
+        int random = Random.Range(0, 3);
 
         switch (random)
         {

@@ -21,7 +21,7 @@ public class UIRequirement : MonoBehaviour
     {
         if (label == null)
         {
-            label = GetComponent<Text>();;
+            label = GetComponent<Text>();
         }
     }
 

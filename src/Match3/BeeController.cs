@@ -15,8 +15,6 @@ namespace Match3
         int maxCount = 4;
         int minCount = 1;
 
-        private static Fx.Transitions.TransitionFunction fy;
-
         private void Reset()
         {
             _isStep = false;
