@@ -7,8 +7,6 @@ public class MapGift : MonoBehaviour {
 
     private Collider2D collider2D;
 
-    static Fx.Transitions.TransitionFunction ft;
-
     void Start() {
         collider2D = GetComponent<Collider2D> ();
         // Starts untappable; OnShowComplete, presumably an animation event at the end of the show
