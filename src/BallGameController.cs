@@ -121,7 +121,7 @@ public class BallGameController : MonoBehaviour {
                 ballStartFly = true;
                 // Random.Range on two ints excludes the upper bound, so any return point may be
                 // picked; an empty list throws here.
-                returnedPointChose = returnedPositionPoints[Mathf.RoundToInt(Random.Range(0, returnedPositionPoints.Count))];
+                returnedPointChose = returnedPositionPoints[Random.Range(0, returnedPositionPoints.Count)];
             }
         }
     }
