@@ -387,9 +387,7 @@ namespace Fx
 					return;
 			}
 
-			GameObject prefab = null;
-			
-			prefab = current.assets.GetPrefab("linePS");
+			GameObject prefab = current.assets.GetPrefab("linePS");
 			
 			if (prefab == null)
 			{
